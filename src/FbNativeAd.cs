@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using AudienceNetwork;
+
+public class FbNativeAd : MonoBehaviour
+{
+	/// <summary>
+	/// Set separately on each ad object, and false on a newly added component.
+	/// </summary>
+	public bool logedImpresion;
+
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Ponytail is value 0, the default of an unset field.
+/// </summary>
+public enum HairType
+{
+	Ponytail,
+	Short,
+	Bangs
+}
