@@ -1,4 +1,4 @@
-using UnityEngine;using ArabicSupport;using System.Collections;
+using UnityEngine;using System.Collections;
 
 /// <summary>
 /// Material settings with defaults of a white colour, no specular and a 1 by 1 tiling.

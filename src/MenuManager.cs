@@ -71,6 +71,18 @@ public class MenuManager : MonoBehaviour
         ShowUpperFloor(false);
         ShowTestBtns(false);
         LoadVideoInoke();
+        ZenvirixCMS.Instance.onRewardedVideoWatched = RewardedVideoWatched;
+    }
+
+    /// <summary>
+    /// A watched rewarded video skips the wait when skipWaiting is set, else it gives one gem.
+    /// </summary>
+    void RewardedVideoWatched()
+    {
+        if (skipWaiting)
+            SC.popUpManager.WathedVideo(true);
+        else
+            AddGem();
     }
 
     public void ShowTestBtns(bool show)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ArabicSupport;
 
 /// <summary>
 /// Shop pop-up that trades gems for coin packs; each pack index selects matching entries in

@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using ArabicSupport;
 using System.Collections.Generic;
 using InApp;
 
@@ -49,6 +48,11 @@ public class PopUpGemsMenu : MonoBehaviour
 
     public void AddGems(int amount)
     {
+        InAppStore.Purchase(GlobalVariables.packageNamesIOS[amount], paid =>
+        {
+            if (paid)
+                GemsManager.Instance.AddGems(GlobalVariables.gemsAmounts[amount], "Purchase", GlobalVariables.packageNamesIOS[amount]);
+        });
     }
 
     public void SetPrice(string key, string price)

@@ -32,8 +32,8 @@ public class QuestManager : MonoBehaviour {
 
 	public bool settingElementFromQuest;
 
-	// Use this for initialization
-	void Start () {
+	// Awake, so the quests the loader restores in HouseManager.Start are not wiped by a later Start.
+	void Awake () {
 		usedCategories = new List<string>();
 		listOfActiveQuests = new List<Quest>();
 

@@ -540,7 +540,7 @@ public class SaveManager : MonoBehaviour {
 
                 cell.SetAttributeValue("id", f.id);
                 cell.SetAttributeValue("matID", f.currentMatID);
-                cell.SetAttributeValue("rot", (int)f.refToModel.transform.localEulerAngles.y);
+                cell.SetAttributeValue("rot", rot);
 
 
 

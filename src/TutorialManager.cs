@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ArabicSupport;
 
 /// <summary>
 /// Drives the tutorial as a state machine: each Finish method closes its menu and, after a delay,

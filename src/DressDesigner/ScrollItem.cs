@@ -1015,6 +1015,7 @@ public class ScrollItem : MonoBehaviour {
 	public void RemoveSavedDesign()
 	{
 		scrollMenagerSctipt.RemoveSavedDesign(saveItem);
+		Destroy(gameObject);
 	}
 
 	void ActivateSlection(bool activate)

@@ -85,10 +85,7 @@ namespace DressDesigner
 
         public void RemoveSavedDesign(SaveItem saveItem)
         {
-             // The item is removed and Destroy is called here and again at the end. Both use this
-             // component's own game object, not an object tied to the save item.
              GlobalVariables.listSaveItem.Remove(saveItem);
-            Destroy(transform.gameObject);
             
            
             // A negative index marks a design kept in PlayerPrefs. It is flagged "deleted" rather
@@ -125,7 +122,6 @@ namespace DressDesigner
                 DeleteOrder(saveItem);   
             }
             GlobalVariables.listSaveItem.Remove(saveItem);
-            Destroy(this.gameObject);
             // The saved-item and order lists are written back after the in-memory removal, so they
             // must run last.
             Parser.UpadateSavedItems();

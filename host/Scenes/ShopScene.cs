@@ -1,0 +1,382 @@
+// Scene "House_01", the shop: only what its scripts find by name or are handed in the inspector.
+// One floor with its main room Room_1 (4 x 4 floor cells of 10 units, walls on its four sides),
+// the catalogue models under 3DScene/House/ObjectsPool, the shop girl, a customer, a delivery
+// truck and driver, the camera rig and the Canvas with the menus. Art is blank.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using static Host.Build;
+
+namespace Host
+{
+	public static class ShopScene
+	{
+		public static void Setup()
+		{
+			Transform canvas = Root("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+			GameObject holder = Root("ScriptsHolder");
+			// CameraManager.Awake reads every manager of SC from here (CameraManager.cs:131-151).
+			var cm = holder.AddComponent<CameraManager>();
+			var mm = holder.AddComponent<MenuManager>();
+			var hm = holder.AddComponent<HouseManager>();
+			var human = holder.AddComponent<HumanManager>();
+			var st = holder.AddComponent<StorageManager>();
+			var qm = holder.AddComponent<QuestManager>();
+			var pm = holder.AddComponent<ParticlesManager>();
+			var tm = holder.AddComponent<TutorialManager>();
+			var pop = holder.AddComponent<PopUpManager>();
+			var dm = holder.AddComponent<DeliveryManager>();
+			var csm = holder.AddComponent<CustomersManager>();
+			var sm = holder.AddComponent<ScrollManger>();
+			var am = holder.AddComponent<AnimationsManager>();
+			foreach (Type t in new[] { typeof(MaterialManager), typeof(EditElementManager), typeof(SaveManager), typeof(ScreenShotManager), typeof(CarsManager),
+				typeof(MoneyManager), typeof(GemsManager), typeof(ExperienceManager), typeof(LanguageManager) })
+				holder.AddComponent(t);
+
+			House(hm);
+			Camera(cm, canvas);
+			Canvas(canvas, mm, tm, qm, pop, am, human, sm);
+			Humans(human, st, csm, dm);
+
+			pm.coinsParticle = Go(holder, "Particles/Coin").Inactive();
+			pm.expParticle = Go(holder, "Particles/Exp").Inactive();
+			pm.levelUpParticles = Add<ParticleSystem>(holder, "Particles/LevelUp");
+			holder.GetComponent<MoneyManager>().balanceText = Add<Text>(canvas.gameObject, "InGameMenu/Coins/Text");
+			holder.GetComponent<GemsManager>().balanceText = Add<Text>(canvas.gameObject, "InGameMenu/Gems/Text");
+			holder.GetComponent<ExperienceManager>().levelText = Add<Text>(canvas.gameObject, "InGameMenu/Level/Text");
+			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
+			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
+			Defaults();
+		}
+
+		/// <summary>3DScene/House (House.GetFloors) and the catalogue models (ObjectsPool).</summary>
+		internal static void House(HouseManager hm)
+		{
+			GameObject scene = Root("3DScene");
+			Go(scene, "Ground").Layer("floor").Box(400, 0.1f, 400).At(15, -0.05f, 15);
+			GameObject target = Go(scene, "Target").Inactive();
+			Go(target, "Selection", typeof(Animator));
+			GameObject house = Go(scene, "House");
+			Go(house, "Roof").Inactive();
+			GameObject floor = Go(house, "Floors/Floor_1");
+			Go(floor, "Grid").Mesh("Grid");
+			Go(floor, "PlaneForMoveing").Layer("move").Box(400, 0.1f, 400).At(15, 0, 15);
+			Go(floor, "CreatedElements");
+			Go(floor, "CreatedWallElements");
+			GameObject poles = Go(floor, "Poles"), walls = Go(floor, "Walls");
+			GameObject room = Go(floor, "Rooms/Room_1");
+			Go(room, "Center").At(10, 0, 10);
+			var ri = room.AddComponent<RoomInspector>();
+			ri.listOfWallToPaint = new List<WallsForRoom>();
+			for (int x = 0; x < 4; x++)
+				for (int z = 0; z < 4; z++)
+					Go(room, "Floor/Cell_" + x + z).Mesh("FloorOut", "Floor").Box(10, 0.1f, 10).At(x * 10, 0, z * 10).Layer("floorCell");
+			// Four walls round the room, each of four cells with a pole at either end: corner poles at
+			// (-5|35, -5|35), wall cells on the edges between them, facing into the room.
+			var corner = new Dictionary<int, WallCellInspector>();
+			WallCellInspector Pole(int i, float x, float z)
+			{
+				if (!corner.ContainsKey(i)) corner[i] = Cell(Go(poles, "Pole_" + i).At(x, 0, z), true);
+				return corner[i];
+			}
+			float[][] sides = { new float[] { -5, -5, 1, 0, 0 }, new float[] { 35, -5, 0, 1, 270 }, new float[] { 35, 35, -1, 0, 180 }, new float[] { -5, 35, 0, -1, 90 } };
+			for (int w = 0; w < 4; w++)
+			{
+				float[] s = sides[w];
+				GameObject wall = Go(walls, "Wall_" + w);
+				var wi = wall.AddComponent<WallInspector>();
+				for (int c = 0; c < 4; c++)
+					Cell(Go(wall, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false);
+				wi.startPole = Pole(w, s[0], s[1]);
+				wi.endPole = Pole((w + 1) % 4, s[0] + s[2] * 40, s[1] + s[3] * 40);
+				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
+			}
+
+			// Catalogue models (the contract of Resources/XML/HouseElements.xml), inactive templates.
+			GameObject pool = Go(house, "ObjectsPool");
+			Element(pool, "Rack_01", "Racks");
+			Element(pool, "Rack_02", "Racks");
+			Element(pool, "CashRegister_01", "CashRegisters");
+			Element(pool, "DressingRoom_01", "DressingRooms");
+			Element(pool, "Mirror_01", "Mirrors");
+			Element(pool, "Plant_01", "Decorations");
+			Element(pool, "Door_01", "Doors");
+			Element(pool, "Window_01", "Windows");
+			Element(pool, "FashionWindow_01", "FashionWindows");
+
+			// The dress meshes HouseManager.Start tables (HouseManager.cs:85-89).
+			hm.dressPrefab = Go(house, "DressPrefab").Inactive();
+			foreach (string part in new[] { "DressTop01", "SleeveLeft01", "SleeveRight01", "DressBelt01" }) Go(hm.dressPrefab, part).Skinned("Dress");
+			hm.dressPrefabBottomPrefab = Go(house, "DressPrefabBottom").Inactive();
+			Go(hm.dressPrefabBottomPrefab, "DressBottom01").Skinned("Dress");
+			hm.dressBackedPrefab = Go(house, "DressBackedPrefab").Inactive();
+			Go(hm.dressBackedPrefab, "DressTop01Back02").Mesh("Dress");
+		}
+
+		static WallCellInspector Cell(GameObject go, bool pole)
+		{
+			go.Layer("wall").Box(pole ? 1 : 10, 30, 1, 15);
+			Go(go, "wallCell").Mesh("OuterWall", "InnerWall");
+			Go(go, "base").Mesh("OuterWall", "InnerWall");
+			var c = go.AddComponent<WallCellInspector>();
+			c.isPole = pole;
+			return c;
+		}
+
+		/// <summary>A catalogue model with the inspector flags and the children the code looks up.</summary>
+		static void Element(GameObject pool, string name, string category)
+		{
+			bool wall = category == "Doors" || category == "Windows" || category == "FashionWindows";
+			GameObject go = Go(pool, name, typeof(Animator), typeof(ElementObjectInspector)).Layer(wall ? "wallElement" : "element");
+			var ei = go.GetComponent<ElementObjectInspector>();
+			ei.isStickyElement = wall;
+			ei.isWindow = category == "Windows" || category == "FashionWindows";
+			ei.isHouseElement = !wall && category != "DressingRooms" && category != "Mirrors";
+			ei.elementForCustomer = category == "Racks" || category == "CashRegisters" || category == "DressingRooms" || category == "Mirrors";
+			ei.rackForDresses = category == "Racks";
+			ei.cashRegister = category == "CashRegisters";
+			ei.dressingRoom = category == "DressingRooms";
+			ei.isMirror = category == "Mirrors";
+			Go(go, "Model").Mesh("MaterialForGeneration").Box(8, 10, 8, 5).Layer(go.layer == 12 ? "element" : "wallElement");
+			Go(go, "BusyPositions/Busy_1");
+			Go(go, "IsCorrectPosition", typeof(Image));
+			Go(go, "Arrow").Inactive();
+			GameObject progBar = Go(go, "ProgBar", typeof(ElementProgressBarManager));
+			Go(progBar, "Background/Fill", typeof(Image));
+			progBar.SetActive(false);
+			if (ei.elementForCustomer) Go(go, "PositionForHuman/Position_1").At(0, 0, 10);
+			if (ei.cashRegister || ei.dressingRoom || ei.isMirror) go.AddComponent<QueueManager>();
+			if (ei.cashRegister)
+			{
+				Go(go, "SellingPos").At(0, 0, -8);
+				GameObject money = Go(go, "Money", typeof(Animator)).Layer("cash").Box(4, 4, 4, 12);
+				Go(money, "Label/MoneyLabel", typeof(TextMesh));
+			}
+			if (category == "Racks")
+			{
+				go.AddComponent<RackManager>();
+				Go(go, "PanelHolder/Panel/Button/Text", typeof(Text));
+				go.transform.Find("PanelHolder").gameObject.AddComponent<Animator>();
+				Go(go, "SellClothes", typeof(Animator));
+				for (int i = 1; i <= 3; i++)
+					foreach (string part in new[] { "TopHolder", "BottomHolder", "BeltHolder", "LSleeveHolder", "RSleeveHolder" })
+						Go(go, "Clothes/Hanger_" + i + "/" + part).Mesh("Cloth");
+			}
+			if (category == "Doors") Go(go, "StartPos").At(0, 0, -20);
+			if (category == "FashionWindows")
+			{
+				GameObject model = go.transform.Find("Model").gameObject;
+				model.AddComponent<FashionWindowManager>();
+				GameObject man = Go(model, "Mannequin_1", typeof(Animator));
+				foreach (string part in new[] { "Head", "DressTop", "DressBottom", "DressBelt", "LeftSleeve", "RightSleeve", "RHand", "LHand" })
+					Go(man, "DressesReduct/" + part).Skinned("Cloth", "Skin");
+				Go(man, "MannequinStand").Mesh("Mannequin");
+			}
+			go.SetActive(false);
+		}
+
+		/// <summary>CameraHolder/MainCamera, the coin and experience targets, the fly-in.</summary>
+		static void Camera(CameraManager cm, Transform canvas)
+		{
+			GameObject rig = Root("CameraHolder");
+			cm.cameraHolder = rig;
+			cm.mainCamera = Add<UnityEngine.Camera>(rig, "MainCamera");
+			cm.mainCamera.transform.localPosition = new Vector3(0, 15, -20);
+			cm.cameraEditHuman = Add<UnityEngine.Camera>(rig, "CameraEditHuman");
+			cm.cameraEditHuman.enabled = false;
+			cm.canvasCamera = Add<UnityEngine.Camera>(rig, "CanvasCamera");
+			cm.endHolderForCoins = Go(rig, "EndHolderForCoins").transform;
+			cm.endHolderForExp = Go(rig, "EndHolderForExp").transform;
+			cm.coinsHolder = canvas.Find("InGameMenu/Coins") ?? Go(canvas, "InGameMenu/Coins").transform;
+			cm.expHolder = Go(canvas, "InGameMenu/Experience").transform;
+			cm.clouds = Go(rig, "Clouds");
+			cm.transitionAnim = Add<Animator>(canvas.gameObject, "Transition");
+			cm.startLearp = Curve(0f);
+		}
+
+		/// <summary>The Canvas: menus, scrolls, pop-ups and the tutorial panels the managers are handed.</summary>
+		internal static void Canvas(Transform canvas, MenuManager mm, TutorialManager tm, QuestManager qm, PopUpManager pop, AnimationsManager am, HumanManager human, ScrollManger sm)
+		{
+			GameObject soundBtn = Go(canvas, "Settings/SettingPanel/SoundBtn", typeof(Button));
+			Go(soundBtn, "Mute/Mute"); Go(soundBtn, "Mute/Unmute");
+			mm.inGameMenu = Menu(canvas, "InGameMenu");
+			mm.inGameMenu.gameObject.SetActive(false);
+			mm.onTopMenu = Menu(canvas, "OnTopMenu");
+			mm.firstMenuToShow = mm.onTopMenu;
+			mm.levelUpMenu = Menu(canvas, "LevelUpMenu");
+			Go(mm.levelUpMenu.gameObject, "Level", typeof(Animator));
+			// The level-up show's clip plays the particles and opens the rewards list; the alert's
+			// closing clip lets the next alert in (AnimationEvents.cs).
+			mm.levelUpMenu.gameObject.AddComponent<AnimationEvents>();
+			mm.levelUpMenu.gameObject.Clip("IsOpen", true, 0.5f, "PlayLevelUpParticles").Clip("IsOpen", true, 1f, "OpenScrollForLevelUp");
+			mm.alertAnim = Go(canvas, "Alert", typeof(AnimationEvents)).Clip("Open", false, 0.5f, "StartAlert").GetComponent<Animator>();
+			mm.textOfAlert = Add<Text>(mm.alertAnim.gameObject, "Text");
+			mm.watchVideoAddGem = Go(canvas, "InGameMenu/WatchVideoAddGem", typeof(Button));
+			Go(mm.watchVideoAddGem, "Image/PlusBtn");
+			mm.sideBtnsAnimator = Add<Animator>(canvas.gameObject, "InGameMenu/SideBtns");
+			foreach (string b in new[] { "tryClothesBtn", "storageBtn", "questsBtn", "insertElementBtn" })
+				typeof(MenuManager).GetField(b).SetValue(mm, Go(canvas, "InGameMenu/SideBtns/" + b, typeof(Button)));
+			mm.editElementBtns = Root("EditElementButtons", typeof(Animator)).Layer("editElementBtns");
+			foreach (string b in new[] { "Move", "Ok", "Rotate", "Remove", "ColorAll" })
+				Go(mm.editElementBtns, b).Layer("editElementBtns").Box(3, 3, 3);
+			mm.editElementRotateBtn = mm.editElementBtns.transform.Find("Rotate").gameObject;
+			mm.editElementDeleteBtn = mm.editElementBtns.transform.Find("Remove").gameObject;
+			mm.editElementColorAllBtn = mm.editElementBtns.transform.Find("ColorAll").gameObject;
+			string[] item = { "Content_Price_Level/Coin/Price", "Content_Price_Level/ExpTab/Experience", "Content_Price_Level/TimeTab/Time", "Content_Price_Level/TimeTab/TimeTab",
+				"QuestIndicator", "Background", "Background_Lock", "Lv/level", "Count", "Time/Fill Area/Fill", "Time/ParsedTime", "Image/BrandBag/brandLogo", "Image/Selection",
+				"BrandBag/brandLogo", "Holder/QuestIndicator", "Holder/CountImg/Text", "Holder/Brand/Image", "Selection", "BossType", "Selected", "Deselected", "Bulb" };
+			foreach (string s in new[] { "elementCategoryScroll", "elementScroll", "orderedClothesScroll", "ordersCategoryScroll", "ordersCategoryScrollChangeClothes", "ordersScroll", "ordersScrollChangeClothes" })
+				typeof(MenuManager).GetField(s).SetValue(mm, Scroll(canvas, s, "ButtonForInstantiate", item));
+			// The category buttons are scene buttons (ScrollManger.RefreshElementCategoryScroll is empty):
+			// each calls ScrollItem.OnCurrentElementCategoryClick(category).
+			foreach (string cat in new[] { "Racks", "CashRegisters", "DressingRooms", "Mirrors", "Decorations", "Doors", "Windows", "FashionWindows", "Walls", "Floors" })
+				Go(mm.elementCategoryScroll, "ScrollRect/Holder/Content/" + cat, typeof(Button), typeof(ScrollItemButique.ScrollItem), typeof(LazyLoadManager));
+			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/FreeSlot", typeof(LazyLoadManager));
+			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager));
+			mm.levelUpScroll = Scroll(canvas, "levelUpScroll", "BtnForInstantiate", item);
+			sm.questBtn = Scroll(canvas, "questScroll", "ButtonForInstantiate", item).transform.Find("ScrollRect/Holder/Content/ButtonForInstantiate").gameObject;
+			if (tm == null) return;
+			am.levelUpScrollAnimator = mm.levelUpScroll.GetComponent<Animator>();
+
+			// The tutorial panels sit under one parent (TutorialManager.Awake destroys it when done).
+			foreach (string m in new[] { "wellcomeMenu", "moveMenu", "rotateMenu", "zoomMenu", "setRackMenu", "designClothesMenu", "questMenu", "orderClothesMenu", "setOnRackMenu", "collectMoneyMenu", "finishedMessageMenu" })
+				typeof(TutorialManager).GetField(m).SetValue(tm, Menu(canvas, "Tutorial/" + m));
+			tm.canvas = canvas;
+			tm.hand = (RectTransform)Go(canvas, "Tutorial/Hand").transform;
+
+			foreach (string r in new[] { "rewardCoins", "rewardGems", "rewardExp" }) typeof(QuestManager).GetField(r).SetValue(qm, Go(canvas, "questMenu/" + r + "/Text", typeof(Text)).transform.parent.gameObject);
+			qm.refToSubQuest = Go(canvas, "questMenu/SubQuests/ButtonForInstantiate", typeof(Button), typeof(LazyLoadManager));
+			qm.refToSubQuest.GetComponent<LazyLoadManager>().imageObj = Go(qm.refToSubQuest, "Thumb", typeof(Image));
+			foreach (string c in new[] { "Finished", "Go", "TypeHolder/Text", "CountImg/Count", "Price/Count" }) Go(qm.refToSubQuest, c, IsText(c) ? typeof(Text) : typeof(Image));
+			qm.refToSubQuest.SetActive(false);
+			qm.bossesLargeImages = new List<Sprite> { Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) };
+			qm.bossesThumbsImages = qm.bossesLargeImages;
+			human.progressLoading = Go(canvas, "ProgressLoading", typeof(Animator));
+			Go(human.progressLoading, "Ring/Inner", typeof(Animator));
+			human.progressLoading.transform.GetChild(0).gameObject.AddComponent<Image>();
+			human.button = Go(canvas, "HumanBtn", typeof(Button));
+		}
+
+		/// <summary>The shop girl (HumanManager on ScriptsHolder walks her), a customer template, the
+		/// delivery truck and driver.</summary>
+		static void Humans(HumanManager human, StorageManager st, CustomersManager csm, DeliveryManager dm)
+		{
+			GameObject girl = Root("Human").At(10, 0, 0);
+			human.human = girl.AddComponent<NavMeshAgent>();
+			human.humanMover = girl.AddComponent<HumanMoveManager>();
+			Go(girl, "Body").Skinned("Body");
+			Go(girl, "BoxPosition");
+			human.lookAt = Go(girl, "LookAt");
+			human.rotationHolderForHuman = girl.transform;
+			Dress(girl, human, "");
+			human.maxNotMoveingTime = 3;
+			st.storageGirl = human;
+			st.refToHumanBox = Go(girl, "Box").Inactive();
+			Go(st.refToHumanBox, "Mesh").Mesh("Box");
+			Go(st.refToHumanBox, "RHand"); Go(st.refToHumanBox, "LHand");
+			st.listOfBoxMaterials = Enumerable.Range(0, 4).Select(i => Mat("Box_" + i)).ToList();
+			st.listOfBagsMaterials = Enumerable.Range(0, 4).Select(i => Mat("Bag_" + i)).ToList();
+			st.orderIndicator = Add<Animator>(GameObject.Find("Canvas"), "InGameMenu/OrderIndicator");
+
+			csm.holderForCostumers = Root("Customers").transform;
+			csm.refToSpawn = Root("Spawn").At(10, 0, -30);
+			csm.maxCustomersInButique = 3;
+			csm.maxVisitingPlaces = 3;
+			csm.durationBetwenCreation = 5;
+			csm.customersPrefabs = new[] { Customer() };
+
+			// The delivery: a truck and its driver cloned from templates (DeliveryManager.cs:63).
+			GameObject street = Root("Street");
+			dm.startPosition = Go(street, "StartPosition").At(-60, 0, -40);
+			dm.endPosition = Go(street, "EndPosition").At(80, 0, -40);
+			dm.finishPositions = new[] { Go(street, "Parking_1").At(10, 0, -40) };
+			GameObject truck = Go(street, "Truck", typeof(Animator), typeof(TruckManager)).Inactive();
+			Go(truck, "Box/Mesh").Mesh("Box");
+			Go(truck, "Boxes/Box_1").Mesh("Box");
+			Go(truck, "Truck", typeof(NavMeshObstacle));
+			foreach (string p in new[] { "Driving", "StartDriverPosition", "DoorPosition" }) Go(truck, "PositionsForDriver/" + p);
+			truck.transform.Find("PositionsForDriver/StartDriverPosition").localPosition = new Vector3(3, 0, 6);
+			var tm = truck.GetComponent<TruckManager>();
+			tm.startCurve = tm.endCurve = Curve(0.05f);
+			dm.truck = tm;
+			// The driver's clips fire the events its jobs wait on: leaving the truck, taking the box,
+			// heading for a cash register (DriverManager.cs:236,297,303).
+			GameObject driver = Go(street, "Driver", typeof(NavMeshAgent), typeof(HumanMoveManager), typeof(DriverManager)).Inactive().Layer("human")
+				.Clip("ExitTruck", null, 1f, "MoveToStartPosition").Clip("RemoveOrder", null, 0.5f, "GetBoxFromTruck").Clip("RemoveOrder", null, 1f, "SetBoxToFreeStoragePlace");
+			Go(driver, "Body").Skinned("Body");
+			Go(driver, "BoxPosition");
+			var d = driver.GetComponent<DriverManager>();
+			d.driverAnimator = driver.GetComponent<Animator>();
+			d.maxNotMoveingTime = 10; d.maxNotMoveingTimeInRadius = 5; d.radius = 3;
+			dm.driver = d;
+		}
+
+		/// <summary>A shopper template (CustomerManager.CreateCustomer, CustomersManager.cs:297): the
+		/// placeholder clip of "PickClothes" fires HumanMoveManager.GetClothes and CustomerManager.FinishPicking,
+		/// putting it back fires RemoveClothesss and FinishPicking.</summary>
+		static GameObject Customer()
+		{
+			GameObject c = Go(Root("Prefabs").Inactive(), "Girl", typeof(NavMeshAgent), typeof(HumanMoveManager), typeof(CustomerManager)).Layer("human")
+				.Clip("PickClothes", true, 0.5f, "GetClothes").Clip("PickClothes", true, 1f, "FinishPicking")
+				.Clip("PickClothes", false, 0.5f, "RemoveClothesss").Clip("PickClothes", false, 1f, "FinishPicking");
+			Go(c, "Body").Skinned("Body");
+			var cm = c.GetComponent<CustomerManager>();
+			foreach (string a in new[] { "Emoji", "Needs" })
+			{
+				GameObject panel = Go(c, a + "/Panel");
+				c.transform.Find(a).gameObject.AddComponent<Animator>();
+				foreach (string n in a == "Emoji" ? new[] { "Happy", "Angry" } : new[] { "Empty", "Jammed", "DressingRoom", "CashRegister", "Mirror", "NO RACKS" }) Go(panel, n);
+			}
+			cm.dressTopHolder = Go(c, "DressTop").Skinned("Cloth", "Skin");
+			cm.dressBottomHolder = Go(c, "DressBottom").Skinned("Cloth", "Skin");
+			cm.dressLSleeveHolder = Go(c, "SleeveLeft").Skinned("Cloth", "Skin");
+			cm.dressRSleeveHolder = Go(c, "SleeveRight").Skinned("Cloth", "Skin");
+			cm.dressBeltHolder = Go(c, "DressBelt").Skinned("Cloth", "Skin");
+			cm.leftHand = Go(c, "LHand").Skinned("Skin");
+			cm.rightHand = Go(c, "RHand").Skinned("Skin");
+			cm.face = Go(c, "Face").Skinned("Face");
+			cm.rootOfShoes = Go(c, "Shoes").Skinned("Skin", "Sole", "Shoe");
+			cm.bag = Go(c, "Bag").Inactive();
+			Go(cm.bag, "BagMesh").Mesh("Bag");
+			cm.rootOfHair = Go(c, "Hair");
+			foreach (string h in new[] { "Bangs/MastHave/Hair_1", "Bangs/Bangs/Hair_1", "Ponytail/Back/Back_1", "Ponytail/Base/Base_1", "Ponytail/Front/Front_1", "Short/Hair_1" })
+				Go(cm.rootOfHair, h).Skinned("Hair").Inactive();
+			cm.rootToHats = Go(c, "Hats");
+			Go(cm.rootToHats, "Hat_1").Skinned("Hat").Inactive();
+			cm.rootOfGlasses = Go(c, "Glasses");
+			Go(cm.rootOfGlasses, "Glasses_1").Skinned("FrameGlass").Inactive();
+			cm.skinColors = new List<Color> { new Color(0.9f, 0.75f, 0.65f) };
+			cm.hairColors = cm.shoeColors = cm.hatsColors = cm.glassesColors = new List<Color> { Color.black };
+			cm.maxWaitTime = 30;
+			Go(c, "BoxPosition");
+			c.GetComponent<HumanMoveManager>().rightHendCloth = Go(c, "RightHandCloth").transform;
+			return c;
+		}
+
+		static void Dress(GameObject body, HumanManager human, string suffix)
+		{
+			human.dressTopHolder = Go(body, "DressTop").Skinned("Cloth", "Skin");
+			human.dressBottomHolder = Go(body, "DressBottom").Skinned("Cloth", "Skin");
+			human.dressLSleeveHolder = Go(body, "SleeveLeft").Skinned("Cloth", "Skin");
+			human.dressRSleeveHolder = Go(body, "SleeveRight").Skinned("Cloth", "Skin");
+			human.dressBeltHolder = Go(body, "DressBelt").Skinned("Cloth", "Skin");
+			human.leftHand = Go(body, "LHand").Skinned("Skin");
+			human.rightHand = Go(body, "RHand").Skinned("Skin");
+			human.face = Go(body, "Face").Skinned("Face");
+			human.shoes = Go(body, "Shoes").Skinned("Skin", "Sole", "Shoe");
+			GameObject clone = Root("HumanClone").Inactive();
+			human.dressTopHolderClone = Go(clone, "DressTop").Skinned("Cloth", "Skin");
+			human.dressBottomHolderClone = Go(clone, "DressBottom").Skinned("Cloth", "Skin");
+			human.dressLSleeveHolderClone = Go(clone, "SleeveLeft").Skinned("Cloth", "Skin");
+			human.dressRSleeveHolderClone = Go(clone, "SleeveRight").Skinned("Cloth", "Skin");
+			human.dressBeltHolderClone = Go(clone, "DressBelt").Skinned("Cloth", "Skin");
+			human.leftHandClone = Go(clone, "LHand").Skinned("Skin");
+			human.rightHandClone = Go(clone, "RHand").Skinned("Skin");
+			human.faceClone = Go(clone, "Face").Skinned("Face");
+			human.shoesClone = Go(clone, "Shoes").Skinned("Skin", "Sole", "Shoe");
+		}
+	}
+}

@@ -1,0 +1,1240 @@
+// Stand-in for the Unity engine: rendering. Nothing is ever drawn here, but the data is real:
+// textures hold pixels (PNG encode/decode), materials are property stores, meshes hold and combine
+// geometry, renderers hand out material instances as Unity does, and cameras do real projection
+// math. ReadPixels reads opaque black (0,0,0,1) because nothing was rendered.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12,
+        RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
+        PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGB = 45, ETC2_RGBA8 = 47
+    }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, Default = 7, ARGBFloat = 11 }
+    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+    public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
+    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+    public enum ProceduralProcessorUsage { Unsupported = 0, One = 1, Half = 2, All = 3 }
+
+    /// <summary>CRC-32 (IEEE), as PNG chunks and Animator.StringToHash use it.</summary>
+    internal static class StandInCrc32
+    {
+        static readonly uint[] table = MakeTable();
+        static uint[] MakeTable()
+        {
+            var t = new uint[256];
+            for (uint n = 0; n < 256; n++)
+            {
+                uint c = n;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                t[n] = c;
+            }
+            return t;
+        }
+        internal static uint Update(uint crc, byte[] data, int offset, int count)
+        {
+            uint c = crc ^ 0xFFFFFFFFu;
+            for (int i = offset; i < offset + count; i++) c = table[(c ^ data[i]) & 0xFF] ^ (c >> 8);
+            return c ^ 0xFFFFFFFFu;
+        }
+        internal static uint Compute(byte[] data) { return Update(0, data, 0, data.Length); }
+    }
+
+    // ---------------------------------------------------------------- textures
+
+    public class Texture : Object
+    {
+        internal int w, h;
+        public virtual int width { get { return w; } set { w = value; } }
+        public virtual int height { get { return h; } set { h = value; } }
+        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
+        public FilterMode filterMode = FilterMode.Bilinear;
+        public int anisoLevel = 1;
+        public float mipMapBias;
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        TextureFormat fmt;
+        bool mipChain;
+
+        internal Texture2D() : this(2, 2) { }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
+        {
+            if (width < 0 || height < 0) throw new UnityException("Failed to create texture because of invalid parameters.");
+            w = width; h = height; fmt = format; mipChain = mipmap;
+            // Unity leaves a new texture's contents unspecified; here they start transparent black
+            // (opaque black for formats without alpha).
+            pixels = new Color[w * h];
+            if (!HasAlpha(fmt)) for (int i = 0; i < pixels.Length; i++) pixels[i].a = 1f;
+        }
+
+        public TextureFormat format { get { return fmt; } }
+        public int mipmapCount { get { if (!mipChain) return 1; int n = 1, m = Math.Max(w, h); while (m > 1) { m >>= 1; n++; } return n; } }
+        public bool isReadable { get { return true; } }
+        public override int width { get { return w; } set { throw new UnityException("Texture2D.width can't be set; use Resize"); } }
+        public override int height { get { return h; } set { throw new UnityException("Texture2D.height can't be set; use Resize"); } }
+
+        static Texture2D black, white;
+        /// <summary>Unity's built-in 4x4 black texture (opaque black).</summary>
+        public static Texture2D blackTexture { get { return black ?? (black = Filled(4, 4, new Color(0, 0, 0, 1), "UnityBlack")); } }
+        public static Texture2D whiteTexture { get { return white ?? (white = Filled(4, 4, Color.white, "UnityWhite")); } }
+
+        static Texture2D Filled(int w, int h, Color c, string name)
+        {
+            var t = new Texture2D(w, h, TextureFormat.RGBA32, false);
+            for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = c;
+            t.name = name;
+            return t;
+        }
+        /// <summary>A blank 2x2 white texture, for assets that aren't here.</summary>
+        internal static Texture2D Placeholder() { return Filled(2, 2, Color.white, "Placeholder"); }
+        /// <summary>Reads a PNG (decoded) or JPG (blank white texture of the JPG's size) file.</summary>
+        internal static Texture2D FromFile(string path)
+        {
+            var t = new Texture2D(2, 2);
+            if (!File.Exists(path) || !t.LoadImage(File.ReadAllBytes(path))) t = Placeholder();
+            t.name = Path.GetFileNameWithoutExtension(path);
+            return t;
+        }
+
+        static bool HasAlpha(TextureFormat f)
+        {
+            switch (f)
+            {
+                case TextureFormat.RGB24: case TextureFormat.RGB565: case TextureFormat.R16: case TextureFormat.DXT1:
+                case TextureFormat.RHalf: case TextureFormat.RGHalf: case TextureFormat.RFloat: case TextureFormat.RGFloat:
+                case TextureFormat.PVRTC_RGB2: case TextureFormat.PVRTC_RGB4: case TextureFormat.ETC_RGB4: case TextureFormat.ETC2_RGB:
+                    return false;
+                default: return true;
+            }
+        }
+        /// <summary>What the texture would store: 8 bits a channel for byte formats; no alpha for RGB formats.</summary>
+        Color Store(Color c)
+        {
+            bool isFloat = fmt == TextureFormat.RGBAFloat || fmt == TextureFormat.RGBAHalf || fmt == TextureFormat.RFloat || fmt == TextureFormat.RHalf || fmt == TextureFormat.RGFloat || fmt == TextureFormat.RGHalf;
+            if (!isFloat) c = (Color)(Color32)c;
+            if (!HasAlpha(fmt)) c.a = 1f;
+            if (fmt == TextureFormat.Alpha8) { c.r = c.g = c.b = 1f; }
+            return c;
+        }
+
+        int Wrap(int v, int size)
+        {
+            if (size <= 0) return 0;
+            if (wrapMode == TextureWrapMode.Clamp) return v < 0 ? 0 : v >= size ? size - 1 : v;
+            if (wrapMode == TextureWrapMode.Mirror)
+            {
+                int p = ((v % (2 * size)) + 2 * size) % (2 * size);
+                return p < size ? p : 2 * size - 1 - p;
+            }
+            return ((v % size) + size) % size;
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            if (w == 0 || h == 0) return Color.clear;
+            return pixels[Wrap(y, h) * w + Wrap(x, w)];
+        }
+        public Color GetPixel(int x, int y, int mipLevel) { return GetPixel(x, y); }
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x < 0 || y < 0 || x >= w || y >= h) return;
+            pixels[y * w + x] = Store(color);
+        }
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float fx = u * w - 0.5f, fy = v * h - 0.5f;
+            int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
+            float tx = fx - x0, ty = fy - y0;
+            Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
+            Color b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
+            return Color.LerpUnclamped(a, b, ty);
+        }
+
+        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+        public Color[] GetPixels(int miplevel) { return GetPixels(); }
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) { return GetPixels(x, y, blockWidth, blockHeight, 0); }
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight, int miplevel)
+        {
+            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)
+                throw new ArgumentException("Texture rectangle is out of bounds (" + x + "+" + blockWidth + " > " + w + " or " + y + "+" + blockHeight + " > " + h + ")");
+            var r = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++) Array.Copy(pixels, (y + j) * w + x, r, j * blockWidth, blockWidth);
+            return r;
+        }
+        public Color32[] GetPixels32() { return GetPixels32(0); }
+        public Color32[] GetPixels32(int miplevel)
+        {
+            var r = new Color32[pixels.Length];
+            for (int i = 0; i < r.Length; i++) r[i] = pixels[i];
+            return r;
+        }
+
+        public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors, 0); }
+        public void SetPixels(Color[] colors, int miplevel) { if (miplevel == 0) SetPixels(colors); }
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) { SetPixels(x, y, blockWidth, blockHeight, colors, 0); }
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel)
+        {
+            if (miplevel != 0) return;
+            if (colors == null) throw new ArgumentNullException("colors");
+            if (x < 0 || y < 0 || x + blockWidth > w || y + blockHeight > h)
+                throw new ArgumentException("Texture rectangle is out of bounds");
+            if (colors.Length < blockWidth * blockHeight)
+                throw new ArgumentException("Array size must be at least width*height");
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) pixels[(y + j) * w + x + i] = Store(colors[j * blockWidth + i]);
+        }
+        public void SetPixels32(Color32[] colors) { SetPixels32(0, 0, w, h, colors, 0); }
+        public void SetPixels32(Color32[] colors, int miplevel) { if (miplevel == 0) SetPixels32(colors); }
+        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors) { SetPixels32(x, y, blockWidth, blockHeight, colors, 0); }
+        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors, int miplevel)
+        {
+            if (colors == null) throw new ArgumentNullException("colors");
+            var c = new Color[colors.Length];
+            for (int i = 0; i < c.Length; i++) c[i] = colors[i];
+            SetPixels(x, y, blockWidth, blockHeight, c, miplevel);
+        }
+
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+
+        public bool Resize(int width, int height) { return Resize(width, height, fmt, mipChain); }
+        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
+        {
+            w = width; h = height; fmt = format; mipChain = hasMipMap;
+            pixels = new Color[w * h];
+            if (!HasAlpha(fmt)) for (int i = 0; i < pixels.Length; i++) pixels[i].a = 1f;
+            return true;
+        }
+        public bool Reinitialize(int width, int height) { return Resize(width, height); }
+
+        /// <summary>Nothing is rendered in the stand-in, so the pixels read are opaque black (0,0,0,1).</summary>
+        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            int sw = (int)source.width, sh = (int)source.height;
+            for (int j = 0; j < sh; j++)
+                for (int i = 0; i < sw; i++)
+                {
+                    int x = destX + i, y = destY + j;
+                    if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = Store(new Color(0, 0, 0, 1));
+                }
+        }
+
+        internal override void OnCloned(Object original)
+        {
+            var o = (Texture2D)original;
+            pixels = (Color[])o.pixels.Clone();
+            w = o.w; h = o.h; fmt = o.fmt; mipChain = o.mipChain;
+        }
+
+        // ---- PNG ----
+        public byte[] EncodeToPNG()
+        {
+            bool alpha = HasAlpha(fmt);
+            int ch = alpha ? 4 : 3;
+            var raw = new byte[(w * ch + 1) * h];
+            int p = 0;
+            for (int y = h - 1; y >= 0; y--)
+            {
+                raw[p++] = 0;
+                for (int x = 0; x < w; x++)
+                {
+                    Color32 c = pixels[y * w + x];
+                    raw[p++] = c.r; raw[p++] = c.g; raw[p++] = c.b;
+                    if (alpha) raw[p++] = c.a;
+                }
+            }
+            byte[] z;
+            using (var ms = new MemoryStream())
+            {
+                using (var zs = new ZLibStream(ms, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
+                z = ms.ToArray();
+            }
+            using (var o = new MemoryStream())
+            {
+                o.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+                var ihdr = new byte[13];
+                Put32(ihdr, 0, (uint)w); Put32(ihdr, 4, (uint)h);
+                ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2); ihdr[10] = 0; ihdr[11] = 0; ihdr[12] = 0;
+                WriteChunk(o, "IHDR", ihdr);
+                WriteChunk(o, "IDAT", z);
+                WriteChunk(o, "IEND", new byte[0]);
+                return o.ToArray();
+            }
+        }
+        static void Put32(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static uint Get32(byte[] b, int at) { return (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]); }
+        static void WriteChunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[4]; Put32(head, 0, (uint)data.Length); s.Write(head, 0, 4);
+            var td = new byte[4 + data.Length];
+            for (int i = 0; i < 4; i++) td[i] = (byte)type[i];
+            Array.Copy(data, 0, td, 4, data.Length);
+            s.Write(td, 0, td.Length);
+            var crc = new byte[4]; Put32(crc, 0, StandInCrc32.Compute(td)); s.Write(crc, 0, 4);
+        }
+
+        /// <summary>Loads PNG (any standard colour type and bit depth, interlaced or not) into the
+        /// texture, which takes the image's size. JPG only gives its size (pixels white).</summary>
+        public bool LoadImage(byte[] data) { return LoadImage(data, false); }
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            if (data == null || data.Length < 8) return false;
+            try
+            {
+                if (data[0] == 137 && data[1] == 80 && data[2] == 78 && data[3] == 71) return DecodePng(data);
+                if (data[0] == 0xFF && data[1] == 0xD8) return DecodeJpgSize(data);
+            }
+            catch (Exception) { }
+            return false;
+        }
+
+        bool DecodeJpgSize(byte[] d)
+        {
+            int i = 2;
+            while (i + 9 < d.Length)
+            {
+                if (d[i] != 0xFF) { i++; continue; }
+                byte m = d[i + 1];
+                if (m == 0xD8 || m == 0x01 || (m >= 0xD0 && m <= 0xD7) || m == 0xFF) { i += m == 0xFF ? 1 : 2; continue; }
+                int len = d[i + 2] << 8 | d[i + 3];
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                {
+                    int hh = d[i + 5] << 8 | d[i + 6], ww = d[i + 7] << 8 | d[i + 8];
+                    Resize(ww, hh, TextureFormat.RGB24, mipChain);
+                    for (int k = 0; k < pixels.Length; k++) pixels[k] = Color.white;
+                    return true;
+                }
+                i += 2 + len;
+            }
+            return false;
+        }
+
+        bool DecodePng(byte[] d)
+        {
+            int pos = 8, iw = 0, ih = 0, depth = 0, ctype = 0, interlace = 0;
+            byte[] palette = null, trns = null;
+            var idat = new MemoryStream();
+            while (pos + 8 <= d.Length)
+            {
+                int len = (int)Get32(d, pos);
+                string type = "" + (char)d[pos + 4] + (char)d[pos + 5] + (char)d[pos + 6] + (char)d[pos + 7];
+                int start = pos + 8;
+                if (start + len > d.Length) return false;
+                if (type == "IHDR") { iw = (int)Get32(d, start); ih = (int)Get32(d, start + 4); depth = d[start + 8]; ctype = d[start + 9]; interlace = d[start + 12]; }
+                else if (type == "PLTE") { palette = new byte[len]; Array.Copy(d, start, palette, 0, len); }
+                else if (type == "tRNS") { trns = new byte[len]; Array.Copy(d, start, trns, 0, len); }
+                else if (type == "IDAT") idat.Write(d, start, len);
+                else if (type == "IEND") break;
+                pos = start + len + 4;
+            }
+            if (iw <= 0 || ih <= 0) return false;
+            int channels = ctype == 0 ? 1 : ctype == 2 ? 3 : ctype == 3 ? 1 : ctype == 4 ? 2 : ctype == 6 ? 4 : 0;
+            if (channels == 0) return false;
+            byte[] raw;
+            idat.Position = 0;
+            using (var zs = new ZLibStream(idat, CompressionMode.Decompress))
+            using (var ms = new MemoryStream()) { zs.CopyTo(ms); raw = ms.ToArray(); }
+
+            var result = new Color32[iw * ih];
+            int bpp = Math.Max(1, channels * depth / 8);
+            int maxVal = (1 << depth) - 1;
+            int rp = 0;
+            int[][] passes = interlace == 1
+                ? new[] { new[] { 0, 0, 8, 8 }, new[] { 4, 0, 8, 8 }, new[] { 0, 4, 4, 8 }, new[] { 2, 0, 4, 4 }, new[] { 0, 2, 2, 4 }, new[] { 1, 0, 2, 2 }, new[] { 0, 1, 1, 2 } }
+                : new[] { new[] { 0, 0, 1, 1 } };
+            foreach (int[] ps in passes)
+            {
+                int pw = (iw - ps[0] + ps[2] - 1) / ps[2], ph = (ih - ps[1] + ps[3] - 1) / ps[3];
+                if (pw <= 0 || ph <= 0) continue;
+                int rowBytes = (pw * channels * depth + 7) / 8;
+                var prev = new byte[rowBytes];
+                var cur = new byte[rowBytes];
+                for (int y = 0; y < ph; y++)
+                {
+                    int filter = raw[rp++];
+                    Array.Copy(raw, rp, cur, 0, rowBytes);
+                    rp += rowBytes;
+                    Unfilter(filter, cur, prev, bpp);
+                    for (int x = 0; x < pw; x++)
+                    {
+                        int ix = ps[0] + x * ps[2], iy = ps[1] + y * ps[3];
+                        result[iy * iw + ix] = PngPixel(cur, x, channels, depth, maxVal, ctype, palette, trns);
+                    }
+                    var t = prev; prev = cur; cur = t;
+                }
+            }
+            Resize(iw, ih, TextureFormat.RGBA32, mipChain);
+            for (int y = 0; y < ih; y++)
+                for (int x = 0; x < iw; x++) pixels[(ih - 1 - y) * iw + x] = result[y * iw + x];
+            return true;
+        }
+
+        static void Unfilter(int filter, byte[] cur, byte[] prev, int bpp)
+        {
+            for (int i = 0; i < cur.Length; i++)
+            {
+                int a = i >= bpp ? cur[i - bpp] : 0, b = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
+                int v;
+                switch (filter)
+                {
+                    case 1: v = a; break;
+                    case 2: v = b; break;
+                    case 3: v = (a + b) >> 1; break;
+                    case 4:
+                        int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+                        v = pa <= pb && pa <= pc ? a : pb <= pc ? b : c; break;
+                    default: v = 0; break;
+                }
+                cur[i] = (byte)(cur[i] + v);
+            }
+        }
+
+        static int Sample(byte[] row, int index, int depth)
+        {
+            if (depth == 8) return row[index];
+            if (depth == 16) return row[index * 2] << 8 | row[index * 2 + 1];
+            int bit = index * depth;
+            return (row[bit >> 3] >> (8 - depth - (bit & 7))) & ((1 << depth) - 1);
+        }
+
+        static Color32 PngPixel(byte[] row, int x, int ch, int depth, int maxVal, int ctype, byte[] pal, byte[] trns)
+        {
+            Func<int, byte> scale = v => depth == 16 ? (byte)(v >> 8) : (byte)(v * 255 / maxVal);
+            int s0 = Sample(row, x * ch, depth);
+            switch (ctype)
+            {
+                case 3:
+                    {
+                        byte r = 0, g = 0, b = 0, a = 255;
+                        if (pal != null && s0 * 3 + 2 < pal.Length) { r = pal[s0 * 3]; g = pal[s0 * 3 + 1]; b = pal[s0 * 3 + 2]; }
+                        if (trns != null && s0 < trns.Length) a = trns[s0];
+                        return new Color32(r, g, b, a);
+                    }
+                case 0:
+                    {
+                        byte v = scale(s0);
+                        byte a = (byte)(trns != null && trns.Length >= 2 && (trns[0] << 8 | trns[1]) == s0 ? 0 : 255);
+                        return new Color32(v, v, v, a);
+                    }
+                case 4: { byte v = scale(s0); return new Color32(v, v, v, scale(Sample(row, x * ch + 1, depth))); }
+                case 2:
+                    {
+                        int s1 = Sample(row, x * ch + 1, depth), s2 = Sample(row, x * ch + 2, depth);
+                        byte a = (byte)(trns != null && trns.Length >= 6 && (trns[0] << 8 | trns[1]) == s0 && (trns[2] << 8 | trns[3]) == s1 && (trns[4] << 8 | trns[5]) == s2 ? 0 : 255);
+                        return new Color32(scale(s0), scale(s1), scale(s2), a);
+                    }
+                default:
+                    return new Color32(scale(s0), scale(Sample(row, x * ch + 1, depth)), scale(Sample(row, x * ch + 2, depth)), scale(Sample(row, x * ch + 3, depth)));
+            }
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active;
+        public int depth;
+        public RenderTextureFormat format = RenderTextureFormat.Default;
+        public int antiAliasing = 1;
+        bool created;
+
+        internal RenderTexture() : this(256, 256, 24) { }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            w = width; h = height; this.depth = depth; this.format = format;
+        }
+        public bool Create() { created = true; return true; }
+        public void Release() { created = false; }
+        public bool IsCreated() { return created; }
+        public void DiscardContents() { }
+        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
+    }
+
+    /// <summary>A Substance output texture; its pixels are blank (opaque black).</summary>
+    public sealed class ProceduralTexture : Texture
+    {
+        internal ProceduralTexture() { w = h = 512; }
+        internal ProceduralTexture(string name, int width, int height) { this.name = name; w = width; h = height; }
+        public bool hasAlpha { get { return true; } }
+        public TextureFormat format { get { return TextureFormat.RGBA32; } }
+        public Color32[] GetPixels32(int x, int y, int blockWidth, int blockHeight)
+        {
+            var r = new Color32[Math.Max(0, blockWidth) * Math.Max(0, blockHeight)];
+            for (int i = 0; i < r.Length; i++) r[i] = new Color32(0, 0, 0, 255);
+            return r;
+        }
+    }
+
+    // ---------------------------------------------------------------- shaders and materials
+
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> byName = new Dictionary<string, Shader>();
+        /// <summary>Property names this shader declares, for Material.HasProperty. Unity reads them
+        /// from the shader asset, which isn't here: every shader starts with _Color and _MainTex, and
+        /// a host may add more.</summary>
+        public readonly HashSet<string> properties = new HashSet<string> { "_Color", "_MainTex" };
+        public int maximumLOD = -1;
+        public static int globalMaximumLOD = -1;
+
+        internal Shader() { }
+        /// <summary>The game's shaders can't be had; Find hands out one named placeholder per name.</summary>
+        public static Shader Find(string name)
+        {
+            if (name == null) return null;
+            Shader s;
+            if (!byName.TryGetValue(name, out s) || s == null) { s = new Shader { name = name }; byName[name] = s; }
+            return s;
+        }
+        public bool isSupported { get { return true; } }
+        public int renderQueue { get { return 2000; } }
+        public static int PropertyToID(string name) { return (int)StandInCrc32.Compute(System.Text.Encoding.UTF8.GetBytes(name ?? "")); }
+        public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
+        public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
+        static readonly HashSet<string> globalKeywords = new HashSet<string>();
+    }
+
+    /// <summary>A material is a store of shader properties. HasProperty is true for a property that was
+    /// set on this material (or copied into it) or that its shader declares (Shader.properties).</summary>
+    public class Material : Object
+    {
+        Shader sh;
+        [NonSerialized] internal Dictionary<string, float> floats = new Dictionary<string, float>();
+        [NonSerialized] internal Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+        [NonSerialized] internal Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        [NonSerialized] internal HashSet<string> keywords = new HashSet<string>();
+        int queue = -1;
+
+        internal Material() { }
+        public Material(Shader shader) { sh = shader; }
+        public Material(Material source)
+        {
+            if (source == null) throw new ArgumentNullException("source");
+            sh = source.sh;
+            name = source.name;
+            queue = source.queue;
+            CopyPropertiesFromMaterial(source);
+        }
+        internal override void OnCloned(Object original)
+        {
+            var o = (Material)original;
+            floats = new Dictionary<string, float>(); vectors = new Dictionary<string, Vector4>();
+            textures = new Dictionary<string, Texture>(); keywords = new HashSet<string>();
+            CopyPropertiesFromMaterial(o);
+        }
+
+        public Shader shader { get { return sh; } set { sh = value; } }
+        public int renderQueue { get { return queue >= 0 ? queue : (sh != null ? sh.renderQueue : 2000); } set { queue = value; } }
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public string[] shaderKeywords { get { return keywords.ToArray(); } set { keywords = new HashSet<string>(value ?? new string[0]); } }
+        public bool enableInstancing;
+        public MaterialGlobalIlluminationFlags globalIlluminationFlags = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
+        public int passCount { get { return 1; } }
+
+        public bool HasProperty(string name)
+        {
+            if (name == null) return false;
+            return floats.ContainsKey(name) || vectors.ContainsKey(name) || textures.ContainsKey(name)
+                || (name.EndsWith("_ST") && textures.ContainsKey(name.Substring(0, name.Length - 3)))
+                || (sh != null && sh.properties.Contains(name));
+        }
+        public bool HasProperty(int nameID)
+        {
+            return floats.Keys.Concat(vectors.Keys).Concat(textures.Keys).Concat(sh != null ? sh.properties : Enumerable.Empty<string>())
+                .Any(n => Shader.PropertyToID(n) == nameID);
+        }
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+        public void SetInt(string name, int value) { floats[name] = value; }
+        public int GetInt(string name) { return (int)GetFloat(name); }
+        public void SetColor(string name, Color value) { vectors[name] = value; }
+        public Color GetColor(string name)
+        {
+            Vector4 v;
+            if (vectors.TryGetValue(name, out v)) return v;
+            return name == "_Color" ? Color.white : new Color(0, 0, 0, 0);
+        }
+        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
+        public Vector4 GetVector(string name)
+        {
+            Vector4 v;
+            if (vectors.TryGetValue(name, out v)) return v;
+            if (name.EndsWith("_ST")) return new Vector4(1, 1, 0, 0);
+            return name == "_Color" ? new Vector4(1, 1, 1, 1) : Vector4.zero;
+        }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
+        public void SetTextureScale(string name, Vector2 value) { Vector4 st = GetVector(name + "_ST"); vectors[name + "_ST"] = new Vector4(value.x, value.y, st.z, st.w); }
+        public Vector2 GetTextureScale(string name) { Vector4 st = GetVector(name + "_ST"); return new Vector2(st.x, st.y); }
+        public void SetTextureOffset(string name, Vector2 value) { Vector4 st = GetVector(name + "_ST"); vectors[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y); }
+        public Vector2 GetTextureOffset(string name) { Vector4 st = GetVector(name + "_ST"); return new Vector2(st.z, st.w); }
+        public string[] GetTexturePropertyNames() { return textures.Keys.ToArray(); }
+
+        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            if (mat == null) throw new ArgumentNullException("mat");
+            foreach (var kv in mat.floats) floats[kv.Key] = kv.Value;
+            foreach (var kv in mat.vectors) vectors[kv.Key] = kv.Value;
+            foreach (var kv in mat.textures) textures[kv.Key] = kv.Value;
+            keywords = new HashSet<string>(mat.keywords);
+        }
+        public void Lerp(Material start, Material end, float t)
+        {
+            foreach (var kv in start.floats) { float e; if (end.floats.TryGetValue(kv.Key, out e)) floats[kv.Key] = Mathf.Lerp(kv.Value, e, t); }
+            foreach (var kv in start.vectors) { Vector4 e; if (end.vectors.TryGetValue(kv.Key, out e)) vectors[kv.Key] = Vector4.Lerp(kv.Value, e, t); }
+        }
+    }
+
+    [Flags] public enum MaterialGlobalIlluminationFlags { None = 0, RealtimeEmissive = 1, BakedEmissive = 2, EmissiveIsBlack = 4, AnyEmissive = 3 }
+
+    /// <summary>A Substance material: its procedural inputs are a store, nothing is ever generated;
+    /// the generated textures are blank 512x512 ProceduralTextures.</summary>
+    public sealed class ProceduralMaterial : Material
+    {
+        public static ProceduralProcessorUsage substanceProcessorUsage = ProceduralProcessorUsage.One;
+        [NonSerialized] Dictionary<string, object> procedural = new Dictionary<string, object>();
+        [NonSerialized] ProceduralTexture[] generated;
+        public bool isReadable = true;
+        public int cacheSize;
+        public bool isLoadTimeGenerated;
+
+        internal ProceduralMaterial() { }
+        internal override void OnCloned(Object original)
+        {
+            base.OnCloned(original);
+            procedural = new Dictionary<string, object>(((ProceduralMaterial)original).procedural);
+            generated = null;
+        }
+
+        public bool isProcessing { get { return false; } }
+        public bool isCachedDataAvailable { get { return true; } }
+        public void RebuildTextures() { }
+        public void RebuildTexturesImmediately() { }
+        public static void StopRebuilds() { }
+        public void ClearCache() { }
+        public void FreezeAndReleaseSourceData() { }
+
+        public bool HasProceduralProperty(string inputName) { return procedural.ContainsKey(inputName); }
+        T Get<T>(string n) { object v; return procedural.TryGetValue(n, out v) && v is T ? (T)v : default(T); }
+        public void SetProceduralFloat(string inputName, float value) { procedural[inputName] = value; }
+        public float GetProceduralFloat(string inputName) { return Get<float>(inputName); }
+        public void SetProceduralBoolean(string inputName, bool value) { procedural[inputName] = value; }
+        public bool GetProceduralBoolean(string inputName) { return Get<bool>(inputName); }
+        public void SetProceduralColor(string inputName, Color value) { procedural[inputName] = value; }
+        public Color GetProceduralColor(string inputName) { return Get<Color>(inputName); }
+        public void SetProceduralVector(string inputName, Vector4 value) { procedural[inputName] = value; }
+        public Vector4 GetProceduralVector(string inputName) { return Get<Vector4>(inputName); }
+        public void SetProceduralEnum(string inputName, int value) { procedural[inputName] = value; }
+        public int GetProceduralEnum(string inputName) { return Get<int>(inputName); }
+        public void SetProceduralTexture(string inputName, Texture2D value) { procedural[inputName] = value; }
+        public Texture2D GetProceduralTexture(string inputName) { return Get<Texture2D>(inputName); }
+
+        /// <summary>Blank outputs named after the material: _Diffuse, _Normal and _Specular.</summary>
+        public ProceduralTexture[] GetGeneratedTextures()
+        {
+            if (generated == null)
+                generated = new[] { "_Diffuse", "_Normal", "_Specular" }.Select(s => new ProceduralTexture(name + s, 512, 512)).ToArray();
+            return (ProceduralTexture[])generated.Clone();
+        }
+        public ProceduralTexture GetGeneratedTexture(string textureName) { return GetGeneratedTextures().FirstOrDefault(t => t.name == textureName); }
+    }
+
+    // ---------------------------------------------------------------- meshes
+
+    public struct CombineInstance
+    {
+        public Mesh mesh;
+        public int subMeshIndex;
+        public Matrix4x4 transform;
+        public Vector4 lightmapScaleOffset;
+        public Vector4 realtimeLightmapScaleOffset;
+    }
+
+    public sealed class Mesh : Object
+    {
+        Vector3[] verts = new Vector3[0];
+        Vector3[] norms = new Vector3[0];
+        Vector4[] tangs = new Vector4[0];
+        Vector2[] uv0 = new Vector2[0], uv1 = new Vector2[0], uv2v = new Vector2[0], uv3v = new Vector2[0];
+        Color[] cols = new Color[0];
+        [NonSerialized] List<int[]> subs = new List<int[]> { new int[0] };
+        Bounds bnds;
+
+        public Mesh() { }
+        internal override void OnCloned(Object original)
+        {
+            var o = (Mesh)original;
+            verts = (Vector3[])o.verts.Clone(); norms = (Vector3[])o.norms.Clone(); tangs = (Vector4[])o.tangs.Clone();
+            uv0 = (Vector2[])o.uv0.Clone(); uv1 = (Vector2[])o.uv1.Clone(); uv2v = (Vector2[])o.uv2v.Clone(); uv3v = (Vector2[])o.uv3v.Clone();
+            cols = (Color[])o.cols.Clone();
+            subs = o.subs.Select(s => (int[])s.Clone()).ToList();
+            bnds = o.bnds;
+        }
+        internal Mesh Copy(string newName)
+        {
+            var m = new Mesh();
+            m.OnCloned(this);
+            m.name = newName;
+            return m;
+        }
+
+        static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
+        public Vector3[] vertices { get { return Copy(verts); } set { verts = Copy(value); RecalculateBounds(); } }
+        public Vector3[] normals { get { return Copy(norms); } set { norms = Copy(value); } }
+        public Vector4[] tangents { get { return Copy(tangs); } set { tangs = Copy(value); } }
+        public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
+        public Vector2[] uv2 { get { return Copy(uv1); } set { uv1 = Copy(value); } }
+        public Vector2[] uv3 { get { return Copy(uv2v); } set { uv2v = Copy(value); } }
+        public Vector2[] uv4 { get { return Copy(uv3v); } set { uv3v = Copy(value); } }
+        public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
+        public Color32[] colors32
+        {
+            get { return cols.Select(c => (Color32)c).ToArray(); }
+            set { cols = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
+        }
+        public int vertexCount { get { return verts.Length; } }
+        public bool isReadable { get { return true; } }
+
+        /// <summary>All sub-meshes' triangles; setting it makes one sub-mesh and recalculates bounds, as Unity does.</summary>
+        public int[] triangles
+        {
+            get { return subs.SelectMany(s => s).ToArray(); }
+            set { CheckIndices(value); subs = new List<int[]> { Copy(value) }; RecalculateBounds(); }
+        }
+        public int subMeshCount
+        {
+            get { return subs.Count; }
+            set
+            {
+                if (value < 0) throw new ArgumentException("subMeshCount can't be negative");
+                while (subs.Count < value) subs.Add(new int[0]);
+                if (subs.Count > value) subs.RemoveRange(value, subs.Count - value);
+            }
+        }
+        public int[] GetTriangles(int submesh)
+        {
+            if (submesh < 0 || submesh >= subs.Count) throw new IndexOutOfRangeException("Failed getting triangles. Submesh index is out of bounds.");
+            return Copy(subs[submesh]);
+        }
+        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
+        public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
+        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
+        {
+            if (submesh < 0 || submesh >= subs.Count) throw new IndexOutOfRangeException("Failed setting triangles. Submesh index is out of bounds.");
+            CheckIndices(triangles);
+            subs[submesh] = Copy(triangles);
+            if (calculateBounds) RecalculateBounds();
+        }
+        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
+        void CheckIndices(int[] t)
+        {
+            if (t == null) return;
+            if (t.Length % 3 != 0) throw new ArgumentException("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3.");
+            foreach (int i in t) if (i < 0 || i >= verts.Length) throw new ArgumentException("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+        }
+        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
+        public void SetNormals(List<Vector3> v) { normals = v.ToArray(); }
+        public void SetUVs(int channel, List<Vector2> v)
+        {
+            var a = v.ToArray();
+            if (channel == 0) uv0 = a; else if (channel == 1) uv1 = a; else if (channel == 2) uv2v = a; else uv3v = a;
+        }
+        public void SetColors(List<Color> c) { colors = c.ToArray(); }
+
+        public Bounds bounds { get { return bnds; } set { bnds = value; } }
+        public void RecalculateBounds()
+        {
+            if (verts.Length == 0) { bnds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            Vector3 min = verts[0], max = verts[0];
+            foreach (Vector3 v in verts) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
+            bnds = new Bounds((min + max) * 0.5f, max - min);
+        }
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[verts.Length];
+            foreach (int[] s in subs)
+                for (int i = 0; i + 2 < s.Length; i += 3)
+                {
+                    Vector3 a = verts[s[i]], b = verts[s[i + 1]], c = verts[s[i + 2]];
+                    Vector3 f = Vector3.Cross(b - a, c - a);
+                    n[s[i]] += f; n[s[i + 1]] += f; n[s[i + 2]] += f;
+                }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            norms = n;
+        }
+        public void RecalculateTangents()
+        {
+            var t = new Vector4[verts.Length];
+            for (int i = 0; i < t.Length; i++) t[i] = new Vector4(1, 0, 0, 1);
+            tangs = t;
+        }
+        public void Clear() { Clear(true); }
+        public void Clear(bool keepVertexLayout)
+        {
+            verts = new Vector3[0]; norms = new Vector3[0]; tangs = new Vector4[0];
+            uv0 = new Vector2[0]; uv1 = new Vector2[0]; uv2v = new Vector2[0]; uv3v = new Vector2[0]; cols = new Color[0];
+            subs = new List<int[]> { new int[0] };
+            bnds = new Bounds(Vector3.zero, Vector3.zero);
+        }
+        public void MarkDynamic() { }
+        public void UploadMeshData(bool markNoLongerReadable) { }
+        public void Optimize() { }
+
+        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true, false); }
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true, false); }
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine, mergeSubMeshes, useMatrices, false); }
+        /// <summary>Appends every instance's vertices (transformed by its matrix when useMatrices) and
+        /// the triangles of its sub-mesh; one sub-mesh in all when mergeSubMeshes, else one each.</summary>
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices, bool hasLightmapData)
+        {
+            if (combine == null) throw new ArgumentNullException("combine");
+            var list = combine.Where(c => c.mesh != null).ToList();
+            bool anyN = list.Any(c => c.mesh.norms.Length > 0), anyT = list.Any(c => c.mesh.tangs.Length > 0);
+            bool anyU0 = list.Any(c => c.mesh.uv0.Length > 0), anyU1 = list.Any(c => c.mesh.uv1.Length > 0), anyC = list.Any(c => c.mesh.cols.Length > 0);
+            var v = new List<Vector3>(); var n = new List<Vector3>(); var t = new List<Vector4>();
+            var u0 = new List<Vector2>(); var u1 = new List<Vector2>(); var col = new List<Color>();
+            var newSubs = new List<int[]>();
+            var merged = new List<int>();
+            foreach (CombineInstance ci in list)
+            {
+                Mesh m = ci.mesh;
+                Matrix4x4 mat = useMatrices ? ci.transform : Matrix4x4.identity;
+                Matrix4x4 nmat = mat.inverse.transpose;
+                bool flip = useMatrices && mat.determinant < 0f;
+                int baseIndex = v.Count, count = m.verts.Length;
+                for (int i = 0; i < count; i++)
+                {
+                    v.Add(mat.MultiplyPoint3x4(m.verts[i]));
+                    if (anyN) n.Add(i < m.norms.Length ? nmat.MultiplyVector(m.norms[i]).normalized : Vector3.zero);
+                    if (anyT)
+                    {
+                        Vector4 tg = i < m.tangs.Length ? m.tangs[i] : new Vector4(1, 0, 0, 1);
+                        Vector3 td = mat.MultiplyVector(new Vector3(tg.x, tg.y, tg.z)).normalized;
+                        t.Add(new Vector4(td.x, td.y, td.z, tg.w));
+                    }
+                    if (anyU0) u0.Add(i < m.uv0.Length ? m.uv0[i] : Vector2.zero);
+                    if (anyU1)
+                    {
+                        Vector2 uv = i < m.uv1.Length ? m.uv1[i] : Vector2.zero;
+                        if (hasLightmapData) uv = new Vector2(uv.x * ci.lightmapScaleOffset.x + ci.lightmapScaleOffset.z, uv.y * ci.lightmapScaleOffset.y + ci.lightmapScaleOffset.w);
+                        u1.Add(uv);
+                    }
+                    if (anyC) col.Add(i < m.cols.Length ? m.cols[i] : Color.white);
+                }
+                int[] src = ci.subMeshIndex >= 0 && ci.subMeshIndex < m.subs.Count ? m.subs[ci.subMeshIndex] : new int[0];
+                var idx = new int[src.Length];
+                for (int i = 0; i < src.Length; i += 3)
+                {
+                    idx[i] = src[i] + baseIndex;
+                    idx[i + 1] = src[flip ? i + 2 : i + 1] + baseIndex;
+                    idx[i + 2] = src[flip ? i + 1 : i + 2] + baseIndex;
+                }
+                if (mergeSubMeshes) merged.AddRange(idx); else newSubs.Add(idx);
+            }
+            verts = v.ToArray(); norms = n.ToArray(); tangs = t.ToArray(); uv0 = u0.ToArray(); uv1 = u1.ToArray(); cols = col.ToArray();
+            uv2v = new Vector2[0]; uv3v = new Vector2[0];
+            subs = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : (newSubs.Count > 0 ? newSubs : new List<int[]> { new int[0] });
+            RecalculateBounds();
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh shared;
+        [NonSerialized] Mesh owned;
+        public Mesh sharedMesh { get { return shared; } set { shared = value; } }
+        /// <summary>As in Unity: the first access copies the shared mesh into an instance this filter
+        /// owns ("name Instance"); with no mesh a new empty one is made.</summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (shared != null && ReferenceEquals(shared, owned)) return shared;
+                owned = shared == null ? new Mesh() : shared.Copy(shared.name + " Instance");
+                shared = owned;
+                return owned;
+            }
+            set { shared = value; owned = value; }
+        }
+    }
+
+    // ---------------------------------------------------------------- renderers
+
+    public class Renderer : Component
+    {
+        bool enabledFlag = true;
+        Material[] mats = new Material[0];
+        [NonSerialized] HashSet<Material> owned = new HashSet<Material>();
+
+        public int lightmapIndex = -1;
+        public Vector4 lightmapScaleOffset = new Vector4(1, 1, 0, 0);
+        public int realtimeLightmapIndex = -1;
+        public Vector4 realtimeLightmapScaleOffset = new Vector4(1, 1, 0, 0);
+        public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
+        public bool receiveShadows = true;
+        public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
+        public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
+        public MotionVectorGenerationMode motionVectorGenerationMode = MotionVectorGenerationMode.Object;
+        public Transform probeAnchor;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public int sortingLayerID;
+        public bool allowOcclusionWhenDynamic = true;
+
+        public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
+        /// <summary>Nothing is drawn; a renderer counts as visible while enabled on an active object.</summary>
+        public bool isVisible { get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; } }
+        public bool useLightProbes { get { return lightProbeUsage != LightProbeUsage.Off; } set { lightProbeUsage = value ? LightProbeUsage.BlendProbes : LightProbeUsage.Off; } }
+
+        internal override void OnCloned(Object original) { owned = new HashSet<Material>(); }
+
+        public Material sharedMaterial
+        {
+            get { return mats.Length > 0 ? mats[0] : null; }
+            set { if (mats.Length == 0) mats = new Material[1]; else mats = (Material[])mats.Clone(); mats[0] = value; }
+        }
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])mats.Clone(); }
+            set { mats = value == null ? new Material[0] : (Material[])value.Clone(); }
+        }
+        Material Instance(int i)
+        {
+            Material m = mats[i];
+            if (m == null || owned.Contains(m)) return m;
+            var copy = new Material(m) { name = m.name + " (Instance)" };
+            owned.Add(copy);
+            mats[i] = copy;
+            return copy;
+        }
+        /// <summary>As in Unity: the renderer's own copy of its first material, made on first access.</summary>
+        public Material material
+        {
+            get { return mats.Length > 0 ? Instance(0) : null; }
+            set { sharedMaterial = value; }
+        }
+        /// <summary>As in Unity: copies of every slot this renderer doesn't own yet.</summary>
+        public Material[] materials
+        {
+            get { for (int i = 0; i < mats.Length; i++) Instance(i); return (Material[])mats.Clone(); }
+            set { sharedMaterials = value; }
+        }
+        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(mats); }
+
+        internal virtual Mesh BoundsMesh() { MeshFilter f = GetComponent<MeshFilter>(); return f == null ? null : f.sharedMesh; }
+        /// <summary>The world box around the mesh's bounds (a unit box when there's no mesh).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Mesh m = BoundsMesh();
+                Bounds lb = m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one);
+                Matrix4x4 mat = transform.localToWorldMatrix;
+                Vector3 min = lb.min, max = lb.max;
+                var wb = new Bounds(mat.MultiplyPoint3x4(min), Vector3.zero);
+                for (int i = 1; i < 8; i++)
+                    wb.Encapsulate(mat.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+                return wb;
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        public Mesh additionalVertexStreams;
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+        public bool skinnedMotionVectors = true;
+        public Transform[] bones = new Transform[0];
+        public Transform rootBone;
+        public bool updateWhenOffscreen;
+        public Bounds localBounds;
+        [NonSerialized] Dictionary<int, float> blend = new Dictionary<int, float>();
+        internal override Mesh BoundsMesh() { return sharedMesh; }
+        internal override void OnCloned(Object original) { base.OnCloned(original); blend = new Dictionary<int, float>(((SkinnedMeshRenderer)original).blend); }
+        public void BakeMesh(Mesh mesh)
+        {
+            if (mesh == null || sharedMesh == null) return;
+            string n = mesh.name;
+            mesh.OnCloned(sharedMesh);
+            mesh.name = n;
+        }
+        public float GetBlendShapeWeight(int index) { float v; return blend.TryGetValue(index, out v) ? v : 0f; }
+        public void SetBlendShapeWeight(int index, float value) { blend[index] = value; }
+    }
+
+    // ---------------------------------------------------------------- sprites, text mesh, particles
+
+    public sealed class Sprite : Object
+    {
+        Texture2D tex;
+        Rect r;
+        Vector2 pivotPx;
+        Vector4 bord;
+        float ppu = 100f;
+
+        /// <summary>Unity's Sprite has no public constructor, but the game calls new Sprite().</summary>
+        public Sprite() { }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        {
+            if (texture == null) { Debug.LogError("Sprite.Create: texture is null"); return null; }
+            if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
+                throw new ArgumentException("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
+            return new Sprite { tex = texture, r = rect, pivotPx = new Vector2(pivot.x * rect.width, pivot.y * rect.height), bord = border, ppu = pixelsPerUnit };
+        }
+        public Texture2D texture { get { return tex; } }
+        public Rect rect { get { return r; } }
+        public Rect textureRect { get { return r; } }
+        public Vector2 textureRectOffset { get { return Vector2.zero; } }
+        /// <summary>In pixels from the rect's bottom-left, as Unity gives it.</summary>
+        public Vector2 pivot { get { return pivotPx; } }
+        public Vector4 border { get { return bord; } }
+        public float pixelsPerUnit { get { return ppu; } }
+        public bool packed { get { return false; } }
+        public Texture2D associatedAlphaSplitTexture { get { return null; } }
+        public Bounds bounds
+        {
+            get
+            {
+                Vector2 size = new Vector2(r.width, r.height) / ppu;
+                Vector2 c = (new Vector2(r.width, r.height) * 0.5f - pivotPx) / ppu;
+                return new Bounds(new Vector3(c.x, c.y, 0), new Vector3(size.x, size.y, 0.2f));
+            }
+        }
+    }
+
+    public sealed class TextMesh : Component
+    {
+        public string text = "";
+        public Color color = Color.white;
+        public int fontSize;
+        public float characterSize = 1f;
+        public float lineSpacing = 1f;
+        public float tabSize = 4f;
+        public float offsetZ;
+        public bool richText = true;
+    }
+
+    /// <summary>A particle system that never simulates: Play/Stop/Pause only change its state.</summary>
+    public sealed class ParticleSystem : Component
+    {
+        bool playing, paused;
+        public float time;
+        public int particleCount { get { return 0; } }
+        public bool isPlaying { get { return playing && !paused; } }
+        public bool isPaused { get { return paused; } }
+        public bool isStopped { get { return !playing && !paused; } }
+        public bool isEmitting { get { return playing && !paused; } }
+        public int emitted;
+
+        IEnumerable<ParticleSystem> Targets(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { foreach (var p in Targets(withChildren)) { p.playing = true; p.paused = false; } }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { foreach (var p in Targets(withChildren)) { p.playing = false; p.paused = false; p.time = 0; } }
+        public void Pause() { Pause(true); }
+        public void Pause(bool withChildren) { foreach (var p in Targets(withChildren)) if (p.playing) p.paused = true; }
+        public void Clear() { Clear(true); }
+        public void Clear(bool withChildren) { }
+        public void Emit(int count) { emitted += count; }
+        public void Simulate(float t) { time += t; }
+        public bool IsAlive() { return isPlaying; }
+        public bool IsAlive(bool withChildren) { return isPlaying; }
+    }
+
+    // ---------------------------------------------------------------- cameras
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float depth;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
+        public int cullingMask = -1;
+        public int eventMask = -1;
+        public RenderTexture targetTexture;
+        public DepthTextureMode depthTextureMode = DepthTextureMode.None;
+        public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public bool useOcclusionCulling = true;
+        public bool allowHDR = true;
+        public bool allowMSAA = true;
+        float aspectSet = -1f;
+        bool projSet;
+        Matrix4x4 proj;
+        /// <summary>How many times Render() was called (it draws nothing).</summary>
+        [NonSerialized] public int renderCount;
+
+        public static Camera current { get { return null; } }
+        static IEnumerable<Camera> Enabled()
+        {
+            foreach (GameObject go in GameObject.AllInHierarchyOrder())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (c is Camera cam && !cam.destroyed && cam.enabledFlag) yield return cam;
+            }
+        }
+        /// <summary>The first enabled camera tagged "MainCamera"; failing that (unlike Unity, which
+        /// gives null) the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Camera c in Enabled())
+                {
+                    if (c.gameObject.tag == "MainCamera") return c;
+                    if (first == null) first = c;
+                }
+                return first;
+            }
+        }
+        public static Camera[] allCameras { get { return Enabled().ToArray(); } }
+        public static int allCamerasCount { get { return Enabled().Count(); } }
+
+        public void Render() { renderCount++; }
+        public void ResetAspect() { aspectSet = -1f; }
+        public void ResetProjectionMatrix() { projSet = false; }
+
+        int TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+        int TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+        public Rect pixelRect
+        {
+            get { int w = TargetWidth, h = TargetHeight; return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h); }
+            set { int w = TargetWidth, h = TargetHeight; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
+        }
+        public int pixelWidth { get { return (int)pixelRect.width; } }
+        public int pixelHeight { get { return (int)pixelRect.height; } }
+        public float aspect
+        {
+            get { if (aspectSet > 0f) return aspectSet; Rect p = pixelRect; return p.height > 0 ? p.width / p.height : 1f; }
+            set { aspectSet = value; }
+        }
+
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                if (projSet) return proj;
+                if (orthographic) { float hh = orthographicSize, ww = hh * aspect; return Matrix4x4.Ortho(-ww, ww, -hh, hh, nearClipPlane, farClipPlane); }
+                return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+            }
+            set { proj = value; projSet = true; }
+        }
+        /// <summary>World to camera space (OpenGL convention: the camera looks down -z; scale is ignored).</summary>
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get
+            {
+                Matrix4x4 m = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
+                m.m20 = -m.m20; m.m21 = -m.m21; m.m22 = -m.m22; m.m23 = -m.m23;
+                return m;
+            }
+        }
+        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 c = worldToCameraMatrix.MultiplyPoint3x4(position);
+            Vector4 clip = projectionMatrix * new Vector4(c.x, c.y, c.z, 1f);
+            float w = clip.w == 0f ? 1e-20f : clip.w;
+            return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -c.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+        public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
+        public Vector3 ScreenToViewportPoint(Vector3 p)
+        {
+            Rect r = pixelRect;
+            return new Vector3(r.width != 0 ? (p.x - r.x) / r.width : 0f, r.height != 0 ? (p.y - r.y) / r.height : 0f, p.z);
+        }
+
+        /// <summary>The camera-space points on the near and far planes under a viewport point.</summary>
+        void ViewportLine(Vector3 v, out Vector3 nearP, out Vector3 farP)
+        {
+            Matrix4x4 inv = projectionMatrix.inverse;
+            float nx = v.x * 2f - 1f, ny = v.y * 2f - 1f;
+            nearP = inv.MultiplyPoint(new Vector3(nx, ny, -1f));
+            farP = inv.MultiplyPoint(new Vector3(nx, ny, 1f));
+        }
+        /// <summary>z is the distance in front of the camera, in world units.</summary>
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            Vector3 n, f;
+            ViewportLine(position, out n, out f);
+            Vector3 d = f - n;
+            float t = d.z != 0f ? (-position.z - n.z) / d.z : 0f;
+            Vector3 c = n + d * t;
+            return cameraToWorldMatrix.MultiplyPoint3x4(c);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+        /// <summary>A ray from the near plane through the viewport point.</summary>
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            Vector3 n, f;
+            ViewportLine(position, out n, out f);
+            Matrix4x4 c2w = cameraToWorldMatrix;
+            Vector3 wn = c2w.MultiplyPoint3x4(n), wf = c2w.MultiplyPoint3x4(f);
+            return new Ray(wn, (wf - wn).normalized);
+        }
+        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+    }
+
+    public static class GL
+    {
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadOrtho() { }
+        public static void Flush() { }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
+    public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
+}
