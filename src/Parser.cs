@@ -364,11 +364,15 @@ public static partial class Parser
 				continue;
 			order.usedByHuman = (bool)x.Attribute("usedByHuman");
 			DateTime.TryParse((string)x.Attribute("stardedLearning"), out order.startLearning);
-			// Designs done before the save were announced then; later ones are announced now.
+			// A design done while the game was closed is announced and finishes its sub-quest here,
+			// as ShowLearningMessage does; ones done before the save were announced then.
 			DateTime done = order.startLearning.AddSeconds(order.timeForLearning);
-			order.learned = done < house.savedHouse;
-			SC.storageManager.AddLearningClothes(order, false);
 			order.learned = done < DateTime.Now;
+			SC.storageManager.AddLearningClothes(order, false);
+			if (order.learned && done >= house.savedHouse) {
+				SC.questManager.FinishLearnSubQuest(order.category, order.XML_ID);
+				SC.menuManager.ShowAlertWithMessageAndComment(1, order.nameOfOrder);
+			}
 			SC.storageManager.UpdateParsedOrders(order);
 		}
 		foreach (XElement x in storage.Element("Ordered").Elements("OrderedCloth")) {
@@ -485,7 +489,7 @@ public static partial class Parser
 			ClothesOrder order = CopyOrder((string)x.Attribute("orderCategory"), (int?)x.Attribute("orderId") ?? 0);
 			if (order != null && el.refToRackManager != null)
 				el.refToRackManager.SetOrderToRack(order, (int)x.Attribute("numOfClothes"));
-			//TMP el.DisablePositionForHumans();
+			el.DisablePositionForHumans();
 		}
 
 		Transform progBar = el.refToModel.transform.Find("ProgBar");

@@ -26,7 +26,7 @@ namespace Host
 			mg.refToModel = tg.refToModel = Root("3DScene/ModelHolder");
 			mg.refToMaterialModelWall = Root("3DScene/MaterialModelWall").Mesh("MaterialForGeneration");
 			mg.refToMaterialModelFloor = Root("3DScene/MaterialModelFloor").Mesh("MaterialForGeneration");
-			mg.renderTexture = new RenderTexture(256, 256, 24);
+			mg.renderTexture = mg.mainCamera.targetTexture = new RenderTexture(256, 256, 24);
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is HouseManager ? holder.transform : canvas, "previousScroll");
 			Defaults();
 		}

@@ -141,13 +141,14 @@ namespace Host
 			ei.dressingRoom = category == "DressingRooms";
 			ei.isMirror = category == "Mirrors";
 			Go(go, "Model").Mesh("MaterialForGeneration").Box(8, 10, 8, 5).Layer(go.layer == 12 ? "element" : "wallElement");
+			Go(go, "Model/Mesh").Mesh("MaterialForGeneration");
 			Go(go, "BusyPositions/Busy_1");
 			Go(go, "IsCorrectPosition", typeof(Image));
 			Go(go, "Arrow").Inactive();
 			GameObject progBar = Go(go, "ProgBar", typeof(ElementProgressBarManager));
 			Go(progBar, "Background/Fill", typeof(Image));
 			progBar.SetActive(false);
-			if (ei.elementForCustomer) Go(go, "PositionForHuman/Position_1").At(0, 0, 10);
+			if (ei.elementForCustomer) Go(go, "PositionForHuman/Position_1/Point").At(0, 1, 0).transform.parent.localPosition = new Vector3(0, 0, 10);
 			if (ei.cashRegister || ei.dressingRoom || ei.isMirror) go.AddComponent<QueueManager>();
 			if (ei.cashRegister)
 			{
@@ -220,8 +221,8 @@ namespace Host
 			foreach (string b in new[] { "tryClothesBtn", "storageBtn", "questsBtn", "insertElementBtn" })
 				typeof(MenuManager).GetField(b).SetValue(mm, Go(canvas, "InGameMenu/SideBtns/" + b, typeof(Button)));
 			mm.editElementBtns = Root("EditElementButtons", typeof(Animator)).Layer("editElementBtns");
-			foreach (string b in new[] { "Move", "Ok", "Rotate", "Remove", "ColorAll" })
-				Go(mm.editElementBtns, b).Layer("editElementBtns").Box(3, 3, 3);
+			string[] btns = { "Move", "Ok", "Rotate", "Remove", "ColorAll" };
+			for (int i = 0; i < btns.Length; i++) Go(mm.editElementBtns, btns[i]).Layer("editElementBtns").Box(1.5f, 1.5f, 1.5f).At(i * 2 - 4, 0, 0);
 			mm.editElementRotateBtn = mm.editElementBtns.transform.Find("Rotate").gameObject;
 			mm.editElementDeleteBtn = mm.editElementBtns.transform.Find("Remove").gameObject;
 			mm.editElementColorAllBtn = mm.editElementBtns.transform.Find("ColorAll").gameObject;

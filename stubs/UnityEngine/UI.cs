@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Text;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -188,16 +187,16 @@ namespace UnityEngine.Events
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsStatic) continue;
-                    object v = f.GetValue(copy);
-                    if (v == null || v != f.GetValue(original)) continue;
-                    if (v is UnityEventBase ev) f.SetValue(copy, ev.CopyFor(original, copy));
-                    else if (v is RectOffset ro) f.SetValue(copy, new RectOffset(ro.left, ro.right, ro.top, ro.bottom));
-                    else if (v is List<EventTrigger.Entry> entries)
+                    object v = f.GetValue(copy), ov = f.GetValue(original);
+                    if (v is List<EventTrigger.Entry> && ov is List<EventTrigger.Entry> entries)
                         f.SetValue(copy, entries.Select(en => en == null ? null : new EventTrigger.Entry
                         {
                             eventID = en.eventID,
                             callback = en.callback == null ? null : (EventTrigger.TriggerEvent)en.callback.CopyFor(original, copy)
                         }).ToList());
+                    if (v == null || v != ov) continue;
+                    if (v is UnityEventBase ev) f.SetValue(copy, ev.CopyFor(original, copy));
+                    else if (v is RectOffset ro) f.SetValue(copy, new RectOffset(ro.left, ro.right, ro.top, ro.bottom));
                 }
             }
         }
@@ -619,29 +618,6 @@ namespace UnityEngine.UI
         }
         public virtual float flexibleHeight { get { return -1f; } }
         public virtual int layoutPriority { get { return 0; } }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        [SerializeField] Texture m_Texture;
-        [SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
-        public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-        public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
-        public override Texture mainTexture
-        {
-            get
-            {
-                if (m_Texture != null) return m_Texture;
-                if (m_Material != null && m_Material.mainTexture != null) return m_Material.mainTexture;
-                return Texture2D.whiteTexture;
-            }
-        }
-        public override void SetNativeSize()
-        {
-            if (m_Texture == null || rectTransform == null) return;
-            rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = new Vector2(m_Texture.width * uvRect.width, m_Texture.height * uvRect.height);
-        }
     }
 
     /// <summary>No glyphs are laid out here: preferred sizes take each character as half the font size
@@ -1266,6 +1242,7 @@ namespace UnityEngine.UI
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
         public bool ignoreReversedGraphics = true;
         public BlockingObjects blockingObjects = BlockingObjects.None;
+        protected override void OnEnable() { Canvas c = GetComponent<Canvas>(); if (c != null) c.Drive(); }
         public override Camera eventCamera
         {
             get
