@@ -133,7 +133,7 @@ namespace Host
 			if (t == typeof(Material)) return Mat(name);
 			if (t == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
 			if (t == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
-			if (holder == null || t.Namespace == null || !t.Namespace.StartsWith("UnityEngine") && t != typeof(Menu)) return null;
+			if (holder == null || (t.Namespace == null || !t.Namespace.StartsWith("UnityEngine")) && t != typeof(Menu)) return null;
 			if (t == typeof(GameObject)) return Go(holder, name);
 			if (t == typeof(Transform) || t == typeof(RectTransform)) return Go(holder, name).transform;
 			if (t == typeof(Menu)) return Menu(holder, name);

@@ -49,7 +49,22 @@ namespace Host
 			holder.GetComponent<ExperienceManager>().levelText = Add<Text>(canvas.gameObject, "InGameMenu/Level/Text");
 			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
+			Shops(mm);
 			Defaults();
+		}
+
+		/// <summary>The coin shop on transferMoneyMenu and the gem shop on popUpBuyGems, with a price text a pack.</summary>
+		static void Shops(MenuManager mm)
+		{
+			var coins = mm.transferMoneyMenu.gameObject.AddComponent<PopUpCoinsScript>();
+			coins.coinsAmount = new Text[GlobalVariables.moneyAmounts.Length];
+			coins.coinsCost = new Text[GlobalVariables.moneyAmounts.Length];
+			coins.currentCoinsText = Add<Text>(coins.gameObject, "Coins");
+			coins.currentGemsText = Add<Text>(coins.gameObject, "Gems");
+			coins.diamondsMenu = mm.popUpBuyGems;
+			var gems = mm.popUpBuyGems.gameObject.AddComponent<PopUpGemsMenu>();
+			gems.gemsAmount = new Text[GlobalVariables.gemsAmounts.Length];
+			gems.gemsCost = GlobalVariables.packageNamesIOS.Select(n => Add<Text>(gems.gameObject, "Cost_" + n)).ToArray();
 		}
 
 		/// <summary>3DScene/House (House.GetFloors) and the catalogue models (ObjectsPool).</summary>
@@ -62,9 +77,12 @@ namespace Host
 			GameObject house = Go(scene, "House");
 			Go(house, "Roof").Inactive();
 			GameObject floor = Go(house, "Floors/Floor_1");
-			Go(floor, "Grid").Mesh("Grid");
+			// The grid's layer is the floor's mask in GlobalVariables.listOfGridLayers (Parser).
+			Go(floor, "Grid").Mesh("Grid").Layer("move").Box(400, 0.1f, 400).At(15, 0, 15);
 			Go(floor, "PlaneForMoveing").Layer("move").Box(400, 0.1f, 400).At(15, 0, 15);
-			Go(floor, "CreatedElements");
+			// A new game's layout: the first cash register (the tutorial's CollectMoney step and the shop
+			// girl's idle walk need one; Parser places what stands here).
+			Go(floor, "CreatedElements/CashRegister_01").At(30, 0, 30);
 			Go(floor, "CreatedWallElements");
 			GameObject poles = Go(floor, "Poles"), walls = Go(floor, "Walls");
 			GameObject room = Go(floor, "Rooms/Room_1");
@@ -135,7 +153,7 @@ namespace Host
 			ei.isStickyElement = wall;
 			ei.isWindow = category == "Windows" || category == "FashionWindows";
 			ei.isHouseElement = !wall && category != "DressingRooms" && category != "Mirrors";
-			ei.elementForCustomer = category == "Racks" || category == "CashRegisters" || category == "DressingRooms" || category == "Mirrors";
+			ei.elementForCustomer = category == "Racks";
 			ei.rackForDresses = category == "Racks";
 			ei.cashRegister = category == "CashRegisters";
 			ei.dressingRoom = category == "DressingRooms";
@@ -148,7 +166,7 @@ namespace Host
 			GameObject progBar = Go(go, "ProgBar", typeof(ElementProgressBarManager));
 			Go(progBar, "Background/Fill", typeof(Image));
 			progBar.SetActive(false);
-			if (ei.elementForCustomer) Go(go, "PositionForHuman/Position_1/Point").At(0, 1, 0).transform.parent.localPosition = new Vector3(0, 0, 10);
+			if (ei.elementForCustomer || ei.cashRegister || ei.dressingRoom || ei.isMirror) Go(go, "PositionForHuman/Position_1/Point").At(0, 1, 0).transform.parent.localPosition = new Vector3(0, 0, 10);
 			if (ei.cashRegister || ei.dressingRoom || ei.isMirror) go.AddComponent<QueueManager>();
 			if (ei.cashRegister)
 			{

@@ -1,0 +1,59 @@
+// Test helpers: each test starts a scene from nothing on a fresh save folder and drives it with
+// the host's typed lines, as a player would.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string saveDir = Path.Combine(Path.GetTempPath(), "shop-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "shop-data-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		CopyDir(Path.Combine(AppContext.BaseDirectory, "Data"), dataDir);
+	}
+
+	static void CopyDir(string from, string to)
+	{
+		foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string dest = Path.Combine(to, Path.GetRelativePath(from, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(dest));
+			File.Copy(f, dest);
+		}
+	}
+
+	/// <summary>Starts the scene; with tutorialDone the save already has the tutorial finished.</summary>
+	protected string Start(string scene, bool tutorialDone = false)
+	{
+		if (tutorialDone)
+		{
+			Directory.CreateDirectory(saveDir);
+			File.AppendAllText(Path.Combine(saveDir, "PlayerPrefs.txt"), "tutorial=s:Finished\n");
+		}
+		return GameHost.Start(scene, saveDir, dataDir);
+	}
+
+	/// <summary>Runs typed lines; fails on any exception the game threw.</summary>
+	protected string Run(params string[] lines)
+	{
+		string output = string.Concat(lines.Select(GameHost.RunCommand));
+		Assert.DoesNotContain("EXCEPTION", output);
+		Assert.DoesNotContain("error:", output);
+		return output;
+	}
+
+	protected static GameObject Find(string path) { return GameHost.Find(path); }
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+		foreach (string d in new[] { saveDir, dataDir }) if (Directory.Exists(d)) Directory.Delete(d, true);
+	}
+}
