@@ -44,8 +44,7 @@ public abstract class GameTest : IDisposable
 	protected string Run(params string[] lines)
 	{
 		string output = string.Concat(lines.Select(GameHost.RunCommand));
-		Assert.DoesNotContain("EXCEPTION", output);
-		Assert.DoesNotContain("error:", output);
+		Assert.False(output.Contains("EXCEPTION") || output.Contains("error:"), output);
 		return output;
 	}
 

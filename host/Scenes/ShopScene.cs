@@ -200,7 +200,10 @@ namespace Host
 		/// <summary>CameraHolder/MainCamera, the coin and experience targets, the fly-in.</summary>
 		static void Camera(CameraManager cm, Transform canvas)
 		{
+			// The rig is scaled: the camera's local offset (0, 7, -10) (CameraManager.endPos) must sit
+			// above the edit buttons' height of 25-30 (CameraManager.cs:398) over 10-unit floor cells.
 			GameObject rig = Root("CameraHolder");
+			rig.transform.localScale = new Vector3(5, 5, 5);
 			cm.cameraHolder = rig;
 			cm.mainCamera = Add<UnityEngine.Camera>(rig, "MainCamera");
 			cm.mainCamera.transform.localPosition = new Vector3(0, 15, -20);

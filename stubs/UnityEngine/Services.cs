@@ -167,7 +167,7 @@ namespace UnityEngine
         readonly byte[] data;
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; data = Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] bytes) { data = bytes; content = Encoding.UTF8.GetString(bytes); }
+        internal TextAsset(byte[] bytes) { data = bytes; content = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd(); }
         public string text { get { return content; } }
         public byte[] bytes { get { return data; } }
     }
