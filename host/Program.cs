@@ -10,6 +10,7 @@ for (int i = 0; i < args.Length; i++)
 	if (args[i] == "--save") save = args[++i];
 	else if (args[i] == "--data") data = args[++i];
 	else if (args[i] == "--log") GameHost.showLog = true;
+	else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[++i]));
 	else scene = args[i];
 }
 Console.Write(GameHost.Start(scene, save, data));

@@ -92,11 +92,19 @@ namespace Host
 		/// and the item's children by path (Text on names that show text, Image on the rest).</summary>
 		public static GameObject Scroll(Transform parent, string path, string item, params string[] itemChildren)
 		{
+			return Scroll(parent, path, item, false, itemChildren);
+		}
+		/// <summary>A vertical list is a grid whose items load their thumbnails with LazyLoadVerticalManager.</summary>
+		public static GameObject Scroll(Transform parent, string path, string item, bool vertical, params string[] itemChildren)
+		{
+			Type lazy = vertical ? typeof(LazyLoadVerticalManager) : typeof(LazyLoadManager);
 			GameObject menu = Go(parent, path, typeof(RectTransform), typeof(Animator));
-			GameObject rect = Go(menu, "ScrollRect", typeof(ScrollRect), typeof(LazyLoadManager));
-			GameObject content = Go(rect, "Holder/Content", typeof(HorizontalLayoutGroup));
-			GameObject btn = Go(content, item, typeof(Button), typeof(Image), typeof(ScrollItemButique.ScrollItem), typeof(LazyLoadManager));
-			btn.GetComponent<LazyLoadManager>().imageObj = Go(btn, "Thumb", typeof(Image), typeof(Animator));
+			GameObject rect = Go(menu, "ScrollRect", typeof(ScrollRect), lazy);
+			GameObject content = Go(rect, "Holder/Content", vertical ? typeof(GridLayoutGroup) : typeof(HorizontalLayoutGroup));
+			rect.GetComponent<ScrollRect>().content = content.GetComponent<RectTransform>();
+			GameObject btn = Go(content, item, typeof(Button), typeof(Image), typeof(ScrollItemButique.ScrollItem), lazy);
+			GameObject thumb = Go(btn, "Thumb", typeof(Image), typeof(Animator));
+			if (vertical) btn.GetComponent<LazyLoadVerticalManager>().imageObj = thumb; else btn.GetComponent<LazyLoadManager>().imageObj = thumb;
 			foreach (string c in itemChildren) Go(btn, c, IsText(c) ? typeof(Text) : typeof(Image));
 			btn.SetActive(false);
 			return menu;

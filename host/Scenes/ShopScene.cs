@@ -50,7 +50,23 @@ namespace Host
 			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
 			Shops(mm);
+			PopUpPictures(pop);
 			Defaults();
+		}
+
+		/// <summary>Each pop-up's picture: a LazyLoadManager whose thumb Image shows the loaded texture.</summary>
+		static void PopUpPictures(PopUpManager pop)
+		{
+			LazyLoadManager Picture(Animator popUp)
+			{
+				var picture = Add<LazyLoadManager>(popUp.gameObject, "Picture");
+				picture.imageObj = Go(picture.gameObject, "Thumb", typeof(Image));
+				return picture;
+			}
+			pop.picturePopUp = Picture(pop.currentAnimator);
+			pop.order = Picture(pop.orderAnimator);
+			pop.mat = Picture(pop.matAnimator);
+			pop.skipWaiting = Picture(pop.skipWaitingAnimator);
 		}
 
 		/// <summary>The coin shop on transferMoneyMenu and the gem shop on popUpBuyGems, with a price text a pack.</summary>
@@ -113,7 +129,7 @@ namespace Host
 				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
 			}
 
-			// Catalogue models (the contract of Resources/XML/HouseElements.xml), inactive templates.
+			// Catalogue models (the contract of Resources/XML/HouseElements.xml).
 			GameObject pool = Go(house, "ObjectsPool");
 			Element(pool, "Rack_01", "Racks");
 			Element(pool, "Rack_02", "Racks");
@@ -124,6 +140,9 @@ namespace Host
 			Element(pool, "Door_01", "Doors");
 			Element(pool, "Window_01", "Windows");
 			Element(pool, "FashionWindow_01", "FashionWindows");
+			// The pool is inactive, its models active: a placed element is a clone that nothing
+			// activates (House.InstantiateElement), so it is active once out of the pool.
+			pool.SetActive(false);
 
 			// The dress meshes HouseManager.Start tables (HouseManager.cs:85-89).
 			hm.dressPrefab = Go(house, "DressPrefab").Inactive();
@@ -194,7 +213,6 @@ namespace Host
 					Go(man, "DressesReduct/" + part).Skinned("Cloth", "Skin");
 				Go(man, "MannequinStand").Mesh("Mannequin");
 			}
-			go.SetActive(false);
 		}
 
 		/// <summary>CameraHolder/MainCamera, the coin and experience targets, the fly-in.</summary>
@@ -251,7 +269,7 @@ namespace Host
 				"QuestIndicator", "Background", "Background_Lock", "Lv/level", "Count", "Time/Fill Area/Fill", "Time/ParsedTime", "Image/BrandBag/brandLogo", "Image/Selection",
 				"BrandBag/brandLogo", "Holder/QuestIndicator", "Holder/CountImg/Text", "Holder/Brand/Image", "Selection", "BossType", "Selected", "Deselected", "Bulb" };
 			foreach (string s in new[] { "elementCategoryScroll", "elementScroll", "orderedClothesScroll", "ordersCategoryScroll", "ordersCategoryScrollChangeClothes", "ordersScroll", "ordersScrollChangeClothes" })
-				typeof(MenuManager).GetField(s).SetValue(mm, Scroll(canvas, s, "ButtonForInstantiate", item));
+				typeof(MenuManager).GetField(s).SetValue(mm, Scroll(canvas, s, "ButtonForInstantiate", s == "ordersScrollChangeClothes", item));
 			// The category buttons are scene buttons (ScrollManger.RefreshElementCategoryScroll is empty):
 			// each calls ScrollItem.OnCurrentElementCategoryClick(category).
 			foreach (string cat in new[] { "Racks", "CashRegisters", "DressingRooms", "Mirrors", "Decorations", "Doors", "Windows", "FashionWindows", "Walls", "Floors" })
