@@ -54,6 +54,7 @@ public class MaterialGenerator : MonoBehaviour {
         SC.materialGenerator = GameObject.Find("ScriptsHolder").GetComponent<MaterialGenerator>();
         SC.saveManager = GameObject.Find("ScriptsHolder").GetComponent<SaveManager>();
         SC.houseManager = GameObject.Find("ScriptsHolder").GetComponent<HouseManager>();
+        SC.tutorialManager = GameObject.Find("ScriptsHolder").GetComponent<TutorialManager>();
 
         Parser.ParseXMLSButique();
 

@@ -21,6 +21,11 @@ namespace Host
 			ShopScene.House(hm);
 			ShopScene.Canvas(canvas, mm, null, null, null, null, null, sm);
 			mg.canvas = canvas.gameObject;
+			// The element list looks at the tutorial when it lists racks (ScrollManger.cs:773).
+			var tm = holder.AddComponent<TutorialManager>();
+			tm.wellcomeMenu = Menu(canvas, "Tutorial/wellcomeMenu");
+			tm.hand = (RectTransform)Go(canvas, "Tutorial/Hand").transform;
+			tm.canvas = canvas;
 			mg.mainCameraHolder = Root("CameraHolder");
 			mg.mainCamera = tg.mainCamera = Add<Camera>(mg.mainCameraHolder, "MainCamera");
 			mg.refToModel = tg.refToModel = Root("3DScene/ModelHolder");

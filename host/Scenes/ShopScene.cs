@@ -208,7 +208,9 @@ namespace Host
 			{
 				GameObject model = go.transform.Find("Model").gameObject;
 				model.AddComponent<FashionWindowManager>();
-				GameObject man = Go(model, "Mannequin_1", typeof(Animator));
+				GameObject man = Go(model, "Mannequin_1");
+				// The dressed mannequin plays its pose from a random point (FashionWindowManager.SetOrder).
+				Go(man, "DressesReduct", typeof(Animator));
 				foreach (string part in new[] { "Head", "DressTop", "DressBottom", "DressBelt", "LeftSleeve", "RightSleeve", "RHand", "LHand" })
 					Go(man, "DressesReduct/" + part).Skinned("Cloth", "Skin");
 				Go(man, "MannequinStand").Mesh("Mannequin");
@@ -274,7 +276,7 @@ namespace Host
 			// each calls ScrollItem.OnCurrentElementCategoryClick(category).
 			foreach (string cat in new[] { "Racks", "CashRegisters", "DressingRooms", "Mirrors", "Decorations", "Doors", "Windows", "FashionWindows", "Walls", "Floors" })
 				Go(mm.elementCategoryScroll, "ScrollRect/Holder/Content/" + cat, typeof(Button), typeof(ScrollItemButique.ScrollItem), typeof(LazyLoadManager));
-			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/FreeSlot", typeof(LazyLoadManager));
+			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/FreeSlot", typeof(LazyLoadManager), typeof(ScrollItemButique.ScrollItem));
 			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager));
 			mm.levelUpScroll = Scroll(canvas, "levelUpScroll", "BtnForInstantiate", item);
 			sm.questBtn = Scroll(canvas, "questScroll", "ButtonForInstantiate", item).transform.Find("ScrollRect/Holder/Content/ButtonForInstantiate").gameObject;
@@ -292,6 +294,11 @@ namespace Host
 			qm.refToSubQuest.GetComponent<LazyLoadManager>().imageObj = Go(qm.refToSubQuest, "Thumb", typeof(Image));
 			foreach (string c in new[] { "Finished", "Go", "TypeHolder/Text", "CountImg/Count", "Price/Count" }) Go(qm.refToSubQuest, c, IsText(c) ? typeof(Text) : typeof(Image));
 			qm.refToSubQuest.SetActive(false);
+			// The quest list's buttons and the menu's collect/skip buttons, whose OnClick a quest
+			// button sets (ScrollItem.SetCurrentQuest).
+			qm.rootOfQuestBtns = sm.questBtn.transform.parent.gameObject;
+			qm.collectBtn = Go(canvas, "questMenu/CollectBtn", typeof(Button));
+			qm.skipCurrentQuest = Go(canvas, "questMenu/SkipBtn", typeof(Button));
 			qm.bossesLargeImages = new List<Sprite> { Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) };
 			qm.bossesThumbsImages = qm.bossesLargeImages;
 			human.progressLoading = Go(canvas, "ProgressLoading", typeof(Animator));
@@ -320,6 +327,8 @@ namespace Host
 			st.listOfBoxMaterials = Enumerable.Range(0, 4).Select(i => Mat("Box_" + i)).ToList();
 			st.listOfBagsMaterials = Enumerable.Range(0, 4).Select(i => Mat("Bag_" + i)).ToList();
 			st.orderIndicator = Add<Animator>(GameObject.Find("Canvas"), "InGameMenu/OrderIndicator");
+			// A new game's storage slots (inspector value; a saved game restores its own).
+			st.numOfUnlockedSlots = 3;
 
 			csm.holderForCostumers = Root("Customers").transform;
 			csm.refToSpawn = Root("Spawn").At(10, 0, -30);
@@ -335,6 +344,7 @@ namespace Host
 			dm.finishPositions = new[] { Go(street, "Parking_1").At(10, 0, -40) };
 			GameObject truck = Go(street, "Truck", typeof(Animator), typeof(TruckManager)).Inactive();
 			Go(truck, "Box/Mesh").Mesh("Box");
+			Go(truck, "Box/RHand"); Go(truck, "Box/LHand");
 			Go(truck, "Boxes/Box_1").Mesh("Box");
 			Go(truck, "Truck", typeof(NavMeshObstacle));
 			foreach (string p in new[] { "Driving", "StartDriverPosition", "DoorPosition" }) Go(truck, "PositionsForDriver/" + p);
