@@ -10,10 +10,11 @@ public class DressDesignerTests : GameTest
 	string Orders { get { return Path.Combine(dataDir, "Resources/XML/ClothOrders.xml"); } }
 
 	/// <summary>Taps a carousel card where the carousel's camera sees it.</summary>
-	void TapCard(int card)
+	void TapCard(int card) { Tap("3DScroll/UiCameraScroll", "3DScroll/ScrollHolder/DressPart_" + card); }
+
+	void Tap(string camera, string path)
 	{
-		Camera cam = Find("3DScroll/UiCameraScroll").GetComponent<Camera>();
-		Vector3 p = cam.WorldToScreenPoint(Find("3DScroll/ScrollHolder/DressPart_" + card).transform.position);
+		Vector3 p = Find(camera).GetComponent<Camera>().WorldToScreenPoint(Find(path).transform.position);
 		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y), "wait 10");
 	}
 
@@ -32,6 +33,9 @@ public class DressDesignerTests : GameTest
 		Pick("DressBottoms", 1);
 		Pick("RedColor", 3);
 		Pick("Pattern", 2);
+		Pick("Ribbons", 1);
+		Tap("CameraHolder/MainCamera", "DressModel/DressTop");
+		Assert.Single(GlobalVariables.dress.lisOfAccessories);
 		Run("press ScriptsHolder ModelMenager OpenShopsMenu True", "press ScriptsHolder ModelMenager SaveToShop Bella", "wait 30");
 		return GlobalVariables.listSaveItem.Max(s => s.indexName);
 	}
@@ -48,6 +52,9 @@ public class DressDesignerTests : GameTest
 		int id = DesignAndSave();
 		Pattern look = GlobalVariables.dress.dressBottom.refToDressMat;
 		int bottom = GlobalVariables.dress.dressBottom.id, red = look.color1.id, pattern = look.id;
+		Accessories ribbon = GlobalVariables.dress.lisOfAccessories[0];
+		int ribbonId = ribbon.id;
+		Vector3 ribbonAt = ribbon.refToModel.transform.position;
 		Assert.Equal(2, GlobalVariables.dress.dressTop.id);
 		ClothesOrder order = GlobalVariables.dicOfClothOredersByStores["Bella"].Single(o => o.XML_ID == id);
 		Assert.Equal(5, order.desingOfParts.Count);
@@ -60,6 +67,9 @@ public class DressDesignerTests : GameTest
 		Assert.Equal(bottom, GlobalVariables.dress.dressBottom.id);
 		Assert.Equal(red, GlobalVariables.dress.dressBottom.refToDressMat.color1.id);
 		Assert.Equal(pattern, GlobalVariables.dress.dressBottom.refToDressMat.id);
+		Accessories loaded = Assert.Single(GlobalVariables.dress.lisOfAccessories);
+		Assert.Equal(ribbonId, loaded.id);
+		Assert.Equal(ribbonAt, loaded.refToModel.transform.position);
 
 		Start("House_01");
 		Run("wait 2");
