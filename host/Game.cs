@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -95,7 +96,8 @@ namespace Host
 		/// <summary>Runs one typed line (see README) and returns what it printed.</summary>
 		public static string RunCommand(string line)
 		{
-			string[] a = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			// Words split at blanks; "double quotes" keep a path with blanks (an order's name) in one.
+			string[] a = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(w => w.Value.Trim('"')).ToArray();
 			if (a.Length == 0 || a[0].StartsWith("#")) return "";
 			try
 			{

@@ -158,11 +158,11 @@ namespace UnityEngine
 
         // ---- hashes ----
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
-        /// <summary>A stable hash of the name (CRC-32, as Unity's).</summary>
+        /// <summary>A stable hash of the name.</summary>
         public static int StringToHash(string name)
         {
             if (name == null) name = "";
-            int h = (int)StandInCrc32.Compute(System.Text.Encoding.UTF8.GetBytes(name));
+            int h = NameHash.Of(name);
             lock (names) names[h] = name;
             return h;
         }

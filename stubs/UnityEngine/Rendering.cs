@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using UnityEngine.Rendering;
 
@@ -28,28 +27,15 @@ namespace UnityEngine
     public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
     public enum ProceduralProcessorUsage { Unsupported = 0, One = 1, Half = 2, All = 3 }
 
-    /// <summary>CRC-32 (IEEE), as PNG chunks and Animator.StringToHash use it.</summary>
-    internal static class StandInCrc32
+    /// <summary>A stable hash of a name, as Animator.StringToHash and Shader.PropertyToID give.</summary>
+    internal static class NameHash
     {
-        static readonly uint[] table = MakeTable();
-        static uint[] MakeTable()
+        internal static int Of(string name)
         {
-            var t = new uint[256];
-            for (uint n = 0; n < 256; n++)
-            {
-                uint c = n;
-                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                t[n] = c;
-            }
-            return t;
+            uint h = 2166136261;
+            foreach (char c in name ?? "") h = (h ^ c) * 16777619;
+            return (int)h;
         }
-        internal static uint Update(uint crc, byte[] data, int offset, int count)
-        {
-            uint c = crc ^ 0xFFFFFFFFu;
-            for (int i = offset; i < offset + count; i++) c = table[(c ^ data[i]) & 0xFF] ^ (c >> 8);
-            return c ^ 0xFFFFFFFFu;
-        }
-        internal static uint Compute(byte[] data) { return Update(0, data, 0, data.Length); }
     }
 
     // ---------------------------------------------------------------- textures
@@ -104,7 +90,7 @@ namespace UnityEngine
         }
         /// <summary>A blank 2x2 white texture, for assets that aren't here.</summary>
         internal static Texture2D Placeholder() { return Filled(2, 2, Color.white, "Placeholder"); }
-        /// <summary>Reads a PNG (decoded) or JPG (blank white texture of the JPG's size) file.</summary>
+        /// <summary>Reads a PNG or JPG file.</summary>
         internal static Texture2D FromFile(string path)
         {
             var t = new Texture2D(2, 2);
@@ -250,201 +236,37 @@ namespace UnityEngine
         {
             bool alpha = HasAlpha(fmt);
             int ch = alpha ? 4 : 3;
-            var raw = new byte[(w * ch + 1) * h];
+            var raw = new byte[w * h * ch];
             int p = 0;
             for (int y = h - 1; y >= 0; y--)
-            {
-                raw[p++] = 0;
                 for (int x = 0; x < w; x++)
                 {
                     Color32 c = pixels[y * w + x];
                     raw[p++] = c.r; raw[p++] = c.g; raw[p++] = c.b;
                     if (alpha) raw[p++] = c.a;
                 }
-            }
-            byte[] z;
-            using (var ms = new MemoryStream())
-            {
-                using (var zs = new ZLibStream(ms, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-                z = ms.ToArray();
-            }
             using (var o = new MemoryStream())
             {
-                o.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-                var ihdr = new byte[13];
-                Put32(ihdr, 0, (uint)w); Put32(ihdr, 4, (uint)h);
-                ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2); ihdr[10] = 0; ihdr[11] = 0; ihdr[12] = 0;
-                WriteChunk(o, "IHDR", ihdr);
-                WriteChunk(o, "IDAT", z);
-                WriteChunk(o, "IEND", new byte[0]);
+                new StbImageWriteSharp.ImageWriter().WritePng(raw, w, h, alpha ? StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha : StbImageWriteSharp.ColorComponents.RedGreenBlue, o);
                 return o.ToArray();
             }
         }
-        static void Put32(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
-        static uint Get32(byte[] b, int at) { return (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]); }
-        static void WriteChunk(Stream s, string type, byte[] data)
-        {
-            var head = new byte[4]; Put32(head, 0, (uint)data.Length); s.Write(head, 0, 4);
-            var td = new byte[4 + data.Length];
-            for (int i = 0; i < 4; i++) td[i] = (byte)type[i];
-            Array.Copy(data, 0, td, 4, data.Length);
-            s.Write(td, 0, td.Length);
-            var crc = new byte[4]; Put32(crc, 0, StandInCrc32.Compute(td)); s.Write(crc, 0, 4);
-        }
 
-        /// <summary>Loads PNG (any standard colour type and bit depth, interlaced or not) into the
-        /// texture, which takes the image's size. JPG only gives its size (pixels white).</summary>
-        public bool LoadImage(byte[] data) { return LoadImage(data, false); }
-        public bool LoadImage(byte[] data, bool markNonReadable)
+        /// <summary>Loads a PNG or JPG into the texture, which takes the image's size.</summary>
+        public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 8) return false;
-            try
-            {
-                if (data[0] == 137 && data[1] == 80 && data[2] == 78 && data[3] == 71) return DecodePng(data);
-                if (data[0] == 0xFF && data[1] == 0xD8) return DecodeJpgSize(data);
-            }
-            catch (Exception) { }
-            return false;
-        }
-
-        bool DecodeJpgSize(byte[] d)
-        {
-            int i = 2;
-            while (i + 9 < d.Length)
-            {
-                if (d[i] != 0xFF) { i++; continue; }
-                byte m = d[i + 1];
-                if (m == 0xD8 || m == 0x01 || (m >= 0xD0 && m <= 0xD7) || m == 0xFF) { i += m == 0xFF ? 1 : 2; continue; }
-                int len = d[i + 2] << 8 | d[i + 3];
-                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+            StbImageSharp.ImageResult image;
+            try { image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { return false; }
+            Resize(image.Width, image.Height, TextureFormat.RGBA32, mipChain);
+            byte[] d = image.Data;
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
                 {
-                    int hh = d[i + 5] << 8 | d[i + 6], ww = d[i + 7] << 8 | d[i + 8];
-                    Resize(ww, hh, TextureFormat.RGB24, mipChain);
-                    for (int k = 0; k < pixels.Length; k++) pixels[k] = Color.white;
-                    return true;
+                    int i = (y * w + x) * 4;
+                    pixels[(h - 1 - y) * w + x] = new Color32(d[i], d[i + 1], d[i + 2], d[i + 3]);
                 }
-                i += 2 + len;
-            }
-            return false;
-        }
-
-        bool DecodePng(byte[] d)
-        {
-            int pos = 8, iw = 0, ih = 0, depth = 0, ctype = 0, interlace = 0;
-            byte[] palette = null, trns = null;
-            var idat = new MemoryStream();
-            while (pos + 8 <= d.Length)
-            {
-                int len = (int)Get32(d, pos);
-                string type = "" + (char)d[pos + 4] + (char)d[pos + 5] + (char)d[pos + 6] + (char)d[pos + 7];
-                int start = pos + 8;
-                if (start + len > d.Length) return false;
-                if (type == "IHDR") { iw = (int)Get32(d, start); ih = (int)Get32(d, start + 4); depth = d[start + 8]; ctype = d[start + 9]; interlace = d[start + 12]; }
-                else if (type == "PLTE") { palette = new byte[len]; Array.Copy(d, start, palette, 0, len); }
-                else if (type == "tRNS") { trns = new byte[len]; Array.Copy(d, start, trns, 0, len); }
-                else if (type == "IDAT") idat.Write(d, start, len);
-                else if (type == "IEND") break;
-                pos = start + len + 4;
-            }
-            if (iw <= 0 || ih <= 0) return false;
-            int channels = ctype == 0 ? 1 : ctype == 2 ? 3 : ctype == 3 ? 1 : ctype == 4 ? 2 : ctype == 6 ? 4 : 0;
-            if (channels == 0) return false;
-            byte[] raw;
-            idat.Position = 0;
-            using (var zs = new ZLibStream(idat, CompressionMode.Decompress))
-            using (var ms = new MemoryStream()) { zs.CopyTo(ms); raw = ms.ToArray(); }
-
-            var result = new Color32[iw * ih];
-            int bpp = Math.Max(1, channels * depth / 8);
-            int maxVal = (1 << depth) - 1;
-            int rp = 0;
-            int[][] passes = interlace == 1
-                ? new[] { new[] { 0, 0, 8, 8 }, new[] { 4, 0, 8, 8 }, new[] { 0, 4, 4, 8 }, new[] { 2, 0, 4, 4 }, new[] { 0, 2, 2, 4 }, new[] { 1, 0, 2, 2 }, new[] { 0, 1, 1, 2 } }
-                : new[] { new[] { 0, 0, 1, 1 } };
-            foreach (int[] ps in passes)
-            {
-                int pw = (iw - ps[0] + ps[2] - 1) / ps[2], ph = (ih - ps[1] + ps[3] - 1) / ps[3];
-                if (pw <= 0 || ph <= 0) continue;
-                int rowBytes = (pw * channels * depth + 7) / 8;
-                var prev = new byte[rowBytes];
-                var cur = new byte[rowBytes];
-                for (int y = 0; y < ph; y++)
-                {
-                    int filter = raw[rp++];
-                    Array.Copy(raw, rp, cur, 0, rowBytes);
-                    rp += rowBytes;
-                    Unfilter(filter, cur, prev, bpp);
-                    for (int x = 0; x < pw; x++)
-                    {
-                        int ix = ps[0] + x * ps[2], iy = ps[1] + y * ps[3];
-                        result[iy * iw + ix] = PngPixel(cur, x, channels, depth, maxVal, ctype, palette, trns);
-                    }
-                    var t = prev; prev = cur; cur = t;
-                }
-            }
-            Resize(iw, ih, TextureFormat.RGBA32, mipChain);
-            for (int y = 0; y < ih; y++)
-                for (int x = 0; x < iw; x++) pixels[(ih - 1 - y) * iw + x] = result[y * iw + x];
             return true;
-        }
-
-        static void Unfilter(int filter, byte[] cur, byte[] prev, int bpp)
-        {
-            for (int i = 0; i < cur.Length; i++)
-            {
-                int a = i >= bpp ? cur[i - bpp] : 0, b = prev[i], c = i >= bpp ? prev[i - bpp] : 0;
-                int v;
-                switch (filter)
-                {
-                    case 1: v = a; break;
-                    case 2: v = b; break;
-                    case 3: v = (a + b) >> 1; break;
-                    case 4:
-                        int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-                        v = pa <= pb && pa <= pc ? a : pb <= pc ? b : c; break;
-                    default: v = 0; break;
-                }
-                cur[i] = (byte)(cur[i] + v);
-            }
-        }
-
-        static int Sample(byte[] row, int index, int depth)
-        {
-            if (depth == 8) return row[index];
-            if (depth == 16) return row[index * 2] << 8 | row[index * 2 + 1];
-            int bit = index * depth;
-            return (row[bit >> 3] >> (8 - depth - (bit & 7))) & ((1 << depth) - 1);
-        }
-
-        static Color32 PngPixel(byte[] row, int x, int ch, int depth, int maxVal, int ctype, byte[] pal, byte[] trns)
-        {
-            Func<int, byte> scale = v => depth == 16 ? (byte)(v >> 8) : (byte)(v * 255 / maxVal);
-            int s0 = Sample(row, x * ch, depth);
-            switch (ctype)
-            {
-                case 3:
-                    {
-                        byte r = 0, g = 0, b = 0, a = 255;
-                        if (pal != null && s0 * 3 + 2 < pal.Length) { r = pal[s0 * 3]; g = pal[s0 * 3 + 1]; b = pal[s0 * 3 + 2]; }
-                        if (trns != null && s0 < trns.Length) a = trns[s0];
-                        return new Color32(r, g, b, a);
-                    }
-                case 0:
-                    {
-                        byte v = scale(s0);
-                        byte a = (byte)(trns != null && trns.Length >= 2 && (trns[0] << 8 | trns[1]) == s0 ? 0 : 255);
-                        return new Color32(v, v, v, a);
-                    }
-                case 4: { byte v = scale(s0); return new Color32(v, v, v, scale(Sample(row, x * ch + 1, depth))); }
-                case 2:
-                    {
-                        int s1 = Sample(row, x * ch + 1, depth), s2 = Sample(row, x * ch + 2, depth);
-                        byte a = (byte)(trns != null && trns.Length >= 6 && (trns[0] << 8 | trns[1]) == s0 && (trns[2] << 8 | trns[3]) == s1 && (trns[4] << 8 | trns[5]) == s2 ? 0 : 255);
-                        return new Color32(scale(s0), scale(s1), scale(s2), a);
-                    }
-                default:
-                    return new Color32(scale(s0), scale(Sample(row, x * ch + 1, depth)), scale(Sample(row, x * ch + 2, depth)), scale(Sample(row, x * ch + 3, depth)));
-            }
         }
     }
 
@@ -509,7 +331,7 @@ namespace UnityEngine
         }
         public bool isSupported { get { return true; } }
         public int renderQueue { get { return 2000; } }
-        public static int PropertyToID(string name) { return (int)StandInCrc32.Compute(System.Text.Encoding.UTF8.GetBytes(name ?? "")); }
+        public static int PropertyToID(string name) { return NameHash.Of(name); }
         public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
         public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
