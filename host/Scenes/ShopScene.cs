@@ -277,7 +277,7 @@ namespace Host
 			foreach (string cat in new[] { "Racks", "CashRegisters", "DressingRooms", "Mirrors", "Decorations", "Doors", "Windows", "FashionWindows", "Walls", "Floors" })
 				Go(mm.elementCategoryScroll, "ScrollRect/Holder/Content/" + cat, typeof(Button), typeof(ScrollItemButique.ScrollItem), typeof(LazyLoadManager));
 			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/FreeSlot", typeof(LazyLoadManager), typeof(ScrollItemButique.ScrollItem));
-			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager));
+			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager), typeof(ScrollItemButique.ScrollItem));
 			mm.levelUpScroll = Scroll(canvas, "levelUpScroll", "BtnForInstantiate", item);
 			sm.questBtn = Scroll(canvas, "questScroll", "ButtonForInstantiate", item).transform.Find("ScrollRect/Holder/Content/ButtonForInstantiate").gameObject;
 			if (tm == null) return;

@@ -235,6 +235,7 @@ namespace UnityEngine
                 steps++;
                 foreach (MonoBehaviour mb in Sorted(behaviours.ToList())) if (Alive(mb) && mb.startCalled) CallMessage(mb, "FixedUpdate");
                 RunCoroutines(co => co.waitFor is WaitForFixedUpdate);
+                Triggers();
             }
 
             RunStarts();
@@ -273,6 +274,33 @@ namespace UnityEngine
             }
         }
         static bool Alive(MonoBehaviour mb) { return !mb.destroyed && mb.isActiveAndEnabled; }
+
+        // ---- trigger events: a trigger collider whose bounds meet another collider's, one of
+        // them with a Rigidbody, sends OnTriggerEnter/OnTriggerExit to the scripts of both ----
+        static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        static void Triggers()
+        {
+            var cols = GameObject.AllInHierarchyOrder().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabledFlag && !c.destroyed).ToList();
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (Collider t in cols.Where(c => c.isTrigger))
+            {
+                Bounds tb = t.bounds;
+                foreach (Collider c in cols)
+                    if (c != t && c.gameObject != t.gameObject && !now.Contains(new KeyValuePair<Collider, Collider>(c, t))
+                        && (t.attachedRigidbody != null || c.attachedRigidbody != null) && tb.Intersects(c.bounds))
+                        now.Add(new KeyValuePair<Collider, Collider>(t, c));
+            }
+            foreach (var p in now.Where(p => !touching.Contains(p)).ToList()) SendTrigger(p, "OnTriggerEnter");
+            foreach (var p in touching.Where(p => !now.Contains(p)).ToList()) SendTrigger(p, "OnTriggerExit");
+            touching = now;
+        }
+        static void SendTrigger(KeyValuePair<Collider, Collider> p, string message)
+        {
+            foreach (var side in new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
+                if (!side.Key.destroyed && !side.Value.destroyed)
+                    foreach (MonoBehaviour mb in side.Key.gameObject.components.OfType<MonoBehaviour>().ToList())
+                        if (Alive(mb)) CallMessage(mb, message, side.Value);
+        }
         static void RunStarts()
         {
             foreach (MonoBehaviour mb in Sorted(behaviours.Where(b => !b.startCalled && b.onEnableCalled).ToList()))
@@ -313,7 +341,7 @@ namespace UnityEngine
         {
             foreach (GameObject root in GameObject.Roots().ToList()) { root.destroyed = true; foreach (Transform t in root.transform.SelfAndDescendants()) { t.gameObject.destroyed = true; GameObject.Unregister(t.gameObject); foreach (Component c in t.gameObject.components) c.destroyed = true; } }
             behaviours.Clear(); pendingSync.Clear(); running.Clear(); destroyQueue.Clear(); timedDestroy.Clear();
-            exceptions.Clear(); deferDepth = 0; fixedAccumulator = 0; pendingScene = null; pendingSceneOp = null; quitting = false;
+            exceptions.Clear(); touching.Clear(); deferDepth = 0; fixedAccumulator = 0; pendingScene = null; pendingSceneOp = null; quitting = false;
             Time.Reset();
             SceneManager.Reset();
             Animator.all.Clear();
