@@ -96,8 +96,9 @@ namespace Host
 		/// <summary>Runs one typed line (see README) and returns what it printed.</summary>
 		public static string RunCommand(string line)
 		{
-			// Words split at blanks; "double quotes" keep a path with blanks (an order's name) in one.
-			string[] a = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(w => w.Value.Trim('"')).ToArray();
+			// Words split at blanks, up to a " #" comment; "double quotes" keep a path with blanks (an
+			// order's name) in one.
+			string[] a = Regex.Matches(Regex.Replace(line, "\\s#.*", ""), "\"[^\"]*\"|\\S+").Select(w => w.Value.Trim('"')).ToArray();
 			if (a.Length == 0 || a[0].StartsWith("#")) return "";
 			try
 			{
@@ -178,13 +179,14 @@ namespace Host
 			throw new ArgumentException("no object " + path);
 		}
 
-		/// <summary>Where an object is on screen: a UI object's position, or a world object seen by the
-		/// main camera.</summary>
+		/// <summary>Where an object is on screen: a UI object's position, or a world object (its collider's
+		/// centre, what a tap on it hits) seen by the main camera.</summary>
 		static Vector2 ScreenPointOf(string path)
 		{
 			Transform t = Find(path).transform;
 			if (t is RectTransform) return new Vector2(t.position.x, t.position.y);
-			Vector3 s = SC.cameraManager.mainCamera.WorldToScreenPoint(t.position);
+			Collider c = t.GetComponent<Collider>();
+			Vector3 s = SC.cameraManager.mainCamera.WorldToScreenPoint(c != null ? c.bounds.center : t.position);
 			return new Vector2(s.x, s.y);
 		}
 

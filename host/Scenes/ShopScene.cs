@@ -1,7 +1,8 @@
 // Scene "House_01", the shop: only what its scripts find by name or are handed in the inspector.
-// One floor with its main room Room_1 (4 x 4 floor cells of 10 units, walls on its four sides),
-// the catalogue models under 3DScene/House/ObjectsPool, the shop girl, a customer, a delivery
-// truck and driver, the camera rig and the Canvas with the menus. Art is blank.
+// One floor with its main room Room_1 (4 x 4 floor cells of 10 units, walls on its four sides)
+// and Room_2 for sale east of it, the catalogue models under 3DScene/House/ObjectsPool, the shop
+// girl, a customer, a delivery truck and driver, street traffic, the camera rig and the Canvas
+// with the menus (daily reward, privacy policy, sharing). Art is blank.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,8 +49,12 @@ namespace Host
 			holder.GetComponent<GemsManager>().balanceText = Add<Text>(canvas.gameObject, "InGameMenu/Gems/Text");
 			holder.GetComponent<ExperienceManager>().levelText = Add<Text>(canvas.gameObject, "InGameMenu/Level/Text");
 			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
+			Share(mm, canvas, holder.GetComponent<ScreenShotManager>());
+			Cars(holder.GetComponent<CarsManager>());
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
 			Shops(mm);
+			DailyReward(mm);
+			PrivacyPolicy(canvas);
 			PopUpPictures(pop);
 			Defaults();
 		}
@@ -81,6 +86,61 @@ namespace Host
 			var gems = mm.popUpBuyGems.gameObject.AddComponent<PopUpGemsMenu>();
 			gems.gemsAmount = new Text[GlobalVariables.gemsAmounts.Length];
 			gems.gemsCost = GlobalVariables.packageNamesIOS.Select(n => Add<Text>(gems.gameObject, "Cost_" + n)).ToArray();
+		}
+
+		/// <summary>The daily reward on dailyRewardMenu: the day tile DailyRewardManager clones into "Day_1..7",
+		/// the progress bar and the collect button.</summary>
+		static void DailyReward(MenuManager mm)
+		{
+			var daily = mm.dailyRewardMenu.gameObject.AddComponent<DailyRewardManager>();
+			daily.dayBtnRef = Go(mm.dailyRewardMenu.gameObject, "Days/Day");
+			foreach (string n in new[] { "Coins", "Gems" }) Go(daily.dayBtnRef, n + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Animator>();
+			foreach (string n in new[] { "Collected", "Coin_particle", "Gem_particle" }) Go(daily.dayBtnRef, n);
+			daily.procent = Add<Image>(mm.dailyRewardMenu.gameObject, "Progress/Fill");
+			daily.collectRewardBtn = Go(mm.dailyRewardMenu.gameObject, "CollectBtn", typeof(Button));
+		}
+
+		/// <summary>The privacy policy panel of the settings, with the texts PrivacyPolicyLoader fills.</summary>
+		static void PrivacyPolicy(Transform canvas)
+		{
+			GameObject panel = Go(canvas, "Settings/PrivacyPolicy", typeof(CanvasGroup), typeof(PrivacyPolicyLoader));
+			var loader = panel.GetComponent<PrivacyPolicyLoader>();
+			loader.privacyPanel = panel.GetComponent<CanvasGroup>();
+			loader.privacyPolicyTitleText = Add<Text>(panel, "Title");
+			loader.contentHolder = Go(panel, "Content");
+			loader.privacyPolicyText = Add<Text>(loader.contentHolder, "Text");
+			loader.privacyPolicyLink = Add<Text>(loader.contentHolder, "Link");
+			loader.privacyPolicyEmail = Add<Text>(loader.contentHolder, "Email");
+		}
+
+		/// <summary>Sharing: the screenshot hides the Canvas and shows on the screenshot menu's image; the share
+		/// buttons call FacebookManager.ShareTo, the text menu's field holds the message.</summary>
+		static void Share(MenuManager mm, Transform canvas, ScreenShotManager shot)
+		{
+			shot.canvasForDisable = canvas.GetComponent<Canvas>();
+			mm.screenShotMenu = Menu(canvas, "screenShotMenu");
+			mm.textSareMenu = Menu(canvas, "textSareMenu");
+			shot.imageForShare = Add<Image>(mm.screenShotMenu.gameObject, "Image");
+			Root("FacebookManager", typeof(FacebookManager));
+			mm.shareTextInputField = Go(mm.textSareMenu.gameObject, "InputField/Text", typeof(Text));
+			mm.shareTextInputField.transform.parent.gameObject.AddComponent<InputField>();
+		}
+
+		/// <summary>Background traffic: a car template whose textures are named after it, and a road from Start
+		/// to End that one car at a time drives.</summary>
+		static void Cars(CarsManager cars)
+		{
+			GameObject car = Go(Root("Prefabs").Inactive(), "Car");
+			Go(car, "Body").Mesh("Car");
+			cars.refToCars = new List<GameObject> { car };
+			cars.listOfTextures = new List<Texture2D> { new Texture2D(4, 4) { name = "Car_1" }, new Texture2D(4, 4) { name = "Car_2" } };
+			GameObject street = Root("Street");
+			GameObject road = Go(street, "Road_1");
+			Go(road, "Start").At(-40, 0, -60);
+			Go(road, "End").At(60, 0, -60);
+			cars.listOfPaths = new List<GameObject> { road };
+			cars.holderForCars = Go(street, "Cars");
+			cars.numberOfCars = 1;
 		}
 
 		/// <summary>3DScene/House (House.GetFloors) and the catalogue models (ObjectsPool).</summary>
@@ -128,6 +188,7 @@ namespace Host
 				wi.endPole = Pole((w + 1) % 4, s[0] + s[2] * 40, s[1] + s[3] * 40);
 				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
 			}
+			NextRoom(floor);
 
 			// Catalogue models (the contract of Resources/XML/HouseElements.xml).
 			GameObject pool = Go(house, "ObjectsPool");
@@ -158,9 +219,42 @@ namespace Host
 			go.Layer("wall").Box(pole ? 1 : 10, 30, 1, 15);
 			Go(go, "wallCell").Mesh("OuterWall", "InnerWall");
 			Go(go, "base").Mesh("OuterWall", "InnerWall");
+			// The two-sided mesh an inner wall of a bought room shows (Room.Unlock).
+			if (!pole) Go(go, "wallCell_bothSides").Mesh("InnerWall", "InnerWall").Inactive();
 			var c = go.AddComponent<WallCellInspector>();
 			c.isPole = pole;
 			return c;
+		}
+
+		/// <summary>The room for sale, Room_2, east of Room_1 (Rooms.xml): its floor cells and three walls with
+		/// their poles, hidden until bought (RoomInspector); Room_1's east wall comes down when it is bought
+		/// (wallForDisable, Room.Unlock). "UnlockRoom_1" is the door the player taps (layer unlockRoom,
+		/// HumanManager.cs:526), "UnlockRoom_2" the panel over the locked room (Room.SetInfoToPannel).</summary>
+		static void NextRoom(GameObject floor)
+		{
+			floor.transform.Find("Walls/Wall_1").GetComponent<WallInspector>().wallForDisable = true;
+			GameObject room = Go(floor, "Rooms/Room_2");
+			Go(room, "Center").At(55, 0, 15);
+			var ri = room.AddComponent<RoomInspector>();
+			ri.listOfWallToPaint = new List<WallsForRoom>();
+			for (int x = 0; x < 4; x++)
+				for (int z = 0; z < 4; z++)
+					Go(room, "Floor/Cell_" + x + z).Mesh("FloorOut", "Floor").Box(10, 0.1f, 10).At(40 + x * 10, 0, z * 10).Layer("floorCell");
+			Go(room, "UnlockRoom_1").Layer("unlockRoom").Box(2, 20, 10).At(35, 10, 15);
+			Go(room, "UnlockRoom_2").Layer("lockedRoom").Box(40, 0.2f, 40).At(55, 0.1f, 15);
+			float[][] sides = { new float[] { 35, -5, 1, 0, 0 }, new float[] { 75, -5, 0, 1, 270 }, new float[] { 75, 35, -1, 0, 180 } };
+			float[][] ends = { sides[0], sides[1], sides[2], new float[] { 35, 35 } };
+			WallCellInspector[] poles = Enumerable.Range(0, 4).Select(i => Cell(Go(floor, "Poles/Pole_" + (i + 4)).At(ends[i][0], 0, ends[i][1]), true)).ToArray();
+			for (int w = 0; w < 3; w++)
+			{
+				float[] s = sides[w];
+				var wi = Go(floor, "Walls/Wall_" + (w + 4)).AddComponent<WallInspector>();
+				for (int c = 0; c < 4; c++)
+					Cell(Go(wi.gameObject, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false);
+				wi.startPole = poles[w];
+				wi.endPole = poles[w + 1];
+				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
+			}
 		}
 
 		/// <summary>A catalogue model with the inspector flags and the children the code looks up.</summary>
@@ -315,6 +409,8 @@ namespace Host
 		{
 			GameObject girl = Root("Human").At(10, 0, 0);
 			human.human = girl.AddComponent<NavMeshAgent>();
+			// She is at a stop once within it (HumanManager.MoveLikeWorker).
+			human.human.stoppingDistance = 0.5f;
 			human.humanMover = girl.AddComponent<HumanMoveManager>();
 			Go(girl, "Body").Skinned("Body");
 			Go(girl, "BoxPosition");

@@ -170,6 +170,8 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { data = bytes; content = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd(); }
         public string text { get { return content; } }
         public byte[] bytes { get { return data; } }
+        /// <summary>As in Unity, the text.</summary>
+        public override string ToString() { return content; }
     }
 
     public sealed class ResourceRequest : AsyncOperation
