@@ -52,12 +52,31 @@ namespace Host
 			Input.Reset();
 			if (saveDir != null) Application.persistentDataPath = Path.GetFullPath(saveDir);
 			if (dataDir != null) Application.dataPath = Path.GetFullPath(dataDir);
+			ResetStatics();
 			Directory.CreateDirectory(Application.persistentDataPath);
 			Debug.sink = (t, m) => { if (t == LogType.Error || t == LogType.Warning || showLog && t == LogType.Log) output.AppendLine("[" + t + "] " + m); };
 			RegisterScenes();
 			reported = 0;
 			PlayerLoop.LoadSceneNow(scene);
 			return Flush();
+		}
+
+		/// <summary>The game's static fields as a new process has them (SC, GlobalVariables, the
+		/// singletons, counters), so a start in the same process begins as the program's start does.</summary>
+		static void ResetStatics()
+		{
+			if (initialStatics == null)
+				initialStatics = typeof(GlobalVariables).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !t.Name.Contains("<"))
+					.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
+			foreach (var kv in initialStatics) kv.Key.SetValue(null, Copy(kv.Value));
+		}
+		static Dictionary<FieldInfo, object> initialStatics;
+		static object Copy(object v)
+		{
+			if (v is Array a) return a.Clone();
+			if (v is System.Collections.ICollection) return Activator.CreateInstance(v.GetType(), v);
+			return v;
 		}
 
 		/// <summary>Runs one frame with the input set for it, then clears the one-frame input.</summary>

@@ -29,9 +29,11 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
-	/// <summary>Starts the scene; with tutorialDone the save already has the tutorial finished.</summary>
-	protected string Start(string scene, bool tutorialDone = false)
+	/// <summary>Starts the scene with Random seeded; with tutorialDone the save already has the
+	/// tutorial finished.</summary>
+	protected string Start(string scene, bool tutorialDone = false, int seed = 1)
 	{
+		UnityEngine.Random.InitState(seed);
 		if (tutorialDone)
 		{
 			Directory.CreateDirectory(saveDir);

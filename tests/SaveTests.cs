@@ -4,8 +4,8 @@ using Xunit;
 /// <summary>A played shop, quit, comes back the same on the next start (Parser restoring what SaveManager wrote).</summary>
 public class SaveTests : GameTest
 {
-	/// <summary>The state without the clock and the open menus.</summary>
-	static string WithoutClock(string state) { return string.Join("\n", state.Split('\n').Skip(1).Where(l => !l.StartsWith("tutorial "))); }
+	/// <summary>The state without the clock, the open menus and the shoppers walking in.</summary>
+	static string WithoutClock(string state) { return string.Join("\n", state.Split('\n').Skip(1).Where(l => !l.StartsWith("tutorial ") && !l.StartsWith("customers "))); }
 
 	[Fact]
 	public void PlayedShopComesBackTheSameAfterQuit()
