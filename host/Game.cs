@@ -205,7 +205,10 @@ namespace Host
 			Transform t = Find(path).transform;
 			if (t is RectTransform) return new Vector2(t.position.x, t.position.y);
 			Collider c = t.GetComponent<Collider>();
-			Vector3 s = SC.cameraManager.mainCamera.WorldToScreenPoint(c != null ? c.bounds.center : t.position);
+			// The shop's main camera, else (the Dress Designer) the camera that renders the object's layer.
+			Camera cam = SC.cameraManager != null ? SC.cameraManager.mainCamera : UnityEngine.Object.FindObjectsOfType<Camera>()
+				.Where(k => k.enabled && (k.cullingMask & (1 << t.gameObject.layer)) != 0).OrderBy(k => k.cullingMask == -1).First();
+			Vector3 s = cam.WorldToScreenPoint(c != null ? c.bounds.center : t.position);
 			return new Vector2(s.x, s.y);
 		}
 

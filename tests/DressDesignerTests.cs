@@ -9,19 +9,9 @@ public class DressDesignerTests : GameTest
 {
 	string Orders { get { return Path.Combine(dataDir, "Resources/XML/ClothOrders.xml"); } }
 
-	/// <summary>Taps a carousel card where the carousel's camera sees it.</summary>
-	void TapCard(int card) { Tap("3DScroll/UiCameraScroll", "3DScroll/ScrollHolder/DressPart_" + card); }
-
-	void Tap(string camera, string path)
-	{
-		Vector3 p = Find(camera).GetComponent<Camera>().WorldToScreenPoint(Find(path).transform.position);
-		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y), "wait 10");
-	}
-
 	void Pick(string scroll, int card)
 	{
-		Run("press ScriptsHolder ModelMenager Refresh3DSrolls " + scroll, "wait 15");
-		TapCard(card);
+		Run("press ScriptsHolder ModelMenager Refresh3DSrolls " + scroll, "wait 15", "tap 3DScroll/ScrollHolder/DressPart_" + card, "wait 10");
 	}
 
 	/// <summary>A new design with a top, a bottom and its colours and pattern, saved to "Bella"; returns its id.</summary>
@@ -34,7 +24,7 @@ public class DressDesignerTests : GameTest
 		Pick("RedColor", 3);
 		Pick("Pattern", 2);
 		Pick("Ribbons", 1);
-		Tap("CameraHolder/MainCamera", "DressModel/DressTop");
+		Run("tap DressModel/DressTop", "wait 10");
 		Assert.Single(GlobalVariables.dress.lisOfAccessories);
 		Run("press ScriptsHolder ModelMenager OpenShopsMenu True", "press ScriptsHolder ModelMenager SaveToShop Bella", "wait 30");
 		return GlobalVariables.listSaveItem.Max(s => s.indexName);
