@@ -12,48 +12,21 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
-    public enum AvatarIKHint { LeftKnee = 0, RightKnee = 1, LeftElbow = 2, RightElbow = 3 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public class AnimatorControllerParameter
     {
         public string name { get; set; }
-        public int nameHash { get { return Animator.StringToHash(name); } }
         public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
     }
 
     public struct AnimatorStateInfo
     {
-        internal int full, shortName, tag;
-        internal float normTime, len, spd;
-        internal bool looping;
+        internal int full, shortName;
+        internal float normTime;
         public int fullPathHash { get { return full; } }
-        public int shortNameHash { get { return shortName; } }
-        public int nameHash { get { return full; } }
-        public int tagHash { get { return tag; } }
         public float normalizedTime { get { return normTime; } }
-        public float length { get { return len; } }
-        public float speed { get { return spd; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return looping; } }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == full || h == shortName; }
-        public bool IsTag(string tag) { return Animator.StringToHash(tag) == this.tag; }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips = new AnimationClip[0];
-    }
-    public class Avatar : Object
-    {
-        public bool isHuman = true;
-        public bool isValid { get { return true; } }
     }
 
     /// <summary>A clip a host describes so that an animation event fires without the clip asset: when
@@ -67,21 +40,6 @@ namespace UnityEngine
         public float length;
         public string function;
         public object argument;
-        /// <summary>Optional: the state name layer 0 enters when the clip starts (for state info).</summary>
-        public string state;
-    }
-
-    /// <summary>The event an animation event method may take as its parameter.</summary>
-    public sealed class AnimationEvent
-    {
-        public string functionName = "";
-        public string stringParameter = "";
-        public float floatParameter;
-        public int intParameter;
-        public Object objectReferenceParameter;
-        public float time;
-        public AnimatorStateInfo animatorStateInfo;
-        public AnimationState animationState;
     }
 
     public class Animator : Behaviour
@@ -92,9 +50,9 @@ namespace UnityEngine
         {
             public string name;
             public AnimatorControllerParameterType type;
-            public float f, defF;
-            public int i, defI;
-            public bool b, defB;
+            public float f;
+            public int i;
+            public bool b;
         }
         class Layer
         {
@@ -109,19 +67,8 @@ namespace UnityEngine
         [NonSerialized] List<Running> running = new List<Running>();
         /// <summary>Placeholder clips described by the host (see PlaceholderClip); copied by Instantiate.</summary>
         public readonly List<PlaceholderClip> clips = new List<PlaceholderClip>();
-        /// <summary>Whether OnAnimatorIK(layer) is sent each animation step (Unity sends it when the
-        /// controller's layer has IK Pass on, which isn't known here).</summary>
-        public bool ikPass = true;
 
         float spd = 1f;
-        bool rootMotion;
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public Avatar avatar;
-        public AnimatorCullingMode cullingMode = AnimatorCullingMode.AlwaysAnimate;
-        public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
-        public bool fireEvents = true;
-        public bool logWarnings = true;
-        public bool keepAnimatorControllerStateOnDisable;
 
         public Animator()
         {
@@ -133,28 +80,15 @@ namespace UnityEngine
             var o = (Animator)original;
             clips.Clear();
             clips.AddRange(o.clips);
-            pars = o.pars.Select(p => new Param { name = p.name, type = p.type, f = p.defF, defF = p.defF, i = p.defI, defI = p.defI, b = p.defB, defB = p.defB }).ToList();
+            pars = o.pars.Select(p => new Param { name = p.name, type = p.type }).ToList();
             layers = o.layers.Select(l => new Layer { name = l.name, weight = l.weight }).ToList();
             running = new List<Running>();
         }
 
+
         public float speed { get { return spd; } set { spd = value; } }
-        public bool applyRootMotion { get { return rootMotion; } set { rootMotion = value; } }
-        public bool hasRootMotion { get { return false; } }
-        public bool isHuman { get { return avatar == null || avatar.isHuman; } }
-        public bool isInitialized { get { return true; } }
-        public bool isOptimizable { get { return false; } }
+        /// <summary>No root motion here: the animator never moves its object.</summary>
         public Vector3 deltaPosition { get { return Vector3.zero; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public Vector3 velocity { get { return Vector3.zero; } }
-        public Vector3 angularVelocity { get { return Vector3.zero; } }
-        public Vector3 rootPosition { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rootRotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 bodyPosition { get { return transform.position; } set { } }
-        public Quaternion bodyRotation { get { return transform.rotation; } set { } }
-        public float humanScale { get { return 1f; } }
-        public float feetPivotActive { get; set; }
-        public bool stabilizeFeet { get; set; }
 
         // ---- hashes ----
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
@@ -178,7 +112,7 @@ namespace UnityEngine
             bool compatible = p.type == type || (type == AnimatorControllerParameterType.Bool && p.type == AnimatorControllerParameterType.Trigger);
             if (!compatible)
             {
-                if (logWarnings) Debug.LogWarning("Parameter type '" + type + "' does not match '" + name + "' (" + p.type + ")");
+                Debug.LogWarning("Parameter type '" + type + "' does not match '" + name + "' (" + p.type + ")");
                 return null;
             }
             return p;
@@ -192,20 +126,6 @@ namespace UnityEngine
             return Ensure(n, type);
         }
 
-        /// <summary>Declares a parameter with its default value, as the controller asset would.</summary>
-        public Animator AddParameter(string name, AnimatorControllerParameterType type, object defaultValue = null)
-        {
-            Param p = Find(name);
-            if (p == null) { p = new Param { name = name }; pars.Add(p); }
-            p.type = type;
-            if (defaultValue != null)
-            {
-                if (type == AnimatorControllerParameterType.Float) p.f = p.defF = Convert.ToSingle(defaultValue);
-                else if (type == AnimatorControllerParameterType.Int) p.i = p.defI = Convert.ToInt32(defaultValue);
-                else p.b = p.defB = Convert.ToBoolean(defaultValue);
-            }
-            return this;
-        }
         /// <summary>Describes a placeholder clip (see PlaceholderClip).</summary>
         public Animator AddClip(string parameter, object value, float length, string function, object argument = null)
         {
@@ -217,18 +137,11 @@ namespace UnityEngine
         {
             get
             {
-                return pars.Select(p => new AnimatorControllerParameter { name = p.name, type = p.type, defaultFloat = p.defF, defaultInt = p.defI, defaultBool = p.defB }).ToArray();
+                return pars.Select(p => new AnimatorControllerParameter { name = p.name, type = p.type }).ToArray();
             }
-        }
-        public int parameterCount { get { return pars.Count; } }
-        public AnimatorControllerParameter GetParameter(int index)
-        {
-            if (index < 0 || index >= pars.Count) throw new IndexOutOfRangeException("Index must be between 0 and " + pars.Count);
-            return parameters[index];
         }
 
         public void SetBool(string name, bool value) { SetBoolOn(Ensure(name, AnimatorControllerParameterType.Bool), value); }
-        public void SetBool(int id, bool value) { SetBoolOn(EnsureId(id, AnimatorControllerParameterType.Bool), value); }
         void SetBoolOn(Param p, bool value)
         {
             if (p == null) return;
@@ -238,10 +151,8 @@ namespace UnityEngine
             if (changed) Changed(p, value);
         }
         public bool GetBool(string name) { Param p = Find(name); return p != null && p.b; }
-        public bool GetBool(int id) { Param p = Find(id); return p != null && p.b; }
 
         public void SetFloat(string name, float value) { SetFloatOn(Ensure(name, AnimatorControllerParameterType.Float), value); }
-        public void SetFloat(int id, float value) { SetFloatOn(EnsureId(id, AnimatorControllerParameterType.Float), value); }
         /// <summary>Moves the value toward the target, damped over dampTime seconds.</summary>
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
@@ -258,10 +169,8 @@ namespace UnityEngine
             if (changed) Changed(p, value);
         }
         public float GetFloat(string name) { Param p = Find(name); return p == null ? 0f : p.f; }
-        public float GetFloat(int id) { Param p = Find(id); return p == null ? 0f : p.f; }
 
         public void SetInteger(string name, int value) { SetIntOn(Ensure(name, AnimatorControllerParameterType.Int), value); }
-        public void SetInteger(int id, int value) { SetIntOn(EnsureId(id, AnimatorControllerParameterType.Int), value); }
         void SetIntOn(Param p, int value)
         {
             if (p == null) return;
@@ -270,14 +179,9 @@ namespace UnityEngine
             if (changed) Changed(p, value);
         }
         public int GetInteger(string name) { Param p = Find(name); return p == null ? 0 : p.i; }
-        public int GetInteger(int id) { Param p = Find(id); return p == null ? 0 : p.i; }
 
         /// <summary>A trigger stays set until a placeholder clip consumes it or ResetTrigger.</summary>
         public void SetTrigger(string name) { Param p = Ensure(name, AnimatorControllerParameterType.Trigger); if (p != null) { p.b = true; Triggered(p); } }
-        public void SetTrigger(int id) { Param p = EnsureId(id, AnimatorControllerParameterType.Trigger); if (p != null) { p.b = true; Triggered(p); } }
-        public void ResetTrigger(string name) { Param p = Find(name); if (p != null && p.type == AnimatorControllerParameterType.Trigger) p.b = false; }
-        public void ResetTrigger(int id) { Param p = Find(id); if (p != null && p.type == AnimatorControllerParameterType.Trigger) p.b = false; }
-        public bool IsParameterControlledByCurve(string name) { return false; }
 
         // ---- placeholder clips ----
         void Triggered(Param p)
@@ -303,19 +207,11 @@ namespace UnityEngine
                 if (match) StartClip(c);
             }
         }
-        void StartClip(PlaceholderClip c)
-        {
-            running.Add(new Running { clip = c });
-            if (!string.IsNullOrEmpty(c.state))
-            {
-                EnterState(LayerAt(0), c.state, null);
-                LayerAt(0).length = c.length > 0f ? c.length : 1f;
-            }
-        }
+        void StartClip(PlaceholderClip c) { running.Add(new Running { clip = c }); }
 
         void FireEvent(PlaceholderClip c)
         {
-            if (!fireEvents || string.IsNullOrEmpty(c.function) || gameObject == null) return;
+            if (string.IsNullOrEmpty(c.function) || gameObject == null) return;
             bool received = false;
             foreach (Component comp in gameObject.components.ToArray())
             {
@@ -346,15 +242,6 @@ namespace UnityEngine
         object EventArgument(Type type, PlaceholderClip c)
         {
             object a = c.argument;
-            if (type == typeof(AnimationEvent))
-            {
-                var e = new AnimationEvent { functionName = c.function, time = c.length, animatorStateInfo = GetCurrentAnimatorStateInfo(0) };
-                if (a is string s) e.stringParameter = s;
-                else if (a is int i) { e.intParameter = i; e.floatParameter = i; }
-                else if (a is float || a is double) e.floatParameter = Convert.ToSingle(a);
-                else if (a is Object o) e.objectReferenceParameter = o;
-                return e;
-            }
             if (a == null) return type == typeof(string) ? "" : type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsInstanceOfType(a)) return a;
             try { return Convert.ChangeType(a, type, System.Globalization.CultureInfo.InvariantCulture); }
@@ -368,9 +255,6 @@ namespace UnityEngine
             while (layers.Count <= i) layers.Add(new Layer { name = "Layer " + layers.Count });
             return layers[i];
         }
-        public int layerCount { get { return layers.Count; } }
-        public string GetLayerName(int layerIndex) { return LayerAt(layerIndex).name; }
-        public int GetLayerIndex(string layerName) { return layers.FindIndex(l => l.name == layerName); }
         public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : LayerAt(layerIndex).weight; }
         public void SetLayerWeight(int layerIndex, float weight) { LayerAt(layerIndex).weight = weight; }
 
@@ -393,64 +277,28 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime)) { if (l.full != before) l.time = 0f; }
             else l.time = normalizedTime * l.length;
         }
-        public void Play(string stateName) { PlayState(stateName, null, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { PlayState(stateName, null, layer, float.NegativeInfinity); }
-        public void Play(string stateName, int layer, float normalizedTime) { PlayState(stateName, null, layer, normalizedTime); }
-        public void Play(int stateNameHash) { PlayState(null, stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { PlayState(null, stateNameHash, layer, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { PlayState(null, stateNameHash, layer, normalizedTime); }
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            Layer l = LayerAt(layer);
-            PlayState(stateName, null, layer, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / l.length);
-        }
-        public void CrossFade(string stateName, float transitionDuration) { PlayState(stateName, null, -1, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { PlayState(stateName, null, layer, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { PlayState(stateName, null, layer, normalizedTime); }
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { PlayState(null, stateNameHash, layer, normalizedTime); }
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1) { PlayState(stateName, null, layer, float.NegativeInfinity); }
-        public bool HasState(int layerIndex, int stateID) { return true; }
-        public bool IsInTransition(int layerIndex) { return false; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Layer l = LayerAt(layerIndex);
-            return new AnimatorStateInfo { full = l.full, shortName = l.shortName, normTime = l.length > 0f ? l.time / l.length : 0f, len = l.length, spd = 1f, looping = true };
+            return new AnimatorStateInfo { full = l.full, shortName = l.shortName, normTime = l.length > 0f ? l.time / l.length : 0f };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
-        public void Rebind()
-        {
-            foreach (Param p in pars) { p.f = p.defF; p.i = p.defI; p.b = p.defB; }
-            foreach (Layer l in layers) { l.full = l.shortName = 0; l.time = 0f; }
-            running.Clear();
-        }
 
         // ---- IK and bones: nothing to pose here ----
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) { return transform.position; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) { return transform.rotation; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) { return 0f; }
-        public float GetIKRotationWeight(AvatarIKGoal goal) { return 0f; }
-        public void SetIKHintPosition(AvatarIKHint hint, Vector3 hintPosition) { }
-        public void SetIKHintPositionWeight(AvatarIKHint hint, float value) { }
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
         public void SetLookAtWeight(float weight) { }
-        public void SetLookAtWeight(float weight, float bodyWeight) { }
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight) { }
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight) { }
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
-        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, int targetBodyPart, object weightMask, float startNormalizedTime) { }
 
         // ---- stepping ----
         /// <summary>Advances this animator by deltaTime, as Unity's manual Animator.Update does.</summary>
-        public void Update(float deltaTime) { Step(deltaTime); }
 
         /// <summary>Each frame after LateUpdate: state time advances, finished placeholder clips fire
-        /// their events, then OnAnimatorMove and (if ikPass) OnAnimatorIK(0) go to the scripts.</summary>
+        /// their events, then OnAnimatorMove and OnAnimatorIK(0) go to the scripts.</summary>
         internal static void StepAll(float dt)
         {
             foreach (Animator a in all.ToArray())
@@ -478,7 +326,7 @@ namespace UnityEngine
             }
             if (destroyed || gameObject == null || !isActiveAndEnabled) return;
             Send("OnAnimatorMove");
-            if (ikPass && !destroyed && isActiveAndEnabled) Send("OnAnimatorIK", 0);
+            if (!destroyed && isActiveAndEnabled) Send("OnAnimatorIK", 0);
         }
         void Send(string message, params object[] args)
         {
@@ -496,11 +344,7 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public bool legacy = true;
-        public float frameRate = 60f;
         public WrapMode wrapMode = WrapMode.Default;
-        public AnimationEvent[] events = new AnimationEvent[0];
-        public void AddEvent(AnimationEvent evt) { events = events.Concat(new[] { evt }).ToArray(); }
     }
 
     public class AnimationState
@@ -526,8 +370,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode = WrapMode.Default;
-        public bool animatePhysics;
-        public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
 
         public Animation() { all.Add(this); }
         internal override void OnCloned(Object original)
@@ -550,19 +392,14 @@ namespace UnityEngine
         }
         public AnimationState this[string name] { get { return State(name, true); } }
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-        public int GetClipCount() { return states.Count; }
-        public AnimationClip GetClip(string name) { AnimationState s = State(name, false); return s == null ? null : s.clip; }
         public void AddClip(AnimationClip clip, string newName)
         {
             AnimationState s = State(newName, false);
             if (s == null) states.Add(new AnimationState { name = newName, clip = clip });
             else s.clip = clip;
         }
-        public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
         public bool isPlaying { get { return states.Any(s => s.enabled); } }
-        public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.enabled; }
         /// <summary>Starts the state without rewinding it (a stopped state was rewound by Stop).</summary>
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
@@ -575,15 +412,7 @@ namespace UnityEngine
             return true;
         }
         public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(PlayMode mode) { return clip != null && Play(clip.name, mode); }
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void Blend(string animation) { State(animation, true).enabled = true; }
         public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { AnimationState s = State(name, false); if (s != null) { s.enabled = false; s.time = 0f; } }
-        public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-        public void Rewind(string name) { AnimationState s = State(name, false); if (s != null) s.time = 0f; }
-        public void Sample() { }
 
         internal static void StepAll(float dt)
         {
@@ -604,5 +433,4 @@ namespace UnityEngine
             }
         }
     }
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 }

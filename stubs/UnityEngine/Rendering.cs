@@ -76,10 +76,9 @@ namespace UnityEngine
         public override int width { get { return w; } set { throw new UnityException("Texture2D.width can't be set; use Resize"); } }
         public override int height { get { return h; } set { throw new UnityException("Texture2D.height can't be set; use Resize"); } }
 
-        static Texture2D black, white;
+        static Texture2D black;
         /// <summary>Unity's built-in 4x4 black texture (opaque black).</summary>
         public static Texture2D blackTexture { get { return black ?? (black = Filled(4, 4, new Color(0, 0, 0, 1), "UnityBlack")); } }
-        public static Texture2D whiteTexture { get { return white ?? (white = Filled(4, 4, Color.white, "UnityWhite")); } }
 
         static Texture2D Filled(int w, int h, Color c, string name)
         {
