@@ -59,14 +59,9 @@ public static partial class Parser
 			numOfCustomers = (int)x.Attribute("numOfCustomers"), numOfQuests = (int)x.Attribute("numOfQuests")
 		}).OrderBy(l => l.id).ToList();
 
-		// Orders name their store by id, which is also its index in listOfStores.
-		GlobalVariables.listOfStores = Load("XML/Stores").Elements("Store").Select(x => new Store {
-			id = (int)x.Attribute("id"), nameOfStore = (string)x.Attribute("name"), nameOfthumb = (string)x.Attribute("thumb")
-		}).OrderBy(s => s.id).ToList();
-
 		GlobalVariables.dressPartsNormalMaps = Load("XML/NormalMaps").Elements("Part").ToDictionary(x => (string)x.Attribute("model"), x => (string)x.Attribute("normalMap"));
 
-		ParseClothOrders(Load(clothOrdersFile));
+		ParseStoresAndOrders();
 
 		if (GlobalVariables.house != null && SceneManager.GetActiveScene().name != "MaterialGenerator") {
 			GlobalVariables.listOfGridLayers = GlobalVariables.house.listOfFloors.Select(f => 1 << f.grid.layer).ToList();
@@ -232,6 +227,18 @@ public static partial class Parser
 	/// Shop orders are listed by category and by store (the same objects in both); standard clothes,
 	/// the ones customers come in, have negative ids as the Dress Designer saves them.
 	/// </summary>
+	/// <summary>
+	/// The stores and the clothes orders (the shop and the Dress Designer read both).
+	/// </summary>
+	static void ParseStoresAndOrders()
+	{
+		// Orders name their store by id, which is also its index in listOfStores.
+		GlobalVariables.listOfStores = Load("XML/Stores").Elements("Store").Select(x => new Store {
+			id = (int)x.Attribute("id"), nameOfStore = (string)x.Attribute("name"), nameOfthumb = (string)x.Attribute("thumb")
+		}).OrderBy(s => s.id).ToList();
+		ParseClothOrders(Load(clothOrdersFile));
+	}
+
 	static void ParseClothOrders(XElement xml)
 	{
 		GlobalVariables.dicOfClothOredersByStores = GlobalVariables.listOfStores.ToDictionary(s => s.nameOfStore, s => new List<ClothesOrder>());

@@ -25,12 +25,7 @@ public static partial class Parser
 	public static void ParseXMLSDressDesigner()
 	{
 		if (GlobalVariables.listOfStores == null)
-		{
-			GlobalVariables.listOfStores = Load("XML/Stores").Elements("Store").Select(x => new Store {
-				id = (int)x.Attribute("id"), nameOfStore = (string)x.Attribute("name"), nameOfthumb = (string)x.Attribute("thumb")
-			}).OrderBy(s => s.id).ToList();
-			ParseClothOrders(Load(clothOrdersFile));
-		}
+			ParseStoresAndOrders();
 		if (GlobalVariables.dicOfShaders == null)
 			GlobalVariables.dicOfShaders = new Dictionary<string, Shader>();
 		AddShader("Depth");

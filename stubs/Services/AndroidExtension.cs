@@ -1,4 +1,4 @@
-// Stand-in for the native notification plug-in (AndroidExtension / IPhoneExtension): a device
+// Stand-in for the native notification plug-in (AndroidExtension): a device
 // bridge that can't be had here. It only records the calls.
 using System.Collections.Generic;
 

@@ -11,8 +11,8 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
+    public enum WrapMode { Once = 1, Default = 0, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public class AnimatorControllerParameter
@@ -85,7 +85,6 @@ namespace UnityEngine
             running = new List<Running>();
         }
 
-
         public float speed { get { return spd; } set { spd = value; } }
         /// <summary>No root motion here: the animator never moves its object.</summary>
         public Vector3 deltaPosition { get { return Vector3.zero; } }
@@ -103,7 +102,6 @@ namespace UnityEngine
 
         // ---- parameters ----
         Param Find(string name) { foreach (Param p in pars) if (p.name == name) return p; return null; }
-        Param Find(int id) { foreach (Param p in pars) if (StringToHash(p.name) == id) return p; return null; }
         Param Ensure(string name, AnimatorControllerParameterType type)
         {
             if (name == null) throw new ArgumentNullException("name");
@@ -116,14 +114,6 @@ namespace UnityEngine
                 return null;
             }
             return p;
-        }
-        Param EnsureId(int id, AnimatorControllerParameterType type)
-        {
-            Param p = Find(id);
-            if (p != null) return p.type == type || (type == AnimatorControllerParameterType.Bool && p.type == AnimatorControllerParameterType.Trigger) ? p : null;
-            string n;
-            lock (names) if (!names.TryGetValue(id, out n)) n = id.ToString();
-            return Ensure(n, type);
         }
 
         /// <summary>Describes a placeholder clip (see PlaceholderClip).</summary>
@@ -285,7 +275,6 @@ namespace UnityEngine
             return new AnimatorStateInfo { full = l.full, shortName = l.shortName, normTime = l.length > 0f ? l.time / l.length : 0f };
         }
 
-
         // ---- IK and bones: nothing to pose here ----
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
@@ -392,15 +381,9 @@ namespace UnityEngine
         }
         public AnimationState this[string name] { get { return State(name, true); } }
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            AnimationState s = State(newName, false);
-            if (s == null) states.Add(new AnimationState { name = newName, clip = clip });
-            else s.clip = clip;
-        }
 
         public bool isPlaying { get { return states.Any(s => s.enabled); } }
-        /// <summary>Starts the state without rewinding it (a stopped state was rewound by Stop).</summary>
+        /// <summary>Starts the state without rewinding it (a stopped state was rewound when it stopped).</summary>
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
         {
@@ -412,7 +395,6 @@ namespace UnityEngine
             return true;
         }
         public bool Play() { return clip != null && Play(clip.name); }
-        public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
 
         internal static void StepAll(float dt)
         {

@@ -358,30 +358,12 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> p) { predicate = p; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> p) { predicate = p; }
-        public override bool keepWaiting { get { return predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -390,8 +372,6 @@ namespace UnityEngine
         internal float prog;
         public bool isDone { get { return done; } }
         public float progress { get { return prog; } }
-        public bool allowSceneActivation = true;
-        public int priority;
         internal virtual void Finish() { done = true; prog = 1f; }
     }
 
@@ -456,10 +436,8 @@ namespace UnityEngine
         public static float time;
         public static float unscaledTime;
         public static float realtimeSinceStartup;
-        public static float timeSinceLevelLoad { get { return time - SceneManager.loadTime; } }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount;
         internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
     }
@@ -607,7 +585,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
@@ -615,14 +593,9 @@ namespace UnityEngine.SceneManagement
         readonly int handle;
         internal Scene(int h) { handle = h; }
         public string name { get { return handle == DontDestroyHandle ? "DontDestroyOnLoad" : SceneManager.NameOf(handle); } }
-        public int buildIndex { get { return PlayerLoop.sceneOrder.IndexOf(name); } }
-        public bool isLoaded { get { return handle == SceneManager.activeHandle || handle == DontDestroyHandle; } }
-        public bool IsValid() { return handle != 0; }
         public GameObject[] GetRootGameObjects() { int h = handle; return GameObject.Roots().Where(g => g.sceneHandle == h).ToArray(); }
         public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
         public override int GetHashCode() { return handle; }
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
     }
 
     public static class SceneManager
@@ -630,7 +603,6 @@ namespace UnityEngine.SceneManagement
         internal static int activeHandle;
         static int nextHandle = 1;
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
-        internal static float loadTime;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         internal static int CurrentHandleForNewObjects { get { return activeHandle; } }
@@ -639,16 +611,12 @@ namespace UnityEngine.SceneManagement
         {
             activeHandle = nextHandle++;
             names[activeHandle] = name;
-            loadTime = Time.time;
             return new Scene(activeHandle);
         }
         internal static void RaiseLoaded(Scene s) { var h = sceneLoaded; if (h != null) h(s, LoadSceneMode.Single); }
-        internal static void Reset() { activeHandle = 0; names.Clear(); sceneLoaded = null; loadTime = 0; }
+        internal static void Reset() { activeHandle = 0; names.Clear(); sceneLoaded = null; }
 
         public static Scene GetActiveScene() { return new Scene(activeHandle); }
-        public static int sceneCount { get { return activeHandle == 0 ? 0 : 1; } }
-        public static void LoadScene(string sceneName) { PlayerLoop.pendingScene = sceneName; }
-        public static void LoadScene(int index) { LoadScene(PlayerLoop.sceneOrder[index]); }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { prog = 0.9f };

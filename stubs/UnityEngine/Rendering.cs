@@ -13,19 +13,16 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12,
-        RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
-        PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGB = 45, ETC2_RGBA8 = 47
+        Alpha8 = 1, RGB24 = 3, RGBA32 = 4, RGB565 = 7, R16 = 9, DXT1 = 10,
+        RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20,
+        PVRTC_RGB2 = 30, PVRTC_RGB4 = 32, ETC_RGB4 = 34, ETC2_RGB = 45
     }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, Default = 7, ARGBFloat = 11 }
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-    public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
-    public enum ProceduralProcessorUsage { Unsupported = 0, One = 1, Half = 2, All = 3 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2 }
+    public enum RenderTextureFormat { Default = 7 }
+    public enum SpriteMeshType { Tight = 1 }
+    public enum MotionVectorGenerationMode { Object = 1, ForceNoMotion = 2 }
+    [Flags] public enum DepthTextureMode { None = 0, Depth = 1 }
+    public enum ProceduralProcessorUsage { One = 1, All = 3 }
 
     /// <summary>A stable hash of a name, as Animator.StringToHash and Shader.PropertyToID give.</summary>
     internal static class NameHash
@@ -46,9 +43,6 @@ namespace UnityEngine
         public virtual int width { get { return w; } set { w = value; } }
         public virtual int height { get { return h; } set { h = value; } }
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public int anisoLevel = 1;
-        public float mipMapBias;
     }
 
     public class Texture2D : Texture
@@ -70,9 +64,6 @@ namespace UnityEngine
             if (!HasAlpha(fmt)) for (int i = 0; i < pixels.Length; i++) pixels[i].a = 1f;
         }
 
-        public TextureFormat format { get { return fmt; } }
-        public int mipmapCount { get { if (!mipChain) return 1; int n = 1, m = Math.Max(w, h); while (m > 1) { m >>= 1; n++; } return n; } }
-        public bool isReadable { get { return true; } }
         public override int width { get { return w; } set { throw new UnityException("Texture2D.width can't be set; use Resize"); } }
         public override int height { get { return h; } set { throw new UnityException("Texture2D.height can't be set; use Resize"); } }
 
@@ -136,44 +127,15 @@ namespace UnityEngine
             if (w == 0 || h == 0) return Color.clear;
             return pixels[Wrap(y, h) * w + Wrap(x, w)];
         }
-        public Color GetPixel(int x, int y, int mipLevel) { return GetPixel(x, y); }
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= w || y >= h) return;
             pixels[y * w + x] = Store(color);
         }
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float fx = u * w - 0.5f, fy = v * h - 0.5f;
-            int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
-            float tx = fx - x0, ty = fy - y0;
-            Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.LerpUnclamped(a, b, ty);
-        }
 
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) { return GetPixels(x, y, blockWidth, blockHeight, 0); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight, int miplevel)
-        {
-            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)
-                throw new ArgumentException("Texture rectangle is out of bounds (" + x + "+" + blockWidth + " > " + w + " or " + y + "+" + blockHeight + " > " + h + ")");
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++) Array.Copy(pixels, (y + j) * w + x, r, j * blockWidth, blockWidth);
-            return r;
-        }
-        public Color32[] GetPixels32() { return GetPixels32(0); }
-        public Color32[] GetPixels32(int miplevel)
-        {
-            var r = new Color32[pixels.Length];
-            for (int i = 0; i < r.Length; i++) r[i] = pixels[i];
-            return r;
-        }
 
         public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors, 0); }
-        public void SetPixels(Color[] colors, int miplevel) { if (miplevel == 0) SetPixels(colors); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) { SetPixels(x, y, blockWidth, blockHeight, colors, 0); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel)
         {
             if (miplevel != 0) return;
@@ -186,8 +148,6 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) pixels[(y + j) * w + x + i] = Store(colors[j * blockWidth + i]);
         }
         public void SetPixels32(Color32[] colors) { SetPixels32(0, 0, w, h, colors, 0); }
-        public void SetPixels32(Color32[] colors, int miplevel) { if (miplevel == 0) SetPixels32(colors); }
-        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors) { SetPixels32(x, y, blockWidth, blockHeight, colors, 0); }
         public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors, int miplevel)
         {
             if (colors == null) throw new ArgumentNullException("colors");
@@ -208,7 +168,6 @@ namespace UnityEngine
             if (!HasAlpha(fmt)) for (int i = 0; i < pixels.Length; i++) pixels[i].a = 1f;
             return true;
         }
-        public bool Reinitialize(int width, int height) { return Resize(width, height); }
 
         /// <summary>Nothing is rendered in the stand-in, so the pixels read are opaque black (0,0,0,1).</summary>
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -274,8 +233,6 @@ namespace UnityEngine
         public static RenderTexture active;
         public int depth;
         public RenderTextureFormat format = RenderTextureFormat.Default;
-        public int antiAliasing = 1;
-        bool created;
 
         internal RenderTexture() : this(256, 256, 24) { }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
@@ -283,13 +240,6 @@ namespace UnityEngine
         {
             w = width; h = height; this.depth = depth; this.format = format;
         }
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
-        public bool IsCreated() { return created; }
-        public void DiscardContents() { }
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
 
     /// <summary>A Substance output texture; its pixels are blank (opaque black).</summary>
@@ -297,8 +247,6 @@ namespace UnityEngine
     {
         internal ProceduralTexture() { w = h = 512; }
         internal ProceduralTexture(string name, int width, int height) { this.name = name; w = width; h = height; }
-        public bool hasAlpha { get { return true; } }
-        public TextureFormat format { get { return TextureFormat.RGBA32; } }
         public Color32[] GetPixels32(int x, int y, int blockWidth, int blockHeight)
         {
             var r = new Color32[Math.Max(0, blockWidth) * Math.Max(0, blockHeight)];
@@ -316,8 +264,6 @@ namespace UnityEngine
         /// from the shader asset, which isn't here: every shader starts with _Color and _MainTex, and
         /// a host may add more.</summary>
         public readonly HashSet<string> properties = new HashSet<string> { "_Color", "_MainTex" };
-        public int maximumLOD = -1;
-        public static int globalMaximumLOD = -1;
 
         internal Shader() { }
         /// <summary>The game's shaders can't be had; Find hands out one named placeholder per name.</summary>
@@ -328,13 +274,6 @@ namespace UnityEngine
             if (!byName.TryGetValue(name, out s) || s == null) { s = new Shader { name = name }; byName[name] = s; }
             return s;
         }
-        public bool isSupported { get { return true; } }
-        public int renderQueue { get { return 2000; } }
-        public static int PropertyToID(string name) { return NameHash.Of(name); }
-        public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
-        static readonly HashSet<string> globalKeywords = new HashSet<string>();
     }
 
     /// <summary>A material is a store of shader properties. HasProperty is true for a property that was
@@ -367,15 +306,8 @@ namespace UnityEngine
         }
 
         public Shader shader { get { return sh; } set { sh = value; } }
-        public int renderQueue { get { return queue >= 0 ? queue : (sh != null ? sh.renderQueue : 2000); } set { queue = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public string[] shaderKeywords { get { return keywords.ToArray(); } set { keywords = new HashSet<string>(value ?? new string[0]); } }
-        public bool enableInstancing;
-        public MaterialGlobalIlluminationFlags globalIlluminationFlags = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
-        public int passCount { get { return 1; } }
 
         public bool HasProperty(string name)
         {
@@ -384,16 +316,9 @@ namespace UnityEngine
                 || (name.EndsWith("_ST") && textures.ContainsKey(name.Substring(0, name.Length - 3)))
                 || (sh != null && sh.properties.Contains(name));
         }
-        public bool HasProperty(int nameID)
-        {
-            return floats.Keys.Concat(vectors.Keys).Concat(textures.Keys).Concat(sh != null ? sh.properties : Enumerable.Empty<string>())
-                .Any(n => Shader.PropertyToID(n) == nameID);
-        }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInt(string name, int value) { floats[name] = value; }
-        public int GetInt(string name) { return (int)GetFloat(name); }
         public void SetColor(string name, Color value) { vectors[name] = value; }
         public Color GetColor(string name)
         {
@@ -401,7 +326,6 @@ namespace UnityEngine
             if (vectors.TryGetValue(name, out v)) return v;
             return name == "_Color" ? Color.white : new Color(0, 0, 0, 0);
         }
-        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
         public Vector4 GetVector(string name)
         {
             Vector4 v;
@@ -415,11 +339,8 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string name) { Vector4 st = GetVector(name + "_ST"); return new Vector2(st.x, st.y); }
         public void SetTextureOffset(string name, Vector2 value) { Vector4 st = GetVector(name + "_ST"); vectors[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y); }
         public Vector2 GetTextureOffset(string name) { Vector4 st = GetVector(name + "_ST"); return new Vector2(st.z, st.w); }
-        public string[] GetTexturePropertyNames() { return textures.Keys.ToArray(); }
 
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -429,14 +350,7 @@ namespace UnityEngine
             foreach (var kv in mat.textures) textures[kv.Key] = kv.Value;
             keywords = new HashSet<string>(mat.keywords);
         }
-        public void Lerp(Material start, Material end, float t)
-        {
-            foreach (var kv in start.floats) { float e; if (end.floats.TryGetValue(kv.Key, out e)) floats[kv.Key] = Mathf.Lerp(kv.Value, e, t); }
-            foreach (var kv in start.vectors) { Vector4 e; if (end.vectors.TryGetValue(kv.Key, out e)) vectors[kv.Key] = Vector4.Lerp(kv.Value, e, t); }
-        }
     }
-
-    [Flags] public enum MaterialGlobalIlluminationFlags { None = 0, RealtimeEmissive = 1, BakedEmissive = 2, EmissiveIsBlack = 4, AnyEmissive = 3 }
 
     /// <summary>A Substance material: its procedural inputs are a store, nothing is ever generated;
     /// the generated textures are blank 512x512 ProceduralTextures.</summary>
@@ -445,9 +359,6 @@ namespace UnityEngine
         public static ProceduralProcessorUsage substanceProcessorUsage = ProceduralProcessorUsage.One;
         [NonSerialized] Dictionary<string, object> procedural = new Dictionary<string, object>();
         [NonSerialized] ProceduralTexture[] generated;
-        public bool isReadable = true;
-        public int cacheSize;
-        public bool isLoadTimeGenerated;
 
         internal ProceduralMaterial() { }
         internal override void OnCloned(Object original)
@@ -458,27 +369,11 @@ namespace UnityEngine
         }
 
         public bool isProcessing { get { return false; } }
-        public bool isCachedDataAvailable { get { return true; } }
         public void RebuildTextures() { }
-        public void RebuildTexturesImmediately() { }
-        public static void StopRebuilds() { }
-        public void ClearCache() { }
-        public void FreezeAndReleaseSourceData() { }
 
-        public bool HasProceduralProperty(string inputName) { return procedural.ContainsKey(inputName); }
-        T Get<T>(string n) { object v; return procedural.TryGetValue(n, out v) && v is T ? (T)v : default(T); }
         public void SetProceduralFloat(string inputName, float value) { procedural[inputName] = value; }
-        public float GetProceduralFloat(string inputName) { return Get<float>(inputName); }
-        public void SetProceduralBoolean(string inputName, bool value) { procedural[inputName] = value; }
-        public bool GetProceduralBoolean(string inputName) { return Get<bool>(inputName); }
         public void SetProceduralColor(string inputName, Color value) { procedural[inputName] = value; }
-        public Color GetProceduralColor(string inputName) { return Get<Color>(inputName); }
-        public void SetProceduralVector(string inputName, Vector4 value) { procedural[inputName] = value; }
-        public Vector4 GetProceduralVector(string inputName) { return Get<Vector4>(inputName); }
-        public void SetProceduralEnum(string inputName, int value) { procedural[inputName] = value; }
-        public int GetProceduralEnum(string inputName) { return Get<int>(inputName); }
         public void SetProceduralTexture(string inputName, Texture2D value) { procedural[inputName] = value; }
-        public Texture2D GetProceduralTexture(string inputName) { return Get<Texture2D>(inputName); }
 
         /// <summary>Blank outputs named after the material: _Diffuse, _Normal and _Specular.</summary>
         public ProceduralTexture[] GetGeneratedTextures()
@@ -498,7 +393,6 @@ namespace UnityEngine
         public int subMeshIndex;
         public Matrix4x4 transform;
         public Vector4 lightmapScaleOffset;
-        public Vector4 realtimeLightmapScaleOffset;
     }
 
     public sealed class Mesh : Object
@@ -535,16 +429,7 @@ namespace UnityEngine
         public Vector4[] tangents { get { return Copy(tangs); } set { tangs = Copy(value); } }
         public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
         public Vector2[] uv2 { get { return Copy(uv1); } set { uv1 = Copy(value); } }
-        public Vector2[] uv3 { get { return Copy(uv2v); } set { uv2v = Copy(value); } }
-        public Vector2[] uv4 { get { return Copy(uv3v); } set { uv3v = Copy(value); } }
         public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
-        public Color32[] colors32
-        {
-            get { return cols.Select(c => (Color32)c).ToArray(); }
-            set { cols = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
-        }
-        public int vertexCount { get { return verts.Length; } }
-        public bool isReadable { get { return true; } }
 
         /// <summary>All sub-meshes' triangles; setting it makes one sub-mesh and recalculates bounds, as Unity does.</summary>
         public int[] triangles
@@ -567,30 +452,12 @@ namespace UnityEngine
             if (submesh < 0 || submesh >= subs.Count) throw new IndexOutOfRangeException("Failed getting triangles. Submesh index is out of bounds.");
             return Copy(subs[submesh]);
         }
-        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
-        public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
-        {
-            if (submesh < 0 || submesh >= subs.Count) throw new IndexOutOfRangeException("Failed setting triangles. Submesh index is out of bounds.");
-            CheckIndices(triangles);
-            subs[submesh] = Copy(triangles);
-            if (calculateBounds) RecalculateBounds();
-        }
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
         void CheckIndices(int[] t)
         {
             if (t == null) return;
             if (t.Length % 3 != 0) throw new ArgumentException("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3.");
             foreach (int i in t) if (i < 0 || i >= verts.Length) throw new ArgumentException("Failed setting triangles. Some indices are referencing out of bounds vertices.");
         }
-        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-        public void SetNormals(List<Vector3> v) { normals = v.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> v)
-        {
-            var a = v.ToArray();
-            if (channel == 0) uv0 = a; else if (channel == 1) uv1 = a; else if (channel == 2) uv2v = a; else uv3v = a;
-        }
-        public void SetColors(List<Color> c) { colors = c.ToArray(); }
 
         public Bounds bounds { get { return bnds; } set { bnds = value; } }
         public void RecalculateBounds()
@@ -613,27 +480,8 @@ namespace UnityEngine
             for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
             norms = n;
         }
-        public void RecalculateTangents()
-        {
-            var t = new Vector4[verts.Length];
-            for (int i = 0; i < t.Length; i++) t[i] = new Vector4(1, 0, 0, 1);
-            tangs = t;
-        }
-        public void Clear() { Clear(true); }
-        public void Clear(bool keepVertexLayout)
-        {
-            verts = new Vector3[0]; norms = new Vector3[0]; tangs = new Vector4[0];
-            uv0 = new Vector2[0]; uv1 = new Vector2[0]; uv2v = new Vector2[0]; uv3v = new Vector2[0]; cols = new Color[0];
-            subs = new List<int[]> { new int[0] };
-            bnds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
 
-        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true, false); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true, false); }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine, mergeSubMeshes, useMatrices, false); }
         /// <summary>Appends every instance's vertices (transformed by its matrix when useMatrices) and
         /// the triangles of its sub-mesh; one sub-mesh in all when mergeSubMeshes, else one each.</summary>
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices, bool hasLightmapData)
@@ -719,22 +567,13 @@ namespace UnityEngine
 
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1, 1, 0, 0);
-        public int realtimeLightmapIndex = -1;
-        public Vector4 realtimeLightmapScaleOffset = new Vector4(1, 1, 0, 0);
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
         public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode = MotionVectorGenerationMode.Object;
-        public Transform probeAnchor;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
-        public bool allowOcclusionWhenDynamic = true;
 
         public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
-        /// <summary>Nothing is drawn; a renderer counts as visible while enabled on an active object.</summary>
-        public bool isVisible { get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; } }
         public bool useLightProbes { get { return lightProbeUsage != LightProbeUsage.Off; } set { lightProbeUsage = value ? LightProbeUsage.BlendProbes : LightProbeUsage.Off; } }
 
         internal override void OnCloned(Object original) { owned = new HashSet<Material>(); }
@@ -770,7 +609,6 @@ namespace UnityEngine
             get { for (int i = 0; i < mats.Length; i++) Instance(i); return (Material[])mats.Clone(); }
             set { sharedMaterials = value; }
         }
-        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(mats); }
 
         internal virtual Mesh BoundsMesh() { MeshFilter f = GetComponent<MeshFilter>(); return f == null ? null : f.sharedMesh; }
         /// <summary>The world box around the mesh's bounds (a unit box when there's no mesh).</summary>
@@ -790,31 +628,13 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
-    {
-        public Mesh additionalVertexStreams;
-    }
+    public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh;
         public bool skinnedMotionVectors = true;
-        public Transform[] bones = new Transform[0];
-        public Transform rootBone;
-        public bool updateWhenOffscreen;
-        public Bounds localBounds;
-        [NonSerialized] Dictionary<int, float> blend = new Dictionary<int, float>();
         internal override Mesh BoundsMesh() { return sharedMesh; }
-        internal override void OnCloned(Object original) { base.OnCloned(original); blend = new Dictionary<int, float>(((SkinnedMeshRenderer)original).blend); }
-        public void BakeMesh(Mesh mesh)
-        {
-            if (mesh == null || sharedMesh == null) return;
-            string n = mesh.name;
-            mesh.OnCloned(sharedMesh);
-            mesh.name = n;
-        }
-        public float GetBlendShapeWeight(int index) { float v; return blend.TryGetValue(index, out v) ? v : 0f; }
-        public void SetBlendShapeWeight(int index, float value) { blend[index] = value; }
     }
 
     // ---------------------------------------------------------------- sprites, text mesh, particles
@@ -823,81 +643,34 @@ namespace UnityEngine
     {
         Texture2D tex;
         Rect r;
-        Vector2 pivotPx;
         Vector4 bord;
         float ppu = 100f;
 
         /// <summary>Unity's Sprite has no public constructor, but the game calls new Sprite().</summary>
         public Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null) { Debug.LogError("Sprite.Create: texture is null"); return null; }
             if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
                 throw new ArgumentException("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
-            return new Sprite { tex = texture, r = rect, pivotPx = new Vector2(pivot.x * rect.width, pivot.y * rect.height), bord = border, ppu = pixelsPerUnit };
+            return new Sprite { tex = texture, r = rect, bord = border, ppu = pixelsPerUnit };
         }
         public Texture2D texture { get { return tex; } }
         public Rect rect { get { return r; } }
-        public Rect textureRect { get { return r; } }
-        public Vector2 textureRectOffset { get { return Vector2.zero; } }
-        /// <summary>In pixels from the rect's bottom-left, as Unity gives it.</summary>
-        public Vector2 pivot { get { return pivotPx; } }
         public Vector4 border { get { return bord; } }
         public float pixelsPerUnit { get { return ppu; } }
-        public bool packed { get { return false; } }
-        public Texture2D associatedAlphaSplitTexture { get { return null; } }
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = new Vector2(r.width, r.height) / ppu;
-                Vector2 c = (new Vector2(r.width, r.height) * 0.5f - pivotPx) / ppu;
-                return new Bounds(new Vector3(c.x, c.y, 0), new Vector3(size.x, size.y, 0.2f));
-            }
-        }
     }
 
     public sealed class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
-        public float lineSpacing = 1f;
-        public float tabSize = 4f;
-        public float offsetZ;
-        public bool richText = true;
     }
 
-    /// <summary>A particle system that never simulates: Play/Stop/Pause only change its state.</summary>
+    /// <summary>A particle system that never simulates: Play does nothing.</summary>
     public sealed class ParticleSystem : Component
     {
-        bool playing, paused;
-        public float time;
-        public int particleCount { get { return 0; } }
-        public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing && !paused; } }
-        public bool isEmitting { get { return playing && !paused; } }
-        public int emitted;
-
-        IEnumerable<ParticleSystem> Targets(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { foreach (var p in Targets(withChildren)) { p.playing = true; p.paused = false; } }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { foreach (var p in Targets(withChildren)) { p.playing = false; p.paused = false; p.time = 0; } }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (var p in Targets(withChildren)) if (p.playing) p.paused = true; }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { }
-        public void Emit(int count) { emitted += count; }
-        public void Simulate(float t) { time += t; }
-        public bool IsAlive() { return isPlaying; }
-        public bool IsAlive(bool withChildren) { return isPlaying; }
+        public void Play() { }
     }
 
     // ---------------------------------------------------------------- cameras
@@ -909,55 +682,17 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float depth;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
         public int cullingMask = -1;
-        public int eventMask = -1;
         public RenderTexture targetTexture;
         public DepthTextureMode depthTextureMode = DepthTextureMode.None;
-        public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public bool useOcclusionCulling = true;
-        public bool allowHDR = true;
-        public bool allowMSAA = true;
         float aspectSet = -1f;
         bool projSet;
         Matrix4x4 proj;
         /// <summary>How many times Render() was called (it draws nothing).</summary>
         [NonSerialized] public int renderCount;
 
-        public static Camera current { get { return null; } }
-        static IEnumerable<Camera> Enabled()
-        {
-            foreach (GameObject go in GameObject.AllInHierarchyOrder())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                    if (c is Camera cam && !cam.destroyed && cam.enabledFlag) yield return cam;
-            }
-        }
-        /// <summary>The first enabled camera tagged "MainCamera"; failing that (unlike Unity, which
-        /// gives null) the first enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (Camera c in Enabled())
-                {
-                    if (c.gameObject.tag == "MainCamera") return c;
-                    if (first == null) first = c;
-                }
-                return first;
-            }
-        }
-        public static Camera[] allCameras { get { return Enabled().ToArray(); } }
-        public static int allCamerasCount { get { return Enabled().Count(); } }
-
         public void Render() { renderCount++; }
-        public void ResetAspect() { aspectSet = -1f; }
-        public void ResetProjectionMatrix() { projSet = false; }
 
         int TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         int TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -966,8 +701,6 @@ namespace UnityEngine
             get { int w = TargetWidth, h = TargetHeight; return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h); }
             set { int w = TargetWidth, h = TargetHeight; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect
         {
             get { if (aspectSet > 0f) return aspectSet; Rect p = pixelRect; return p.height > 0 ? p.width / p.height : 1f; }
@@ -1045,17 +778,12 @@ namespace UnityEngine
     public static class GL
     {
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-        public static void PushMatrix() { }
-        public static void PopMatrix() { }
-        public static void LoadOrtho() { }
-        public static void Flush() { }
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
-    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
-    public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
+    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1 }
+    public enum LightProbeUsage { Off = 0, BlendProbes = 1 }
 }

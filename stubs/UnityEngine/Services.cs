@@ -12,15 +12,13 @@ using System.Text;
 namespace UnityEngine
 {
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, A = 97, Mouse0 = 323 }
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -32,7 +30,6 @@ namespace UnityEngine
         public static readonly List<Touch> touches = new List<Touch>();
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        public static bool multiTouchEnabled = true;
 
         public static bool GetMouseButton(int b) { return mouseHeld[b]; }
         public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
@@ -40,8 +37,6 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int i) { return touches[i]; }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-        public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         /// <summary>Clears the one-frame flags after a frame ran.</summary>
         public static void EndFrame()
@@ -63,19 +58,13 @@ namespace UnityEngine
         public static int height = 720;
         public static float dpi = 160f;
         public static int sleepTimeout;
-        public static bool fullScreen = true;
-        public static ScreenOrientation orientation;
     }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class SystemInfo
     {
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
     }
-
-    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
 
     public static class Application
     {
@@ -84,8 +73,6 @@ namespace UnityEngine
         /// <summary>A writable folder for saves; the host may point it elsewhere.</summary>
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "shop-stand-in-save");
         public static int targetFrameRate = -1;
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static readonly List<string> openedUrls = new List<string>();
 
         public static void OpenURL(string url)
@@ -96,8 +83,6 @@ namespace UnityEngine
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
         public static AsyncOperation LoadLevelAsync(int index) { return SceneManagement.SceneManager.LoadSceneAsync(index); }
-        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-        public static void Quit() { PlayerLoop.Quit(); }
     }
 
     /// <summary>PlayerPrefs kept in a file under persistentDataPath.</summary>
@@ -143,11 +128,8 @@ namespace UnityEngine
         }
         static void Set(string key, string v) { Values[key] = v; Save(); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string v) { Set(key, "s:" + v); }
         public static void SetInt(string key, int v) { Set(key, "i:" + v.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float v) { Set(key, "f:" + v.ToString("R", CultureInfo.InvariantCulture)); }
         static string Raw(string key, char kind)
         {
             string v;
@@ -157,8 +139,6 @@ namespace UnityEngine
         public static string GetString(string key, string def) { return Raw(key, 's') ?? def; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int def) { string r = Raw(key, 'i'); return r == null ? def : int.Parse(r, CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float def) { string r = Raw(key, 'f'); return r == null ? def : float.Parse(r, CultureInfo.InvariantCulture); }
     }
 
     public class TextAsset : Object
@@ -169,7 +149,6 @@ namespace UnityEngine
         public TextAsset(string text) { content = text; data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; content = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd(); }
         public string text { get { return content; } }
-        public byte[] bytes { get { return data; } }
         /// <summary>As in Unity, the text.</summary>
         public override string ToString() { return content; }
     }
@@ -230,36 +209,25 @@ namespace UnityEngine
             return r;
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static void UnloadAsset(Object o) { }
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
         /// <summary>Where log lines go; the host may silence or collect them.</summary>
         public static Action<LogType, string> sink = (t, m) => { if (t != LogType.Log) Console.Error.WriteLine("[" + t + "] " + m); };
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object m) { sink(LogType.Log, m == null ? "Null" : m.ToString()); }
-        public static void Log(object m, Object context) { Log(m); }
         public static void LogWarning(object m) { sink(LogType.Warning, m == null ? "Null" : m.ToString()); }
         public static void LogError(object m) { sink(LogType.Error, m == null ? "Null" : m.ToString()); }
         public static void LogException(Exception e) { sink(LogType.Exception, e.ToString()); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color color) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color color, float duration) { }
     }
 
     /// <summary>Layers from the project's layer list, Resources/Layers.txt ("index name" a line).</summary>
     public struct LayerMask
     {
         static Dictionary<string, int> layers;
-        public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
         static Dictionary<string, int> Layers
         {
@@ -281,8 +249,6 @@ namespace UnityEngine
             }
         }
         public static int NameToLayer(string name) { int i; return Layers.TryGetValue(name, out i) ? i : -1; }
-        public static string LayerToName(int layer) { return Layers.FirstOrDefault(kv => kv.Value == layer).Key ?? ""; }
-        public static int GetMask(params string[] names) { int m = 0; foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
     // ---- colliders and raycasts ----
@@ -307,7 +273,6 @@ namespace UnityEngine
                 return wb;
             }
         }
-        public Vector3 ClosestPoint(Vector3 p) { Bounds b = bounds; return new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y), Mathf.Clamp(p.z, b.min.z, b.max.z)); }
     }
     public class BoxCollider : Collider
     {
@@ -315,40 +280,25 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         internal override Bounds LocalBounds() { return new Bounds(center, size); }
     }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
-    }
     public class CapsuleCollider : Collider
     {
         public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2f;
-        public int direction = 1;
         internal override Bounds LocalBounds() { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); }
     }
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one); }
     }
 
     public class Rigidbody : Component
     {
-        public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
-        public float mass = 1f;
         public RigidbodyConstraints constraints;
-        public void AddForce(Vector3 f) { }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
     }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionY = 4, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112 }
+    [Flags] public enum RigidbodyConstraints { FreezeRotationX = 16, FreezeRotationZ = 64, FreezeRotation = 112 }
 
     public struct RaycastHit
     {
@@ -358,17 +308,10 @@ namespace UnityEngine
         public float distance;
         public Collider collider { get { return col; } }
         public Transform transform { get { return col == null ? null : col.transform; } }
-        public Rigidbody rigidbody { get { return col == null ? null : col.attachedRigidbody; } }
     }
-
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-
         static IEnumerable<RaycastHit> Hits(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
@@ -397,23 +340,15 @@ namespace UnityEngine
             return new Vector3(0, 0, Mathf.Sign(l.z));
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
             foreach (RaycastHit h in Hits(ray, maxDistance, layerMask)) { hit = h; return true; }
             hit = new RaycastHit();
             return false;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask, QueryTriggerInteraction q) { return Raycast(ray, out hit, maxDistance, layerMask); }
         public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
-        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(new Ray(origin, direction), out hit, maxDistance); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction)); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return Hits(ray, Mathf.Infinity, DefaultRaycastLayers).ToArray(); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Hits(ray, maxDistance, layerMask).ToArray(); }
     }
 
@@ -423,12 +358,7 @@ namespace UnityEngine
         public readonly string url;
         public WWW(string url) { this.url = url; Debug.Log("WWW: " + url + " (no network here; nothing fetched)"); }
         public override bool keepWaiting { get { return false; } }
-        public bool isDone { get { return true; } }
         public string error { get { return "no network in the stand-in"; } }
-        public string text { get { return ""; } }
-        public byte[] bytes { get { return new byte[0]; } }
-        public Texture2D texture { get { return Texture2D.Placeholder(); } }
-        public float progress { get { return 1f; } }
         public void Dispose() { }
     }
 }
