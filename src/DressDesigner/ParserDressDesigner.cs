@@ -32,10 +32,8 @@ public static partial class Parser
 
 		XElement xml = XElement.Parse((Resources.Load("DressDesigner/DressDesigner") as TextAsset).text);
 		GlobalVariables.listOfColors = xml.Element("Colors").Elements().Select(e => ParseColor(e)).ToList();
-		GlobalVariables.dicOfColors = GlobalVariables.listOfColors.ToDictionary(c => c.name);
 		GlobalVariables.listOfColorsWithNative = new List<MaterialColor>(GlobalVariables.listOfColors);
 		GlobalVariables.listOfColorsForAccessories = xml.Element("ColorsForAccessories").Elements().Select(e => ParseColor(e)).ToList();
-		GlobalVariables.dicOfColorsForAccessories = GlobalVariables.listOfColorsForAccessories.ToDictionary(c => c.name);
 		GlobalVariables.listOfColorsForAccessoriesWithNative = new List<MaterialColor>(GlobalVariables.listOfColorsForAccessories);
 
 		GlobalVariables.listOfDetailMaps = new List<DressMaterial>();
@@ -51,7 +49,6 @@ public static partial class Parser
 			m.specularColor = ParseRGBA((string)e.Attribute("specularColor"));
 			GlobalVariables.listOfDetailMaps.Add(m);
 		}
-		GlobalVariables.dicOfDetailMaps = GlobalVariables.listOfDetailMaps.ToDictionary(m => m.name);
 		GlobalVariables.listOfDetailMapsWithNative = new List<DressMaterial>(GlobalVariables.listOfDetailMaps);
 
 		GlobalVariables.listOfPatterns = new List<Pattern>();
@@ -69,18 +66,13 @@ public static partial class Parser
 			p.detailMap.SetValues(GlobalVariables.listOfDetailMaps[GlobalVariables.startDetailMaterial]);
 			GlobalVariables.listOfPatterns.Add(p);
 		}
-		GlobalVariables.dicOfPatterns = GlobalVariables.listOfPatterns.ToDictionary(p => p.name);
 		GlobalVariables.listOfPatternsWithNative = new List<Pattern>(GlobalVariables.listOfPatterns);
 
 		GlobalVariables.listOfDressLeftSleeves = ParseParts<Sleeve>(xml, "DressLeftSleeves");
-		GlobalVariables.dicOfDressLeftSleeves = GlobalVariables.listOfDressLeftSleeves.ToDictionary(p => p.name);
 		GlobalVariables.listOfDressLeftSleevesWithNative = new List<Sleeve>(GlobalVariables.listOfDressLeftSleeves);
 		GlobalVariables.listOfDressRightSleeves = ParseParts<Sleeve>(xml, "DressRightSleeves");
-		GlobalVariables.dicOfDressRightSleeves = GlobalVariables.listOfDressRightSleeves.ToDictionary(p => p.name);
 		GlobalVariables.listOfDressRightSleevesWithNative = new List<Sleeve>(GlobalVariables.listOfDressRightSleeves);
 		GlobalVariables.listOfDressTops = ParseParts<DressTop>(xml, "DressTops");
-		GlobalVariables.dicOfDressTops = GlobalVariables.listOfDressTops.ToDictionary(p => p.name);
-		GlobalVariables.dicOfDressTopsNameToId = GlobalVariables.listOfDressTops.ToDictionary(p => p.name, p => p.id);
 		GlobalVariables.listOfDressTopsWithNative = new List<DressTop>(GlobalVariables.listOfDressTops);
 		// A top lists the ids of the sleeves that fit it on each side.
 		foreach (XElement e in xml.Element("DressTops").Elements())
@@ -92,16 +84,12 @@ public static partial class Parser
 			top.listRightSleevesWithNative = new List<Sleeve>(top.listRightSleeves);
 		}
 		GlobalVariables.listOfDressBottoms = ParseParts<DressBottom>(xml, "DressBottoms");
-		GlobalVariables.dicOfDressBottoms = GlobalVariables.listOfDressBottoms.ToDictionary(p => p.name);
 		GlobalVariables.listOfDressBottomsWithNative = new List<DressBottom>(GlobalVariables.listOfDressBottoms);
 		GlobalVariables.listOfDressBelts = ParseParts<Belt>(xml, "DressBelts");
-		GlobalVariables.dicOfDressBelts = GlobalVariables.listOfDressBelts.ToDictionary(p => p.name);
 		GlobalVariables.listOfDressBeltsWithNative = new List<Belt>(GlobalVariables.listOfDressBelts);
 		GlobalVariables.listOfRibbons = ParseParts<Ribbon>(xml, "Ribbons");
-		GlobalVariables.dicOfRibbons = GlobalVariables.listOfRibbons.ToDictionary(p => p.name);
 		GlobalVariables.listOfRibbonsWithNative = new List<Ribbon>(GlobalVariables.listOfRibbons);
 		GlobalVariables.listOfRhinestones = ParseParts<Rhinestone>(xml, "Rhinestones");
-		GlobalVariables.dicOfRhinestones = GlobalVariables.listOfRhinestones.ToDictionary(p => p.name);
 		GlobalVariables.listOfRhinestonesWithNative = new List<Rhinestone>(GlobalVariables.listOfRhinestones);
 
 		GlobalVariables.listSaveItem = new List<SaveItem>();
