@@ -254,4 +254,17 @@ public class ShopJobsTests : GameTest
 		Assert.Equal(-60, next.position.z, 3);
 		Assert.InRange(next.position.x, -40, 55);
 	}
+
+	[Fact]
+	public void ADesignedDressIsTriedOnTheAvatar()
+	{
+		Start("House_01", tutorialDone: true);
+		const string store = "press Canvas/ordersCategoryScrollChangeClothes/ScrollRect/Holder/Content/Bella ScrollItem OnCurrentOrderCategoryClickChangeClothes";
+		const string dress = "press Canvas/ordersScrollChangeClothes/ScrollRect/Holder/Content/Order_1 ScrollItem OnScrollClick";
+		Run("wait 5s", "press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 1s", store, dress, "press ScriptsHolder PopUpManager PopUpClickedOk", "wait 22s");
+		Assert.True(SC.humanManager.editHuman);
+		Assert.Empty(SC.humanManager.listOfUsedClothes);
+		Run(store, dress, "wait 2", "press ScriptsHolder PopUpManager PopUpClickedOk", "wait 1s");
+		Assert.Contains(SC.humanManager.listOfUsedClothes, o => o.XML_ID == 1);
+	}
 }

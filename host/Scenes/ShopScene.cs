@@ -52,6 +52,9 @@ namespace Host
 			Share(mm, canvas, holder.GetComponent<ScreenShotManager>());
 			Cars(holder.GetComponent<CarsManager>());
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
+			// The change-clothes menu's clips switch to the avatar's camera and back (AnimationEvents.cs).
+			mm.changeClothes.gameObject.AddComponent<AnimationEvents>();
+			mm.changeClothes.gameObject.Clip("IsOpen", true, 0.5f, "LookAtHumanForEdit").Clip("IsOpen", false, 0.25f, "LookBackHumanForEdit");
 			Shops(mm);
 			DailyReward(mm);
 			PrivacyPolicy(canvas);
