@@ -419,7 +419,7 @@ namespace Host
 			Go(girl, "BoxPosition");
 			human.lookAt = Go(girl, "LookAt");
 			human.rotationHolderForHuman = girl.transform;
-			Dress(girl, human, "");
+			Dress(girl, human);
 			human.maxNotMoveingTime = 3;
 			st.storageGirl = human;
 			st.refToHumanBox = Go(girl, "Box").Inactive();
@@ -507,7 +507,7 @@ namespace Host
 			return c;
 		}
 
-		static void Dress(GameObject body, HumanManager human, string suffix)
+		static void Dress(GameObject body, HumanManager human)
 		{
 			human.dressTopHolder = Go(body, "DressTop").Skinned("Cloth", "Skin");
 			human.dressBottomHolder = Go(body, "DressBottom").Skinned("Cloth", "Skin");
