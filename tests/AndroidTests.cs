@@ -1,0 +1,78 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The game built as its Android player (UNITY_ANDROID): the share hands the screenshot to the
+/// player activity, and the sell-out notification sent at a quit is cancelled at the next start.</summary>
+public class AndroidTests : GameTest
+{
+	const string Activity = "com.unity3d.player.UnityPlayer.currentActivity";
+
+	string Screenshot { get { return Path.Combine(saveDir, "screenImage.png"); } }
+
+	void TakeScreenshot()
+	{
+		Start("House_01", tutorialDone: true);
+		Run("wait 5s", "press ScriptsHolder ScreenShotManager CreateImagesForShare", "wait 10");
+		Assert.True(File.Exists(Screenshot));
+		AndroidJavaObject.calls.Clear();
+	}
+
+	[Fact]
+	public void AShareToWhatsAppOpensTheScreenshotMenuAndHandsTheActivityThePathAndTheTypedMessage()
+	{
+		TakeScreenshot();
+		Run("press FacebookManager FacebookManager ShareTo ShareToWhatsApp");
+		Assert.True(SC.menuManager.textSareMenu.IsOpen);
+		Assert.False(SC.menuManager.screenShotMenu.IsOpen);
+		// The message as typed into the text menu's field.
+		Run("press Canvas/textSareMenu/InputField/Text Text set_text \"Look at my shop\"",
+			"press FacebookManager FacebookManager SharePost");
+
+		Assert.True(SC.menuManager.screenShotMenu.IsOpen);
+		object[] call = Assert.Single(AndroidJavaObject.calls);
+		Assert.Equal(new object[] { Activity, "ShareToWhatsApp", Screenshot, "Look at my shop" }, call);
+	}
+
+	[Fact]
+	public void AShareToInstagramHandsTheActivityOnlyThePath()
+	{
+		TakeScreenshot();
+		Run("press FacebookManager FacebookManager ShareTo ShareToInstagram");
+
+		object[] call = Assert.Single(AndroidJavaObject.calls);
+		Assert.Equal(new object[] { Activity, "ShareToInstagram", Screenshot, "" }, call);
+		Assert.False(SC.menuManager.screenShotMenu.IsOpen);
+	}
+
+	[Fact]
+	public void TheSellOutNotificationSentAtAQuitIsCancelledAtTheNextStart()
+	{
+		Start("House_01", tutorialDone: true);
+		Run("wait 5s", "press ScriptsHolder MenuManager ClickedOnCategoryBtn",
+			"press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/Racks ScrollItem OnCurrentElementCategoryClick Racks",
+			"press Canvas/elementScroll/ScrollRect/Holder/Content/Rack_01 ScrollItem OnScrollClick",
+			"press ScriptsHolder EditElementManager OkBtnPressed", "wait 1", "quit");
+		// The rack stocked with four of order 1, as a save keeps a stocked rack.
+		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
+		File.WriteAllText(save, File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"4\""));
+
+		Start("House_01");
+		Run("wait 1s");
+		Assert.Equal(4, SC.storageManager.listOfRacks.Single().refToRackManager.countOfClothes);
+		AndroidExtension.calls.Clear();
+		// What the game's exit (the back button with no menu open, MenuManager.ShowPreviousMenu) does
+		// before the player quits. The host's closed menus stay active (issue 9), so Escape stops short of it.
+		Run("press ScriptsHolder SaveManager SendNotificationForSellClothes", "quit");
+		object[] sent = Assert.Single(AndroidExtension.calls);
+		Assert.Equal("sendNotification", sent[0]);
+		Assert.Equal(LanguageManager.Instance.notificationSell, sent[1]);
+		int id = (int)sent[3];
+
+		AndroidExtension.calls.Clear();
+		Start("House_01");
+		Run("wait 1s");
+		Assert.Equal(new object[] { "cancelNotification", id }, Assert.Single(AndroidExtension.calls));
+	}
+}
