@@ -45,6 +45,8 @@ public class HouseMaterial
 		nameOfAOTex = mat.nameOfAOTex;
 		mainTileX = mat.mainTileX;
 		mainTileY = mat.mainTileY;
+		aoTileX = mat.aoTileX;
+		aoTileY = mat.aoTileY;
 		specular = mat.specular;
 		tumbSpriteName = mat.tumbSpriteName;
 		mainColor = mat.mainColor;

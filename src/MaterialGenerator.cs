@@ -80,24 +80,29 @@ public class MaterialGenerator : MonoBehaviour {
     public void MoveLeftRight(bool left) {
         int id = -1;
         int destinationId = -1;
+        // The catalogue's own entry is moved; the edited copy stays out of the catalogue, so a
+        // later "save as new" can't renumber an entry that is already saved.
+        ElementObject movedElement = null;
+        HouseMaterial movedMaterial = null;
         if (left) {
             if (currentElementForEdit != null) {
                 // The last match wins. If the XML_ID is not found, destinationId stays -1 and
-                // RemoveAt throws.
+                // the lookup throws.
                 for (int i = 0; i < GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Count; i++) {
                     if (GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category][i].XML_ID == currentElementForEdit.XML_ID) {
                         destinationId = i;
                     }
                 }
+                movedElement = GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category][destinationId];
                 GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].RemoveAt(destinationId);
                 id = destinationId;
                 destinationId -= 1;
                 if (destinationId >= 0) {
-                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(destinationId, currentElementForEdit);
+                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(destinationId, movedElement);
                 } else {
                     // The item was already first, so it goes back to index 0.
                     destinationId = 0;
-                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(0, currentElementForEdit);
+                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(0, movedElement);
                 }
 
                 if (destinationId <= 0) {
@@ -114,14 +119,15 @@ public class MaterialGenerator : MonoBehaviour {
                         }
                     }
                     Debug.Log("destinationId" + destinationId);
+                    movedMaterial = GlobalVariables.listOfWallMaterials[destinationId];
                     GlobalVariables.listOfWallMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId -= 1;
                     if (destinationId >= 0) {
-                        GlobalVariables.listOfWallMaterials.Insert(destinationId, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfWallMaterials.Insert(destinationId, movedMaterial);
                     } else {
                         destinationId = 0;
-                        GlobalVariables.listOfWallMaterials.Insert(0, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfWallMaterials.Insert(0, movedMaterial);
                     }
 
                     if (destinationId <= 0) {
@@ -134,14 +140,15 @@ public class MaterialGenerator : MonoBehaviour {
                             destinationId = i;
                         }
                     }
+                    movedMaterial = GlobalVariables.listOfFloorMaterials[destinationId];
                     GlobalVariables.listOfFloorMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId -= 1;
                     if (destinationId >= 0) {
-                        GlobalVariables.listOfFloorMaterials.Insert(destinationId, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfFloorMaterials.Insert(destinationId, movedMaterial);
                     } else {
                         destinationId = 0;
-                        GlobalVariables.listOfFloorMaterials.Insert(0, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfFloorMaterials.Insert(0, movedMaterial);
                     }
 
                     if (destinationId <= 0) {
@@ -160,15 +167,16 @@ public class MaterialGenerator : MonoBehaviour {
                         destinationId = i;
                     }
                 }
+                movedElement = GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category][destinationId];
                 GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].RemoveAt(destinationId);
                 id = destinationId;
                 destinationId += 1;
                 if (destinationId <= cot - 1) {
-                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(destinationId, currentElementForEdit);
+                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(destinationId, movedElement);
                 } else {
                     // The item was already last, so it goes back to the end. For example, with cot
                     // 5 and the item at 4, it is reinserted at 4.
-                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(cot - 1, currentElementForEdit);
+                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(cot - 1, movedElement);
                 }
                 if (destinationId >= cot - 1) {
                     moveRightBtn.SetActive(false);
@@ -184,13 +192,14 @@ public class MaterialGenerator : MonoBehaviour {
                             destinationId = i;
                         }
                     }
+                    movedMaterial = GlobalVariables.listOfWallMaterials[destinationId];
                     GlobalVariables.listOfWallMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId += 1;
                     if (destinationId <= cot - 1) {
-                        GlobalVariables.listOfWallMaterials.Insert(destinationId, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfWallMaterials.Insert(destinationId, movedMaterial);
                     } else {
-                        GlobalVariables.listOfWallMaterials.Insert(cot - 1, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfWallMaterials.Insert(cot - 1, movedMaterial);
 
                     }
 
@@ -205,13 +214,14 @@ public class MaterialGenerator : MonoBehaviour {
                             destinationId = i;
                         }
                     }
+                    movedMaterial = GlobalVariables.listOfFloorMaterials[destinationId];
                     GlobalVariables.listOfFloorMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId += 1;
                     if (destinationId <= cot - 1) {
-                        GlobalVariables.listOfFloorMaterials.Insert(destinationId, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfFloorMaterials.Insert(destinationId, movedMaterial);
                     } else {
-                        GlobalVariables.listOfFloorMaterials.Insert(cot - 1, currentHouseMaterialForEdit);
+                        GlobalVariables.listOfFloorMaterials.Insert(cot - 1, movedMaterial);
 
                     }
 
@@ -467,10 +477,20 @@ public class MaterialGenerator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Gives the edited item a new id, one above the highest id in its category, and appends it.
-    /// For example, if the highest id is 7 the new id is 8, and an empty category starts at 0.
+    /// Gives the edited item a new id, one above the highest id in its category, and appends a new
+    /// catalogue entry with its values; then saves as Save does (the typed fields, the thumbnail
+    /// when the toggle is on, the XML, the list). For example, if the highest id is 7 the new id is
+    /// 8, and an empty category starts at 0. The editor goes on editing the new entry.
     /// </summary>
     public void SaveAsNew() {
+        if (currentElementForEdit == null && currentHouseMaterialForEdit == null) {
+            return;
+        }
+        // The typed fields are read first, as Save reads them, so bad input adds nothing.
+        int.Parse(price.text);
+        int.Parse(exp.text);
+        int.Parse(unlockAfterLvl.text);
+        int.Parse(secForCreation.text);
         if (currentElementForEdit != null) {
             int maxId = -1;
             foreach (ElementObject tmpEl in GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category]) {
@@ -480,43 +500,40 @@ public class MaterialGenerator : MonoBehaviour {
             }
             maxId += 1;
             currentElementForEdit.XML_ID = maxId;
-            GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Add(currentElementForEdit);
+            // The entry is an object of its own, pointing at the catalogue model like the others;
+            // the edited copy stays the editor's.
+            ElementObject newEl = new ElementObject();
+            newEl.SetValues(currentElementForEdit);
+            newEl.refToModel = originalModel.refToModel;
+            GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Add(newEl);
         }
 
         if (currentHouseMaterialForEdit != null) {
+            bool walls = currentHouseMaterialForEdit.category == "Walls";
+            Dictionary<int, HouseMaterial> dicOfMaterials = walls ? GlobalVariables.dicOfWallMaterials : GlobalVariables.dicOfFloorMaterials;
             int maxId = -1;
-            if (currentHouseMaterialForEdit.category == "Walls") {
-                // Wall and floor ids are taken from the dictionaries, not the lists.
-                foreach (HouseMaterial tmpEl in GlobalVariables.dicOfWallMaterials.Values) {
-                    if (tmpEl.XML_ID > maxId) {
-                        maxId = tmpEl.XML_ID;
-                    }
-                }
-            } else {
-                foreach (HouseMaterial tmpEl in GlobalVariables.dicOfFloorMaterials.Values) {
-                    if (tmpEl.XML_ID > maxId) {
-                        maxId = tmpEl.XML_ID;
-                    }
+            // Wall and floor ids are taken from the dictionaries, not the lists.
+            foreach (HouseMaterial tmpEl in dicOfMaterials.Values) {
+                if (tmpEl.XML_ID > maxId) {
+                    maxId = tmpEl.XML_ID;
                 }
             }
             maxId += 1;
-            currentHouseMaterialForEdit.XML_ID = maxId;
-            
-            if (currentHouseMaterialForEdit.category == "Walls") {
-                GlobalVariables.listOfWallMaterials.Add(currentHouseMaterialForEdit);
+            currentHouseMaterialForEdit.XML_ID = currentHouseMaterialForEdit.id = maxId;
+            // A material is named after its thumbnail, which is named after its id.
+            currentHouseMaterialForEdit.tumbSpriteName = currentHouseMaterialForEdit.nameOfMat = (walls ? "Wall_" : "FloorCell_") + maxId;
+
+            HouseMaterial newMat = new HouseMaterial();
+            newMat.SetValues(currentHouseMaterialForEdit);
+            dicOfMaterials.Add(newMat.XML_ID, newMat);
+            if (walls) {
+                GlobalVariables.listOfWallMaterials.Add(newMat);
             } else {
-                GlobalVariables.listOfFloorMaterials.Add(currentHouseMaterialForEdit);
+                GlobalVariables.listOfFloorMaterials.Add(newMat);
             }
         }
 
-
-        if (createThumb.isOn) {
-            if (currentElementForEdit != null || currentHouseMaterialForEdit != null) {
-                StartCoroutine(CreateThumbForCurrentElement());
-            }
-        } else {
-            SC.saveManager.SaveXml();
-        }
+        Save();
     }
 
     /// <summary>
@@ -748,7 +765,7 @@ public class MaterialGenerator : MonoBehaviour {
     /// <summary>
     /// Copies the textures, tiling, specular and colour of the "MaterialForGeneration" material
     /// into the edited material. The values are then written into the catalogue entry with the same
-    /// id, or a new entry is added. The list slot with that id is replaced by the edited object.
+    /// id, or a new entry is added; the list's slot with that id holds the same entry.
     /// </summary>
     private void SetMaterialPropertiesForHouseMaterial() {
         MeshRenderer tmpRendererForMaterial = null;
@@ -804,42 +821,32 @@ public class MaterialGenerator : MonoBehaviour {
                 }
             }
         }
-        bool wasAdded = false;
-        if (currentHouseMaterialForEdit.category == "Walls") {
-            foreach (HouseMaterial tmpHouseEl in GlobalVariables.dicOfWallMaterials.Values) {
-                if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                    wasAdded = true;
-                    tmpHouseEl.SetValues(currentHouseMaterialForEdit);
-                }
+        bool walls = currentHouseMaterialForEdit.category == "Walls";
+        Dictionary<int, HouseMaterial> dicOfMaterials = walls ? GlobalVariables.dicOfWallMaterials : GlobalVariables.dicOfFloorMaterials;
+        List<HouseMaterial> listOfMaterials = walls ? GlobalVariables.listOfWallMaterials : GlobalVariables.listOfFloorMaterials;
+        // The catalogue keeps entries of its own (the dictionary's and the list's are the same
+        // objects); the edited copy stays the editor's.
+        HouseMaterial entry = null;
+        foreach (HouseMaterial tmpHouseEl in dicOfMaterials.Values) {
+            if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                entry = tmpHouseEl;
             }
-            if (!wasAdded) {
-                GlobalVariables.dicOfWallMaterials.Add(currentHouseMaterialForEdit.XML_ID, currentHouseMaterialForEdit);
+        }
+        if (entry == null) {
+            entry = new HouseMaterial();
+            dicOfMaterials.Add(currentHouseMaterialForEdit.XML_ID, entry);
+        }
+        entry.SetValues(currentHouseMaterialForEdit);
+        int idForMaterial = -1;
+        for (int i = 0; i < listOfMaterials.Count; i++) {
+            if (listOfMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                idForMaterial = i;
             }
-            int idForMaterial = -1;
-            for (int i = 0; i < GlobalVariables.listOfWallMaterials.Count; i++) {
-                if (GlobalVariables.listOfWallMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                    idForMaterial = i;
-                }
-            }
-            // If the id is not in the list, idForMaterial stays -1 and this indexer throws.
-            GlobalVariables.listOfWallMaterials[idForMaterial] = currentHouseMaterialForEdit;
+        }
+        if (idForMaterial >= 0) {
+            listOfMaterials[idForMaterial] = entry;
         } else {
-            foreach (HouseMaterial tmpHouseEl in GlobalVariables.dicOfFloorMaterials.Values) {
-                if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                    wasAdded = true;
-                    tmpHouseEl.SetValues(currentHouseMaterialForEdit);
-                }
-            }
-            if (!wasAdded) {
-                GlobalVariables.dicOfFloorMaterials.Add(currentHouseMaterialForEdit.XML_ID, currentHouseMaterialForEdit);
-            }
-            int idForMaterial = -1;
-            for (int i = 0; i < GlobalVariables.listOfFloorMaterials.Count; i++) {
-                if (GlobalVariables.listOfFloorMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                    idForMaterial = i;
-                }
-            }
-            GlobalVariables.listOfFloorMaterials[idForMaterial] = currentHouseMaterialForEdit;
+            listOfMaterials.Add(entry);
         }
     }
 
@@ -904,10 +911,11 @@ public class MaterialGenerator : MonoBehaviour {
             }
         }
         if (!wasAdded) {
-            GameObject tmpModel = currentElementForEdit.refToModel;
-            currentElementForEdit.refToModel = originalModel.refToModel;
-            GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Add(currentElementForEdit);
-            currentElementForEdit.refToModel = tmpModel;
+            // A new entry of its own, so the edited copy stays out of the catalogue.
+            ElementObject newEl = new ElementObject();
+            newEl.SetValues(currentElementForEdit);
+            newEl.refToModel = originalModel.refToModel;
+            GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Add(newEl);
         }
 
     }

@@ -29,8 +29,10 @@ namespace Host
 			mg.mainCameraHolder = Root("CameraHolder");
 			mg.mainCamera = tg.mainCamera = Add<Camera>(mg.mainCameraHolder, "MainCamera");
 			mg.refToModel = tg.refToModel = Root("3DScene/ModelHolder");
-			mg.refToMaterialModelWall = Root("3DScene/MaterialModelWall").Mesh("MaterialForGeneration");
-			mg.refToMaterialModelFloor = Root("3DScene/MaterialModelFloor").Mesh("MaterialForGeneration");
+			// The wall and floor previews are built as the shop's wall and floor cells: the edited
+			// material "MaterialForGeneration" second, where SetHouseMaterial sets it (sharedMaterials[1]).
+			mg.refToMaterialModelWall = Root("3DScene/MaterialModelWall").Mesh("OuterWall", "MaterialForGeneration");
+			mg.refToMaterialModelFloor = Root("3DScene/MaterialModelFloor").Mesh("FloorOut", "MaterialForGeneration");
 			mg.renderTexture = mg.mainCamera.targetTexture = new RenderTexture(256, 256, 24);
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is HouseManager ? holder.transform : canvas, "previousScroll");
 			Defaults();

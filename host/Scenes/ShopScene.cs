@@ -51,6 +51,7 @@ namespace Host
 			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
 			Share(mm, canvas, holder.GetComponent<ScreenShotManager>());
 			Cars(holder.GetComponent<CarsManager>());
+			Optimizers.Setup(canvas);
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
 			// The change-clothes menu's clips switch to the avatar's camera and back (AnimationEvents.cs).
 			mm.changeClothes.gameObject.AddComponent<AnimationEvents>();
@@ -268,7 +269,7 @@ namespace Host
 			var ei = go.GetComponent<ElementObjectInspector>();
 			ei.isStickyElement = wall;
 			ei.isWindow = category == "Windows" || category == "FashionWindows";
-			ei.isHouseElement = !wall && category != "DressingRooms" && category != "Mirrors";
+			ei.isHouseElement = !wall;
 			ei.elementForCustomer = category == "Racks";
 			ei.rackForDresses = category == "Racks";
 			ei.cashRegister = category == "CashRegisters";
@@ -301,6 +302,8 @@ namespace Host
 						Go(go, "Clothes/Hanger_" + i + "/" + part).Mesh("Cloth");
 			}
 			if (category == "Doors") Go(go, "StartPos").At(0, 0, -20);
+			// A door's leaf: the catalogue editor shows a door by the renderers under Model/door (MaterialGenerator.SetHouseElement).
+			if (category == "Doors") Go(go, "Model/door/Leaf").Mesh("Door");
 			if (category == "FashionWindows")
 			{
 				GameObject model = go.transform.Find("Model").gameObject;
