@@ -483,14 +483,6 @@ public class MaterialGenerator : MonoBehaviour {
     /// 8, and an empty category starts at 0. The editor goes on editing the new entry.
     /// </summary>
     public void SaveAsNew() {
-        if (currentElementForEdit == null && currentHouseMaterialForEdit == null) {
-            return;
-        }
-        // The typed fields are read first, as Save reads them, so bad input adds nothing.
-        int.Parse(price.text);
-        int.Parse(exp.text);
-        int.Parse(unlockAfterLvl.text);
-        int.Parse(secForCreation.text);
         if (currentElementForEdit != null) {
             int maxId = -1;
             foreach (ElementObject tmpEl in GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category]) {
