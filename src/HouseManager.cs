@@ -482,7 +482,7 @@ public class HouseManager : MonoBehaviour {
         }
         SC.cameraManager.SetPositionToFocus(GlobalVariables.house.currentSelectedElement.CalculateCenterOfModel());
 
-        el.refToModel.GetComponent<Animator>().SetTrigger("Show");
+        GlobalVariables.house.currentSelectedElement.refToModel.GetComponent<Animator>().SetTrigger("Show");
     }
 
     public void InstantiateWallHouseElement(ElementObject el) {
@@ -529,7 +529,7 @@ public class HouseManager : MonoBehaviour {
         bool selectRotationButton = tmp.FindWallCellForWallElement(tmp.onStickyWallCells);
         SC.menuManager.ShowEditElementRotateBtn(!selectRotationButton);
         if (el.category == "FashionWindows") {
-            SC.storageManager.AddShowWindows(el);
+            SC.storageManager.AddShowWindows(tmp);
         }
         SC.materialManager.GlowElementToRed(!tmp.IsOnCorrectPosition(), tmp);
         SC.cameraManager.SetPositionToFocus(GlobalVariables.house.currentSelectedElement.CalculateCenterOfModel());

@@ -659,7 +659,7 @@ public class PopUpManager : MonoBehaviour
         tmpOrder.startLearning = DateTime.Now.AddSeconds(tmpOrder.timeForLearning * -1);
         tmpOrder.timeForLearning = 0;
         SC.storageManager.UpdateParsedOrders(tmpOrder);
-        SC.menuManager.ShowAlertWithMessage(1);
+        SC.menuManager.ShowAlertWithMessageAndComment(1, tmpOrder.nameOfOrder);
         SC.questManager.FinishLearnSubQuest(tmpOrder.category, tmpOrder.XML_ID);
         SC.scrollManger.RefreshSubQuestsPanel(SC.scrollManger.currentSelectedQuest);
         SC.scrollManger.RefreshQuestScroll();

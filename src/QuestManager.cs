@@ -430,7 +430,7 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sub-quests are matched by category and id only, whatever their type.
+	/// Only Sell sub-quests are counted down, matched by category and id.
 	/// </summary>
 	public void SellCloth(ClothesOrder order, bool refreshScrolls)
 	{
@@ -438,7 +438,7 @@ public class QuestManager : MonoBehaviour {
 		{
 			foreach(SubQuest sq in q.listOfSubQuests)
 			{
-				if(order.category == sq.catToBuyOrderLearn && order.XML_ID == sq.idToBuyOrderLearn )
+				if(sq.typeOfQuest == QuestType.Sell && order.category == sq.catToBuyOrderLearn && order.XML_ID == sq.idToBuyOrderLearn )
 				{
 					// Each sale counts down by one. Only reaching exactly zero finishes the
 					// sub-quest. A later sale takes it to -1 and is clamped back to 0 below, so it

@@ -41,7 +41,7 @@ public class StorageManager : MonoBehaviour {
 		int index = -1;
 		if(el.rackForDresses){
 			for(int i =0 ; i<listOfRacks.Count;i++){
-				if(listOfRacks[i] == el){
+				if(listOfRacks[i].id == el.id){
 					index = i;
 				}
 			}
@@ -50,7 +50,7 @@ public class StorageManager : MonoBehaviour {
 		index = -1;
 		if(el.cashRegister){
 			for(int i =0 ; i<listOfCashRegisters.Count;i++){
-				if(listOfCashRegisters[i] == el){
+				if(listOfCashRegisters[i].id == el.id){
 					index = i;
 				}
 			}
@@ -61,6 +61,7 @@ public class StorageManager : MonoBehaviour {
 
 	public void SellClothes(){
 		if (listOfCashRegisters.Count == 0 || listOfRacks.Count == 0) {
+			finishSelling = true;
 			return;
 		}
 		StartCoroutine (UpdateSellClothesAfterStart ());
@@ -427,7 +428,7 @@ public class StorageManager : MonoBehaviour {
 		int id = -1;
 		int i = 0;
 		foreach (ClothesOrder tmpOrder in listOfLearningClothesInStorage) {
-			if (tmpOrder.id == order.id) {
+			if (tmpOrder.XML_ID == order.XML_ID && tmpOrder.category == order.category) {
 				id = i;
 			}
 			i++;

@@ -157,6 +157,9 @@ public class ShopJobsTests : GameTest
 			"press ScriptsHolder MenuManager ClickedOnCategoryBtn", "wait 1s",
 			"tap " + plant, "wait 1s", "tap EditElementButtons/Rotate", "wait 1s", "tap EditElementButtons/Ok", "wait 1s");
 		var elements = GlobalVariables.house.listOfFloors[0].listOfElements;
+		// The placed plant shows itself, not the catalogue's model in the pool.
+		Assert.True(Find(plant).GetComponent<Animator>().GetBool("Show"));
+		Assert.False(Find("3DScene/House/ObjectsPool/Plant_01").GetComponent<Animator>().GetBool("Show"));
 		Assert.Equal(90, elements.Single(e => e.category == "Decorations").GetCorrectRotation());
 		Assert.Equal(90, Mathf.RoundToInt(Find(plant).transform.eulerAngles.y));
 		Assert.Equal(GlobalVariables.startMoney - 50, MoneyManager.Instance.Money);
@@ -228,6 +231,9 @@ public class ShopJobsTests : GameTest
 		RackManager rack = SC.storageManager.listOfRacks.Single().refToRackManager;
 		Assert.Equal(4, rack.countOfClothes);
 		int money = MoneyManager.Instance.Money;
+		// A Try step for the same dress: selling counts down Sell steps only.
+		var tryOn = new SubQuest { typeOfQuest = QuestType.Try, catToBuyOrderLearn = "Dresses", idToBuyOrderLearn = 1, countToBuyOrderLearn = 1 };
+		SC.questManager.listOfActiveQuests[0].listOfSubQuests.Add(tryOn);
 
 		Run("press " + Floor + "CreatedElements/" + rack.name + " RackManager SellAllClothes", "wait 1");
 		Assert.StartsWith(LanguageManager.Instance.questions[13], SC.popUpManager.question.text);
@@ -235,6 +241,7 @@ public class ShopJobsTests : GameTest
 		Assert.Equal(money + 12 * 4 / 2, MoneyManager.Instance.Money);
 		Assert.Equal(0, rack.countOfClothes);
 		Assert.Null(rack.currentOrder);
+		Assert.False(tryOn.finished);
 	}
 
 	[Fact]
@@ -261,7 +268,13 @@ public class ShopJobsTests : GameTest
 		Start("House_01", tutorialDone: true);
 		const string store = "press Canvas/ordersCategoryScrollChangeClothes/ScrollRect/Holder/Content/Bella ScrollItem OnCurrentOrderCategoryClickChangeClothes";
 		const string dress = "press Canvas/ordersScrollChangeClothes/ScrollRect/Holder/Content/Order_1 ScrollItem OnScrollClick";
-		Run("wait 5s", "press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 1s", store, dress, "press ScriptsHolder PopUpManager PopUpClickedOk", "wait 22s");
+		// The Summer Dress (20 s), then the Office Dress (30 s) of the other store while the first is designed.
+		Run("wait 5s", "press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 1s", store, dress, "press ScriptsHolder PopUpManager PopUpClickedOk",
+			"press Canvas/ordersCategoryScrollChangeClothes/ScrollRect/Holder/Content/Chic ScrollItem OnCurrentOrderCategoryClickChangeClothes",
+			"press Canvas/ordersScrollChangeClothes/ScrollRect/Holder/Content/Order_3 ScrollItem OnScrollClick", "press ScriptsHolder PopUpManager PopUpClickedOk", "wait 32s");
+		Assert.Equal(new[] { "Summer Dress", "Office Dress" }, SC.storageManager.listOfLearningClothesInStorage.Select(o => o.nameOfOrder));
+		Assert.All(SC.storageManager.listOfLearningClothesInStorage, o => Assert.True(o.learned));
+		Assert.DoesNotContain(GlobalVariables.dicOfClothOredersByStores["Bella"], o => o.XML_ID == 3);
 		Assert.True(SC.humanManager.editHuman);
 		Assert.Empty(SC.humanManager.listOfUsedClothes);
 		Run(store, dress, "wait 2", "press ScriptsHolder PopUpManager PopUpClickedOk", "wait 1s");
