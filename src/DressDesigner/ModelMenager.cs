@@ -34,7 +34,7 @@ namespace DressDesigner
 
         public ClothesOrder currentOrder;
 
-        private bool savedFrame = false;
+        private bool savedFrame = true;
         public Animator shopsAnimator;
         private Texture2D originalTexture;
         private Texture2D depthTexture;
