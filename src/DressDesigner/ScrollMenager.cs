@@ -89,8 +89,8 @@ namespace DressDesigner
             
            
             // A negative index marks a design kept in PlayerPrefs. It is flagged "deleted" rather
-            // than removed, and only non-negative indexes have an xml file, a thumbnail and an
-            // order to delete.
+            // than removed, and only non-negative indexes have an xml file and a thumbnail to
+            // delete; the order goes either way.
             if (saveItem.indexName < 0)
             {
                 PlayerPrefs.SetString("Design_" + saveItem.indexName, "deleted");
@@ -119,8 +119,8 @@ namespace DressDesigner
                 {
                     Debug.Log("Ne postoji putanja do thumbnaila za sacuvan dizajn:  " + fullPathThumb);
                 }
-                DeleteOrder(saveItem);   
             }
+            DeleteOrder(saveItem);
             GlobalVariables.listSaveItem.Remove(saveItem);
             // The saved-item and order lists are written back after the in-memory removal, so they
             // must run last.
