@@ -210,9 +210,9 @@ namespace Host
 
 			// The dress meshes HouseManager.Start tables (HouseManager.cs:85-89).
 			hm.dressPrefab = Go(house, "DressPrefab").Inactive();
-			foreach (string part in new[] { "DressTop01", "SleeveLeft01", "SleeveRight01", "DressBelt01" }) Go(hm.dressPrefab, part).Skinned("Dress");
+			foreach (string part in new[] { "DressTop01", "DressTop02", "DressTop03", "DressTop04", "SleeveLeft01", "SleeveLeft02", "SleeveLeft03", "SleeveRight01", "SleeveRight02", "SleeveRight03", "DressBelt01", "DressBelt02" }) Go(hm.dressPrefab, part).Skinned("Dress");
 			hm.dressPrefabBottomPrefab = Go(house, "DressPrefabBottom").Inactive();
-			Go(hm.dressPrefabBottomPrefab, "DressBottom01").Skinned("Dress");
+			foreach (string part in new[] { "DressBottom01", "DressBottom02", "DressBottom03" }) Go(hm.dressPrefabBottomPrefab, part).Skinned("Dress");
 			hm.dressBackedPrefab = Go(house, "DressBackedPrefab").Inactive();
 			Go(hm.dressBackedPrefab, "DressTop01Back02").Mesh("Dress");
 		}
