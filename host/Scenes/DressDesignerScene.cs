@@ -3,6 +3,7 @@
 // (DressModel with its part holders and Accessories root) and the Canvas with the menus and
 // buttons the designer's scripts find by path. Art is blank.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DressDesigner;
@@ -58,14 +59,15 @@ namespace Host
 			model.renderTexture = new RenderTexture(256, 512, 24);
 
 			// A placed accessory is a copy of this: its "Model" carries the mesh, the material and the
-			// trigger collider with DescriptionForAccessories.
-			GameObject prefab = Go((Transform)null, "AccessoriesPool/Accessory");
+			// trigger collider with DescriptionForAccessories; the Rigidbody lets the triggers meet.
+			GameObject prefab = Go((Transform)null, "AccessoriesPool/Accessory", typeof(Rigidbody));
 			Go(prefab, "Model", typeof(DescriptionForAccessories)).Mesh("Accessory").Box(0.04f, 0.04f, 0.04f).GetComponent<BoxCollider>().isTrigger = true;
 			prefab.transform.Find("Model").gameObject.AddComponent<Animator>();
 			prefab.SetActive(false);
 			accessories.accessoryPrefab = prefab;
 
-			Carousel().listOfStoreLogo = new System.Collections.Generic.List<Sprite>();
+			// One blank logo per store (Stores.xml's thumbs), for the Load list.
+			Carousel().listOfStoreLogo = Enumerable.Range(0, 2).Select(i => { Sprite b = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero); b.name = "Store_" + i; return b; }).ToList();
 			Canvas(canvas, menus, model);
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, canvas);
 		}
@@ -77,8 +79,15 @@ namespace Host
 		{
 			GameObject scroll = Go((Transform)null, "3DScroll").At(0, 100, 0).Layer("dressDesignerVisible").Box(10, 1.6f, 0.1f);
 			scroll.GetComponent<BoxCollider>().center = new Vector3(0, -2, 6);
-			Add<Camera>(scroll, "UiCameraScroll").cullingMask = 1 << 10;
+			Camera camera = Add<Camera>(scroll, "UiCameraScroll");
+			camera.cullingMask = 1 << 10;
+			// Orthographic, so a drag's screen distance is a world distance; speed 120 moves the
+			// cards (1.2 apart, a clip of 120 frames for 5 cards) about as far as the finger.
+			camera.orthographic = true;
 			GameObject holder = Go(scroll, "ScrollHolder", typeof(ScrollMenager));
+			holder.GetComponent<ScrollMenager>().speed = 120;
+			// The tiling control of multi-coloured patterns (the data's tile) is on.
+			holder.GetComponent<ScrollMenager>().HAS_TILLING = true;
 			// Opening or refreshing the carousel plays a clip whose event fills the cards.
 			holder.Clip("IsOpen", true, 0.2f, "RefreshScrollFromAnimation").Clip("Refresh", null, 0.2f, "RefreshScrollFromAnimation");
 			for (int i = 0; i < cards; i++)

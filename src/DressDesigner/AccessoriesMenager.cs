@@ -6,7 +6,7 @@ namespace DressDesigner
     /// While ribbons or rhinestones are being chosen, a tap on the dress places the accessory that
     /// waits in dress.currentAccesoriesForPlaceing there; a tap on a placed accessory selects it
     /// (GlobalVariables.currentAccessories) and dragging moves it over the dress until it overlaps
-    /// another one.
+    /// another one; the next drag can move it off.
     /// </summary>
     public class AccessoriesMenager : MonoBehaviour
     {
@@ -36,6 +36,8 @@ namespace DressDesigner
                     if (description != null && GlobalVariables.dress.dicOfAccessories.ContainsKey(description.NAME_OF_ACC))
                     {
                         SelectAccessories(GlobalVariables.dress.dicOfAccessories[description.NAME_OF_ACC]);
+                        // An overlap stops the drag it happens in; a new drag may move it off.
+                        GlobalVariables.currentAccessories.stopMove = false;
                         moving = true;
                     }
                     else if (GlobalVariables.dress.currentAccesoriesForPlaceing != null)
