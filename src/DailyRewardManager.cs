@@ -211,6 +211,9 @@ public class DailyRewardManager : MonoBehaviour {
 		
 		collectRewardBtn.SetActive(false);
 		
+		// Stops the bar's pull started when the menu opened, so the one started on collect reaches
+		// its target and closes the menu.
+		StopAllCoroutines();
 		SetStartValues(true);
 	}
 	

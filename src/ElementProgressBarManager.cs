@@ -33,17 +33,15 @@ public class ElementProgressBarManager : MonoBehaviour
         if (currentElement != null)
         {
             TimeSpan currentTime = DateTime.Now - currentElement.createdAt;
-            int numOfMinutes = ((int)currentTime.TotalMinutes);
-            // Minutes are compared with numOfSecForCreation times 60: a value of 2 needs 120
-            // minutes.
-            int needToTime= currentElement.numOfSecForCreation * 60;
+            float numOfSeconds = (float)currentTime.TotalSeconds;
+            int needToTime= currentElement.numOfSecForCreation;
 			
-            // With zero whole minutes elapsed, or a createdAt in the future, this also takes the
-            // destroy branch, so the bar only stays while 0 < minutes < needToTime.
-            if (numOfMinutes < needToTime && numOfMinutes > 0)
+            // A createdAt in the future also takes the destroy branch, so the bar only stays while
+            // 0 <= seconds < needToTime.
+            if (numOfSeconds < needToTime && numOfSeconds >= 0)
             {
-                // For example, 30 of 120 minutes gives a fill of 0.25.
-                float currentFillAmount = numOfMinutes / (float)needToTime;
+                // For example, 5 of 20 seconds gives a fill of 0.25.
+                float currentFillAmount = numOfSeconds / needToTime;
                 progressImage.fillAmount = currentFillAmount;
             }
             else

@@ -606,10 +606,10 @@ public class HumanManager : MonoBehaviour
             standing = 3f;
         }
 
-        // If the avatar moves less than 0.1 units in a frame, it counts as standing. Once it has
+        // If the avatar moves slower than 0.1 units a second, it counts as standing. Once it has
         // stood still for the wait time, it picks a random cash register. Both branches below
         // choose the same way.
-        if (distance < 0.1f)
+        if (distance < 0.1f * Time.deltaTime)
         {
 
             currentStanding += Time.deltaTime;

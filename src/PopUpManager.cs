@@ -458,10 +458,12 @@ public class PopUpManager : MonoBehaviour
                     // ShowPopupBuyMaterial.
                     if (buyMaterial)
                     {
-                        BuyMaterial();
-                        // SetMaterial is started even when BuyMaterial could not charge and showed
-                        // the transfer-money menu.
-                        StartCoroutine(SetMaterial());
+                        // Laid only when bought; otherwise BuyMaterial showed the transfer-money
+                        // menu.
+                        if (BuyMaterial())
+                        {
+                            StartCoroutine(SetMaterial());
+                        }
                     }
                     break;
                 }
@@ -500,20 +502,20 @@ public class PopUpManager : MonoBehaviour
         }
     }
 
-    void BuyMaterial()
+    bool BuyMaterial()
     {
         HouseMaterial currentMat = SC.scrollManger.GetCurrentSelectedHouseMaterial();
         if (currentMat.category == "Floors")
         {
-            PurchasedFloorMaterial(currentMat);
+            return PurchasedFloorMaterial(currentMat);
         }
         else
         {
-            PurchasedWallMaterial(currentMat);
+            return PurchasedWallMaterial(currentMat);
         }
     }
 
-    void PurchasedFloorMaterial(HouseMaterial currentMat)
+    bool PurchasedFloorMaterial(HouseMaterial currentMat)
     {
         // With a watched video the material is unlocked with no money check. It is still added to
         // the unlocked list and gives experience.
@@ -530,6 +532,7 @@ public class PopUpManager : MonoBehaviour
             else
             {
                 SC.menuManager.ShowMenuOnTop(SC.menuManager.transferMoneyMenu);
+                return false;
             }
         }
         else
@@ -537,9 +540,10 @@ public class PopUpManager : MonoBehaviour
             GlobalVariables.house.unlockedFloorMaterials.Add(currentMat.XML_ID);
             RefreshPurchasedMaterial(currentMat);
         }
+        return true;
     }
 
-    void PurchasedWallMaterial(HouseMaterial currentMat)
+    bool PurchasedWallMaterial(HouseMaterial currentMat)
     {
         if (!watchedVideo)
         {
@@ -551,6 +555,7 @@ public class PopUpManager : MonoBehaviour
             else
             {
                 SC.menuManager.ShowMenuOnTop(SC.menuManager.transferMoneyMenu);
+                return false;
             }
         }
         else
@@ -558,6 +563,7 @@ public class PopUpManager : MonoBehaviour
             GlobalVariables.house.unlockedWallMaterials.Add(currentMat.XML_ID);
             RefreshPurchasedMaterial(currentMat);
         }
+        return true;
     }
 
     void RefreshPurchasedMaterial(HouseMaterial currentMat)

@@ -97,7 +97,7 @@ public class StorageManager : MonoBehaviour {
 			tmpSellPerMinute = GlobalVariables.listOfLevels [(ExperienceManager.Instance.Level - 1)].selPerMinute;
 		}
 
-		int numOfClothes = Mathf.RoundToInt (1 / tmpSellPerMinute * Math.Abs((float)offset.TotalMinutes));
+		int numOfClothes = Mathf.RoundToInt (tmpSellPerMinute * Math.Abs((float)offset.TotalMinutes));
 		Debug.Log ("COUNT FOR SELL " + numOfClothes);
 
 		int i = 0;

@@ -455,9 +455,11 @@ public class TutorialManager : MonoBehaviour {
 
     public void SkipWaiting()
     {
-        // Stopping by name only works because the coroutine was started by name; this also cancels
-        // a pending change to Finished so it cannot run StartNextTutorial a second time.
+        // Stopping by name only works because the coroutine was started by name; this and the
+        // cancelled invoke keep a pending change to Finished from running StartNextTutorial a
+        // second time.
         StopCoroutine("ChangeToStateAfter");
+        CancelInvoke("FinishTutorial");
 
         SC.menuManager.CloseMenu(finishedMessageMenu);
 

@@ -24,7 +24,7 @@ public class ExampleSessionTests : GameTest
 		int collect = Array.FindLastIndex(lines, l => l.StartsWith("tap ") && l.Contains("/Money"));
 		Run(lines.Take(collect).ToArray());
 		Assert.Equal(TutorialState.Finished, SC.tutorialManager.ReturnCurrentState());
-		ElementObject register = SC.storageManager.listOfCashRegisters[0];
+		ElementObject register = SC.storageManager.listOfCashRegisters.Single(r => lines[collect].Contains("/" + r.refToModel.name + "/"));
 		Assert.True(register.amountOfCash > 0);
 		int coins = MoneyManager.Instance.Money, cash = register.amountOfCash;
 		Run(lines.Skip(collect).ToArray());

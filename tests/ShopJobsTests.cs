@@ -74,6 +74,8 @@ public class ShopJobsTests : GameTest
 		Assert.Equal(day, PlayerPrefs.GetInt("RewardedDay"));
 		Assert.Equal(GlobalVariables.startMoney + coins, MoneyManager.Instance.Money);
 		Assert.Equal(GlobalVariables.startGems + gems, GemsManager.Instance.Gems);
+		Run("wait 5s");
+		Assert.False(SC.menuManager.dailyRewardMenu.IsOpen);
 	}
 
 	[Fact]

@@ -283,6 +283,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
+        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

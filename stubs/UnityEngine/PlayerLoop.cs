@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop that a host steps frame by frame (the
-// MonoBehaviour life cycle, coroutines, Invoke, deferred Destroy, scene switching), Time,
-// yield instructions, scenes, and Instantiate's copy of an object tree.
+// MonoBehaviour life cycle, coroutines, Invoke and CancelInvoke, deferred Destroy, scene
+// switching), Time, yield instructions, scenes, and Instantiate's copy of an object tree.
 using System;
 using System.Collections;
 using System.Collections.Generic;
