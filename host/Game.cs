@@ -213,7 +213,8 @@ namespace Host
 		}
 
 		/// <summary>What a UI Button's OnClick does: calls the method of the component on the object with
-		/// the argument converted to the parameter's type.</summary>
+		/// the argument converted to the parameter's type. A click ends with the mouse-up, and the
+		/// method runs then: it sees Input.GetMouseButtonUp(0).</summary>
 		static string Press(string path, string component, string method, string[] args)
 		{
 			GameObject go = Find(path);
@@ -223,7 +224,11 @@ namespace Host
 				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
 			if (m == null) throw new ArgumentException(component + " has no method " + method + " taking " + args.Length + " argument(s)");
 			object[] values = m.GetParameters().Select((pi, i) => Convert(args[i], pi.ParameterType)).ToArray();
-			object r = m.Invoke(c, values);
+			bool held = Input.mouseHeld[0], up = Input.mouseUp[0];
+			Input.mouseHeld[0] = false; Input.mouseUp[0] = true;
+			object r;
+			try { r = m.Invoke(c, values); }
+			finally { Input.mouseHeld[0] = held; Input.mouseUp[0] = up; }
 			return r == null || m.ReturnType == typeof(void) ? "" : "returned " + r;
 		}
 

@@ -413,7 +413,7 @@ public class HouseManager : MonoBehaviour {
                 bool show = false;
                 // The bounds are strict, so walls at exactly 0 or 90 degrees, or with a zero
                 // flattened direction, are hidden.
-                if (angle > 0f && angle < 90f)
+                if (angle >= 0f && angle < 90f)
                 {
                     show = true;
                 }

@@ -296,9 +296,9 @@ public class Room : ElementObject
 				float tmpFloat = Vector3.Angle(tmpForward, tmpCameraForvard);
 				
 				bool showEndPole = false;
-				// The end pole and the wall are shown only when the wall direction is between 0
-				// and 90 degrees from the flat camera forward. An angle of exactly 0 hides it.
-				if (tmpFloat > 0 && tmpFloat < 90)
+				// The end pole and the wall are shown only when the wall direction is less than 90
+				// degrees from the flat camera forward, so the wall the camera looks straight at shows.
+				if (tmpFloat >= 0 && tmpFloat < 90)
 				{
 					showEndPole = true;
 				}

@@ -46,12 +46,14 @@ namespace Host
 		}
 		public static GameObject Inactive(this GameObject go) { go.SetActive(false); return go; }
 
-		/// <summary>A blank mesh with the named materials (the names the code looks for).</summary>
-		public static GameObject Mesh(this GameObject go, params string[] materials)
+		/// <summary>A blank mesh with new materials of the names the code looks for.</summary>
+		public static GameObject Mesh(this GameObject go, params string[] materials) { return go.Mesh(materials.Select(Mat).ToArray()); }
+		/// <summary>A blank mesh with the given materials, shared with the other objects given them.</summary>
+		public static GameObject Mesh(this GameObject go, params Material[] materials)
 		{
 			if (go.GetComponent<MeshFilter>() == null) go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 			var r = go.GetComponent<MeshRenderer>() ?? go.AddComponent<MeshRenderer>();
-			r.sharedMaterials = materials.Select(Mat).ToArray();
+			r.sharedMaterials = materials;
 			return go;
 		}
 		public static GameObject Skinned(this GameObject go, params string[] materials)
@@ -80,12 +82,16 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>A UI panel driven by the Animator bool "IsOpen" (Menu.cs).</summary>
+		/// <summary>A UI panel driven by the Animator bool "IsOpen" (Menu.cs), inactive until shown
+		/// (MenuManager.ShowMenu activates it).</summary>
 		public static Menu Menu(Transform parent, string path)
 		{
-			// Its opening clip locks the GUI while it plays (Menu.LockGUI/UnlockGUI).
+			// Its opening clip locks the GUI while it plays (Menu.LockGUI/UnlockGUI); its closing clip
+			// hides it at its end (Menu.ResetObject), so MenuManager.ShowPreviousMenu, which looks at
+			// which menus are active, finds it closed.
 			return Go(parent, path, typeof(RectTransform), typeof(Animator), typeof(CanvasGroup), typeof(Menu))
-				.Clip("IsOpen", true, 0f, "LockGUI").Clip("IsOpen", true, 0.25f, "UnlockGUI").GetComponent<Menu>();
+				.Clip("IsOpen", true, 0f, "LockGUI").Clip("IsOpen", true, 0.25f, "UnlockGUI").Clip("IsOpen", false, 0.25f, "ResetObject")
+				.Inactive().GetComponent<Menu>();
 		}
 
 		/// <summary>A menu with a list: ScrollRect/Holder/Content/ButtonForInstantiate (ScrollManger)

@@ -1,8 +1,8 @@
 // Scene "House_01", the shop: only what its scripts find by name or are handed in the inspector.
 // One floor with its main room Room_1 (4 x 4 floor cells of 10 units, walls on its four sides)
 // and Room_2 for sale east of it, the catalogue models under 3DScene/House/ObjectsPool, the shop
-// girl, a customer, a delivery truck and driver, street traffic, the camera rig and the Canvas
-// with the menus (daily reward, privacy policy, sharing). Art is blank.
+// girl, a customer, a delivery truck and driver, street traffic, buildings round the shop, the
+// camera rig and the Canvas with the menus (daily reward, privacy policy, sharing). Art is blank.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +40,7 @@ namespace Host
 			House(hm);
 			Camera(cm, canvas);
 			Canvas(canvas, mm, tm, qm, pop, am, human, sm);
+			PopUps(canvas, mm, pop);
 			Humans(human, st, csm, dm);
 
 			pm.coinsParticle = Go(holder, "Particles/Coin").Inactive();
@@ -51,15 +52,39 @@ namespace Host
 			holder.GetComponent<ExperienceManager>().experienceText = Add<Text>(canvas.gameObject, "InGameMenu/Experience/Text");
 			Share(mm, canvas, holder.GetComponent<ScreenShotManager>());
 			Cars(holder.GetComponent<CarsManager>());
+			Buildings();
+			// The frame rate on screen (HUDFPS finds its Text by the name FPS).
+			Go(canvas, "FPS", typeof(Text), typeof(HUDFPS));
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, c is CameraManager || c is HouseManager || c is CustomersManager ? holder.transform : canvas, "previousScroll");
-			// The change-clothes menu's clips switch to the avatar's camera and back (AnimationEvents.cs).
+			// The change-clothes menu's clips switch to the avatar's camera and back (AnimationEvents.cs);
+			// the switch back comes before the end of the closing clip, which hides the menu.
 			mm.changeClothes.gameObject.AddComponent<AnimationEvents>();
-			mm.changeClothes.gameObject.Clip("IsOpen", true, 0.5f, "LookAtHumanForEdit").Clip("IsOpen", false, 0.25f, "LookBackHumanForEdit");
+			mm.changeClothes.gameObject.Clip("IsOpen", true, 0.5f, "LookAtHumanForEdit").Clip("IsOpen", false, 0.15f, "LookBackHumanForEdit");
 			Shops(mm);
 			DailyReward(mm);
 			PrivacyPolicy(canvas);
 			PopUpPictures(pop);
 			Defaults();
+		}
+
+		/// <summary>The four pop-ups, the info pop-ups of MenuManager: each opens and closes with its Animator's
+		/// "Open" (PopUpManager), is activated when shown and hides at the end of its closing clip
+		/// (Menu.ResetObject), so the back button closes one only while it is up (MenuManager.ShowPreviousMenu).</summary>
+		static void PopUps(Transform canvas, MenuManager mm, PopUpManager pop)
+		{
+			Menu PopUp(string name)
+			{
+				return Go(canvas, name, typeof(RectTransform), typeof(Animator), typeof(CanvasGroup), typeof(Menu))
+					.Clip("Open", false, 0.25f, "ResetObject").Inactive().GetComponent<Menu>();
+			}
+			mm.infoPopUpBoss = PopUp("infoPopUpBoss");
+			pop.currentAnimator = mm.infoPopUpBoss.GetComponent<Animator>();
+			mm.infoPopUpDelivery = PopUp("infoPopUpDelivery");
+			pop.orderAnimator = mm.infoPopUpDelivery.GetComponent<Animator>();
+			mm.infoPopChangeMaterial = PopUp("infoPopChangeMaterial");
+			pop.matAnimator = mm.infoPopChangeMaterial.GetComponent<Animator>();
+			mm.infoPopSkipWaiting = PopUp("infoPopSkipWaiting");
+			pop.skipWaitingAnimator = mm.infoPopSkipWaiting.GetComponent<Animator>();
 		}
 
 		/// <summary>Each pop-up's picture: a LazyLoadManager whose thumb Image shows the loaded texture.</summary>
@@ -96,6 +121,8 @@ namespace Host
 		static void DailyReward(MenuManager mm)
 		{
 			var daily = mm.dailyRewardMenu.gameObject.AddComponent<DailyRewardManager>();
+			// Active from the start, shut, for its manager waits there for the fly-in and the tutorial.
+			mm.dailyRewardMenu.gameObject.SetActive(true);
 			daily.dayBtnRef = Go(mm.dailyRewardMenu.gameObject, "Days/Day");
 			foreach (string n in new[] { "Coins", "Gems" }) Go(daily.dayBtnRef, n + "/Text", typeof(Text)).transform.parent.gameObject.AddComponent<Animator>();
 			foreach (string n in new[] { "Collected", "Coin_particle", "Gem_particle" }) Go(daily.dayBtnRef, n);
@@ -146,6 +173,19 @@ namespace Host
 			cars.numberOfCars = 1;
 		}
 
+		/// <summary>Buildings west and north of the shop (the street is south): trigger boxes the camera's view
+		/// collider meets as it turns round the shop (BuildingsDisableManager).</summary>
+		static void Buildings()
+		{
+			GameObject buildings = Root("Buildings");
+			float[][] at = { new float[] { -50, 10 }, new float[] { 10, 70 } };
+			for (int i = 0; i < at.Length; i++)
+			{
+				GameObject b = Go(buildings, "Building_" + (i + 1)).Layer("buildings").Mesh("Building").Box(20, 30, 20, 15).At(at[i][0], 0, at[i][1]);
+				b.GetComponent<BoxCollider>().isTrigger = true;
+			}
+		}
+
 		/// <summary>3DScene/House (House.GetFloors) and the catalogue models (ObjectsPool).</summary>
 		internal static void House(HouseManager hm)
 		{
@@ -164,34 +204,39 @@ namespace Host
 			Go(floor, "CreatedElements/CashRegister_01").At(30, 0, 30);
 			Go(floor, "CreatedWallElements");
 			GameObject poles = Go(floor, "Poles"), walls = Go(floor, "Walls");
+			// The rooms' walls share one outer and one inner material and their floor cells one floor
+			// material (RoomInspector reads the room's from one wall cell and one floor cell; painting
+			// sets those), and a bought room's walls and cells join the shop unchanged (Room.Unlock).
+			Material[] wallMats = { Mat("OuterWall"), Mat("InnerWall") }, floorMats = { Mat("FloorOut"), Mat("Floor") };
 			GameObject room = Go(floor, "Rooms/Room_1");
 			Go(room, "Center").At(10, 0, 10);
 			var ri = room.AddComponent<RoomInspector>();
 			ri.listOfWallToPaint = new List<WallsForRoom>();
 			for (int x = 0; x < 4; x++)
 				for (int z = 0; z < 4; z++)
-					Go(room, "Floor/Cell_" + x + z).Mesh("FloorOut", "Floor").Box(10, 0.1f, 10).At(x * 10, 0, z * 10).Layer("floorCell");
+					Go(room, "Floor/Cell_" + x + z).Mesh(floorMats).Box(10, 0.1f, 10).At(x * 10, 0, z * 10).Layer("floorCell");
 			// Four walls round the room, each of four cells with a pole at either end: corner poles at
-			// (-5|35, -5|35), wall cells on the edges between them, facing into the room.
+			// (-5|35, -5|35), wall cells on the edges between them, facing out of the room (a wall's
+			// direction, by which HouseManager.ShowHideOuterWalls shows the far walls and hides the near).
 			var corner = new Dictionary<int, WallCellInspector>();
 			WallCellInspector Pole(int i, float x, float z)
 			{
-				if (!corner.ContainsKey(i)) corner[i] = Cell(Go(poles, "Pole_" + i).At(x, 0, z), true);
+				if (!corner.ContainsKey(i)) corner[i] = Cell(Go(poles, "Pole_" + i).At(x, 0, z), true, wallMats);
 				return corner[i];
 			}
-			float[][] sides = { new float[] { -5, -5, 1, 0, 0 }, new float[] { 35, -5, 0, 1, 270 }, new float[] { 35, 35, -1, 0, 180 }, new float[] { -5, 35, 0, -1, 90 } };
+			float[][] sides = { new float[] { -5, -5, 1, 0, 180 }, new float[] { 35, -5, 0, 1, 90 }, new float[] { 35, 35, -1, 0, 0 }, new float[] { -5, 35, 0, -1, 270 } };
 			for (int w = 0; w < 4; w++)
 			{
 				float[] s = sides[w];
 				GameObject wall = Go(walls, "Wall_" + w);
 				var wi = wall.AddComponent<WallInspector>();
 				for (int c = 0; c < 4; c++)
-					Cell(Go(wall, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false);
+					Cell(Go(wall, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false, wallMats);
 				wi.startPole = Pole(w, s[0], s[1]);
 				wi.endPole = Pole((w + 1) % 4, s[0] + s[2] * 40, s[1] + s[3] * 40);
 				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
 			}
-			NextRoom(floor);
+			NextRoom(floor, wallMats, floorMats);
 
 			// Catalogue models (the contract of Resources/XML/HouseElements.xml).
 			GameObject pool = Go(house, "ObjectsPool");
@@ -217,13 +262,13 @@ namespace Host
 			Go(hm.dressBackedPrefab, "DressTop01Back02").Mesh("Dress");
 		}
 
-		static WallCellInspector Cell(GameObject go, bool pole)
+		static WallCellInspector Cell(GameObject go, bool pole, Material[] mats)
 		{
 			go.Layer("wall").Box(pole ? 1 : 10, 30, 1, 15);
-			Go(go, "wallCell").Mesh("OuterWall", "InnerWall");
-			Go(go, "base").Mesh("OuterWall", "InnerWall");
+			Go(go, "wallCell").Mesh(mats);
+			Go(go, "base").Mesh(mats);
 			// The two-sided mesh an inner wall of a bought room shows (Room.Unlock).
-			if (!pole) Go(go, "wallCell_bothSides").Mesh("InnerWall", "InnerWall").Inactive();
+			if (!pole) Go(go, "wallCell_bothSides").Mesh(mats[1], mats[1]).Inactive();
 			var c = go.AddComponent<WallCellInspector>();
 			c.isPole = pole;
 			return c;
@@ -233,7 +278,7 @@ namespace Host
 		/// their poles, hidden until bought (RoomInspector); Room_1's east wall comes down when it is bought
 		/// (wallForDisable, Room.Unlock). "UnlockRoom_1" is the door the player taps (layer unlockRoom,
 		/// HumanManager.cs:526), "UnlockRoom_2" the panel over the locked room (Room.SetInfoToPannel).</summary>
-		static void NextRoom(GameObject floor)
+		static void NextRoom(GameObject floor, Material[] wallMats, Material[] floorMats)
 		{
 			floor.transform.Find("Walls/Wall_1").GetComponent<WallInspector>().wallForDisable = true;
 			GameObject room = Go(floor, "Rooms/Room_2");
@@ -242,18 +287,18 @@ namespace Host
 			ri.listOfWallToPaint = new List<WallsForRoom>();
 			for (int x = 0; x < 4; x++)
 				for (int z = 0; z < 4; z++)
-					Go(room, "Floor/Cell_" + x + z).Mesh("FloorOut", "Floor").Box(10, 0.1f, 10).At(40 + x * 10, 0, z * 10).Layer("floorCell");
+					Go(room, "Floor/Cell_" + x + z).Mesh(floorMats).Box(10, 0.1f, 10).At(40 + x * 10, 0, z * 10).Layer("floorCell");
 			Go(room, "UnlockRoom_1").Layer("unlockRoom").Box(2, 20, 10).At(35, 10, 15);
 			Go(room, "UnlockRoom_2").Layer("lockedRoom").Box(40, 0.2f, 40).At(55, 0.1f, 15);
-			float[][] sides = { new float[] { 35, -5, 1, 0, 0 }, new float[] { 75, -5, 0, 1, 270 }, new float[] { 75, 35, -1, 0, 180 } };
+			float[][] sides = { new float[] { 35, -5, 1, 0, 180 }, new float[] { 75, -5, 0, 1, 90 }, new float[] { 75, 35, -1, 0, 0 } };
 			float[][] ends = { sides[0], sides[1], sides[2], new float[] { 35, 35 } };
-			WallCellInspector[] poles = Enumerable.Range(0, 4).Select(i => Cell(Go(floor, "Poles/Pole_" + (i + 4)).At(ends[i][0], 0, ends[i][1]), true)).ToArray();
+			WallCellInspector[] poles = Enumerable.Range(0, 4).Select(i => Cell(Go(floor, "Poles/Pole_" + (i + 4)).At(ends[i][0], 0, ends[i][1]), true, wallMats)).ToArray();
 			for (int w = 0; w < 3; w++)
 			{
 				float[] s = sides[w];
 				var wi = Go(floor, "Walls/Wall_" + (w + 4)).AddComponent<WallInspector>();
 				for (int c = 0; c < 4; c++)
-					Cell(Go(wi.gameObject, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false);
+					Cell(Go(wi.gameObject, "WallCell_" + c).At(s[0] + s[2] * (c * 10 + 5), 0, s[1] + s[3] * (c * 10 + 5), s[4]), false, wallMats);
 				wi.startPole = poles[w];
 				wi.endPole = poles[w + 1];
 				ri.listOfWallToPaint.Add(new WallsForRoom { wallInspector = wi });
@@ -268,7 +313,7 @@ namespace Host
 			var ei = go.GetComponent<ElementObjectInspector>();
 			ei.isStickyElement = wall;
 			ei.isWindow = category == "Windows" || category == "FashionWindows";
-			ei.isHouseElement = !wall && category != "DressingRooms" && category != "Mirrors";
+			ei.isHouseElement = !wall;
 			ei.elementForCustomer = category == "Racks";
 			ei.rackForDresses = category == "Racks";
 			ei.cashRegister = category == "CashRegisters";
@@ -282,13 +327,18 @@ namespace Host
 			GameObject progBar = Go(go, "ProgBar", typeof(ElementProgressBarManager));
 			Go(progBar, "Background/Fill", typeof(Image));
 			progBar.SetActive(false);
-			if (ei.elementForCustomer || ei.cashRegister || ei.dressingRoom || ei.isMirror) Go(go, "PositionForHuman/Position_1/Point").At(0, 1, 0).transform.parent.localPosition = new Vector3(0, 0, 10);
+			// Where a shopper stands at it, in front; a register, dressing room or mirror has a queue, a
+			// place a shopper in its order (QueueManager, the first at the front).
+			if (ei.elementForCustomer || ei.cashRegister || ei.dressingRoom || ei.isMirror)
+				for (int i = 0; i < (ei.elementForCustomer ? 1 : 3); i++)
+					Go(go, "PositionForHuman/Position_" + (i + 1) + "/Point").At(0, 1, 0).transform.parent.localPosition = new Vector3(0, 0, 10 + 5 * i);
 			if (ei.cashRegister || ei.dressingRoom || ei.isMirror) go.AddComponent<QueueManager>();
 			if (ei.cashRegister)
 			{
 				Go(go, "SellingPos").At(0, 0, -8);
 				GameObject money = Go(go, "Money", typeof(Animator)).Layer("cash").Box(4, 4, 4, 12);
-				Go(money, "Label/MoneyLabel", typeof(TextMesh));
+				// The till's label turns to face the camera.
+				Go(money, "Label/MoneyLabel", typeof(TextMesh)).transform.parent.gameObject.AddComponent<FollowCamera>();
 			}
 			if (category == "Racks")
 			{
@@ -300,7 +350,21 @@ namespace Host
 					foreach (string part in new[] { "TopHolder", "BottomHolder", "BeltHolder", "LSleeveHolder", "RSleeveHolder" })
 						Go(go, "Clothes/Hanger_" + i + "/" + part).Mesh("Cloth");
 			}
-			if (category == "Doors") Go(go, "StartPos").At(0, 0, -20);
+			// Where shoppers come in and leave (CustomersManager.CreateCustomer): outside, in front of
+			// the door, which faces out as its wall does.
+			if (category == "Doors")
+			{
+				Go(go, "StartPos").At(0, 0, 20);
+				// A shopper in either trigger opens the door that way (DoorManager, DoorManagerDirectionEnter).
+				go.AddComponent<DoorManager>();
+				Go(go, "door", typeof(Animator));
+				Go(go, "door/Leaf", typeof(NavMeshObstacle));
+				foreach (string side in new[] { "Outside", "Inside" })
+				{
+					GameObject trigger = Go(go, side, typeof(DoorManagerDirectionEnter)).Box(10, 20, 10, 10).At(0, 0, side == "Outside" ? 5 : -5);
+					trigger.GetComponent<BoxCollider>().isTrigger = true;
+				}
+			}
 			if (category == "FashionWindows")
 			{
 				GameObject model = go.transform.Find("Model").gameObject;
@@ -334,6 +398,10 @@ namespace Host
 			cm.clouds = Go(rig, "Clouds");
 			cm.transitionAnim = Add<Animator>(canvas.gameObject, "Transition");
 			cm.startLearp = Curve(0f);
+			// Buildings round the shop hide while the camera's near view (its frustum collider,
+			// CameraManager.Start) takes them in (BuildingsDisableManager).
+			cm.mainCamera.gameObject.AddComponent<Rigidbody>();
+			cm.mainCamera.gameObject.AddComponent<BuildingsDisableManager>();
 		}
 
 		/// <summary>The Canvas: menus, scrolls, pop-ups and the tutorial panels the managers are handed.</summary>
@@ -342,7 +410,6 @@ namespace Host
 			GameObject soundBtn = Go(canvas, "Settings/SettingPanel/SoundBtn", typeof(Button));
 			Go(soundBtn, "Mute/Mute"); Go(soundBtn, "Mute/Unmute");
 			mm.inGameMenu = Menu(canvas, "InGameMenu");
-			mm.inGameMenu.gameObject.SetActive(false);
 			mm.onTopMenu = Menu(canvas, "OnTopMenu");
 			mm.firstMenuToShow = mm.onTopMenu;
 			mm.levelUpMenu = Menu(canvas, "LevelUpMenu");
@@ -377,6 +444,11 @@ namespace Host
 			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager), typeof(ScrollItemButique.ScrollItem));
 			mm.levelUpScroll = Scroll(canvas, "levelUpScroll", "BtnForInstantiate", item);
 			sm.questBtn = Scroll(canvas, "questScroll", "ButtonForInstantiate", item).transform.Find("ScrollRect/Holder/Content/ButtonForInstantiate").gameObject;
+			// The native-ad tiles a list adds after every few items: clones of an inactive template beside its
+			// items (a refresh keeps it), lazy-loaded as the items are. The element list keeps it by name.
+			sm.fbNative_elementScroll = Go(mm.elementScroll, "ScrollRect/Holder/Content/NativeAd_elementsScroll", typeof(LazyLoadManager)).Inactive();
+			sm.fbNative_orderScroll = Go(mm.ordersScroll, "ScrollRect/Holder/Content/NativeAd_orderScroll", typeof(LazyLoadManager)).Inactive();
+			sm.fbNative_designClothesScroll = Go(mm.ordersScrollChangeClothes, "ScrollRect/Holder/Content/NativeAd_designClothesScroll", typeof(LazyLoadVerticalManager)).Inactive();
 			if (tm == null) return;
 			am.levelUpScrollAnimator = mm.levelUpScroll.GetComponent<Animator>();
 
@@ -418,7 +490,6 @@ namespace Host
 			Go(girl, "Body").Skinned("Body");
 			Go(girl, "BoxPosition");
 			human.lookAt = Go(girl, "LookAt");
-			human.rotationHolderForHuman = girl.transform;
 			Dress(girl, human);
 			human.maxNotMoveingTime = 3;
 			st.storageGirl = human;
@@ -518,7 +589,10 @@ namespace Host
 			human.rightHand = Go(body, "RHand").Skinned("Skin");
 			human.face = Go(body, "Face").Skinned("Face");
 			human.shoes = Go(body, "Shoes").Skinned("Skin", "Sole", "Shoe");
+			// The avatar the change-clothes menu shows (HumanManager.CopyToClone dresses it), turned by a
+			// drag there (HumanManager.rotationHolderForHuman).
 			GameObject clone = Root("HumanClone").Inactive();
+			human.rotationHolderForHuman = clone.transform;
 			human.dressTopHolderClone = Go(clone, "DressTop").Skinned("Cloth", "Skin");
 			human.dressBottomHolderClone = Go(clone, "DressBottom").Skinned("Cloth", "Skin");
 			human.dressLSleeveHolderClone = Go(clone, "SleeveLeft").Skinned("Cloth", "Skin");

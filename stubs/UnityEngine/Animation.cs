@@ -30,8 +30,9 @@ namespace UnityEngine
     }
 
     /// <summary>A clip a host describes so that an animation event fires without the clip asset: when
-    /// the parameter is set to match (a trigger set, or a bool/int/float changing to value), after
-    /// length seconds of animator time the method function is called, as Unity's animation events do.</summary>
+    /// the parameter is set to match (a trigger set, or a bool/int/float changing to value; a bool as
+    /// the animator's update finds it), after length seconds of animator time the method function is
+    /// called, as Unity's animation events do.</summary>
     public class PlaceholderClip
     {
         public string parameter;
@@ -53,6 +54,8 @@ namespace UnityEngine
             public float f;
             public int i;
             public bool b;
+            /// <summary>A bool's value at the animator's last update.</summary>
+            public bool seen;
         }
         class Layer
         {
@@ -135,10 +138,8 @@ namespace UnityEngine
         void SetBoolOn(Param p, bool value)
         {
             if (p == null) return;
-            bool changed = p.b != value;
             p.b = value;
-            if (p.type == AnimatorControllerParameterType.Trigger) { if (value) Triggered(p); return; }
-            if (changed) Changed(p, value);
+            if (p.type == AnimatorControllerParameterType.Trigger && value) Triggered(p);
         }
         public bool GetBool(string name) { Param p = Find(name); return p != null && p.b; }
 
@@ -301,6 +302,10 @@ namespace UnityEngine
 
         void Step(float dt)
         {
+            // A bool's clips start when the animator's update finds it changed, so a bool set and set
+            // back between two updates (a menu closed and opened again in one frame) starts none.
+            foreach (Param p in pars.ToArray())
+                if (p.type == AnimatorControllerParameterType.Bool && p.b != p.seen) { p.seen = p.b; Changed(p, p.b); }
             float adt = dt * spd;
             foreach (Layer l in layers) l.time += adt;
             foreach (Running r in running.ToArray())
