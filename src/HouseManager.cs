@@ -411,9 +411,9 @@ public class HouseManager : MonoBehaviour {
                 tmpDir.y = 0;
                 float angle = Vector3.Angle(tmpDir, tmpCameraDirection);
                 bool show = false;
-                // The bounds are strict, so walls at exactly 0 or 90 degrees, or with a zero
-                // flattened direction, are hidden.
-                if (angle > 0f && angle < 90f)
+                // Walls less than 90 degrees from the flat camera forward show, the one it looks
+                // straight at included; those at exactly 90 degrees are hidden.
+                if (angle >= 0f && angle < 90f)
                 {
                     show = true;
                 }

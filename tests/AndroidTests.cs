@@ -25,7 +25,7 @@ public class AndroidTests : GameTest
 		TakeScreenshot();
 		Run("press FacebookManager FacebookManager ShareTo ShareToWhatsApp");
 		Assert.True(SC.menuManager.textSareMenu.IsOpen);
-		Assert.False(SC.menuManager.screenShotMenu.IsOpen);
+		Assert.False(SC.menuManager.screenShotMenu.gameObject.activeSelf);
 		// The message as typed into the text menu's field.
 		Run("press Canvas/textSareMenu/InputField/Text Text set_text \"Look at my shop\"",
 			"press FacebookManager FacebookManager SharePost");
@@ -43,7 +43,7 @@ public class AndroidTests : GameTest
 
 		object[] call = Assert.Single(AndroidJavaObject.calls);
 		Assert.Equal(new object[] { Activity, "ShareToInstagram", Screenshot, "" }, call);
-		Assert.False(SC.menuManager.screenShotMenu.IsOpen);
+		Assert.False(SC.menuManager.screenShotMenu.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -62,9 +62,8 @@ public class AndroidTests : GameTest
 		Run("wait 1s");
 		Assert.Equal(4, SC.storageManager.listOfRacks.Single().refToRackManager.countOfClothes);
 		AndroidExtension.calls.Clear();
-		// What the game's exit (the back button with no menu open, MenuManager.ShowPreviousMenu) does
-		// before the player quits. The host's closed menus stay active (issue 9), so Escape stops short of it.
-		Run("press ScriptsHolder SaveManager SendNotificationForSellClothes", "quit");
+		// The game's exit: the back button with no menu open (MenuManager.ShowPreviousMenu), then the quit.
+		Run("key Escape", "quit");
 		object[] sent = Assert.Single(AndroidExtension.calls);
 		Assert.Equal("sendNotification", sent[0]);
 		Assert.Equal(LanguageManager.Instance.notificationSell, sent[1]);
