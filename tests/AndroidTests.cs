@@ -49,17 +49,7 @@ public class AndroidTests : GameTest
 	[Fact]
 	public void TheSellOutNotificationSentAtAQuitIsCancelledAtTheNextStart()
 	{
-		Start("House_01", tutorialDone: true);
-		Run("wait 5s", "press ScriptsHolder MenuManager ClickedOnCategoryBtn",
-			"press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/Racks ScrollItem OnCurrentElementCategoryClick Racks",
-			"press Canvas/elementScroll/ScrollRect/Holder/Content/Rack_01 ScrollItem OnScrollClick",
-			"press ScriptsHolder EditElementManager OkBtnPressed", "wait 1", "quit");
-		// The rack stocked with four of order 1, as a save keeps a stocked rack.
-		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
-		File.WriteAllText(save, File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"4\""));
-
-		Start("House_01");
-		Run("wait 1s");
+		StartWithStockedRack(4);
 		Assert.Equal(4, SC.storageManager.listOfRacks.Single().refToRackManager.countOfClothes);
 		AndroidExtension.calls.Clear();
 		// The game's exit: the back button with no menu open (MenuManager.ShowPreviousMenu), then the quit.

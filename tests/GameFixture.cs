@@ -50,6 +50,21 @@ public abstract class GameTest : IDisposable
 		return output;
 	}
 
+	/// <summary>A rack bought and stocked with Summer Dresses through the save, as a save keeps a stocked
+	/// rack; then the shop restarted. edit changes the save further.</summary>
+	protected void StartWithStockedRack(int dresses, Func<string, string> edit = null, params string[] before)
+	{
+		Start("House_01", tutorialDone: true);
+		Run(new[] { "wait 5s" }.Concat(before).Concat(new[] { "press ScriptsHolder MenuManager ClickedOnCategoryBtn",
+			"press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/Racks ScrollItem OnCurrentElementCategoryClick Racks",
+			"press Canvas/elementScroll/ScrollRect/Holder/Content/Rack_01 ScrollItem OnScrollClick", "press ScriptsHolder EditElementManager OkBtnPressed", "wait 1", "quit" }).ToArray());
+		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
+		string stocked = File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"" + dresses + "\"");
+		File.WriteAllText(save, edit == null ? stocked : edit(stocked));
+		Start("House_01");
+		Run("wait 1");
+	}
+
 	protected static GameObject Find(string path) { return GameHost.Find(path); }
 
 	public void Dispose()

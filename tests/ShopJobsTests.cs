@@ -219,17 +219,8 @@ public class ShopJobsTests : GameTest
 	[Fact]
 	public void AStockedRacksClothesAreSoldAtHalfPrice()
 	{
-		Start("House_01", tutorialDone: true);
-		Run("wait 5s", "press ScriptsHolder MenuManager ClickedOnCategoryBtn",
-			"press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/Racks ScrollItem OnCurrentElementCategoryClick Racks",
-			"press Canvas/elementScroll/ScrollRect/Holder/Content/Rack_01 ScrollItem OnScrollClick",
-			"press ScriptsHolder EditElementManager OkBtnPressed", "wait 1", "quit");
-		// The rack stocked with four of order 1 (sell price 12), as a save keeps a stocked rack.
-		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
-		File.WriteAllText(save, File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"4\""));
-		// Before the first shopper comes (2 s at the earliest).
-		Start("House_01");
-		Run("wait 1s");
+		// The rack stocked with four of order 1 (sell price 12), before the first shopper comes (2 s at the earliest).
+		StartWithStockedRack(4);
 		RackManager rack = SC.storageManager.listOfRacks.Single().refToRackManager;
 		Assert.Equal(4, rack.countOfClothes);
 		int money = MoneyManager.Instance.Money;

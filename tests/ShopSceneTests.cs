@@ -24,18 +24,6 @@ public class ShopSceneTests : GameTest
 		Run("wait 5s", "press Canvas/dailyRewardMenu DailyRewardManager CollectReward", "wait 3s");
 	}
 
-	/// <summary>A rack bought and stocked with Summer Dresses through the save, as a save keeps a stocked
-	/// rack; then the shop restarted. edit changes the save further.</summary>
-	void StartWithStockedRack(int dresses, Func<string, string> edit, params string[] before)
-	{
-		Start("House_01", tutorialDone: true);
-		Run(new[] { "wait 5s" }.Concat(before).Concat(new[] { Catalogue, Category("Racks"), Item("Rack_01"), "press ScriptsHolder EditElementManager OkBtnPressed", "wait 1", "quit" }).ToArray());
-		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
-		File.WriteAllText(save, edit(File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"" + dresses + "\"")));
-		Start("House_01");
-		Run("wait 1");
-	}
-
 	[Fact]
 	public void EscapeClosesEachOpenMenuInTurnThenReachesTheExit()
 	{
@@ -181,7 +169,7 @@ public class ShopSceneTests : GameTest
 	public void TheDoorOpensForAShopperAndShuts()
 	{
 		// An entrance door on the street side, then a stocked rack for shoppers to come for.
-		StartWithStockedRack(10, save => save, Catalogue, Category("Doors"), Item("Door_01"), "press ScriptsHolder EditElementManager OkBtnPressed", "wait 1s");
+		StartWithStockedRack(10, null, Catalogue, Category("Doors"), Item("Door_01"), "press ScriptsHolder EditElementManager OkBtnPressed", "wait 1s");
 		Transform door = GlobalVariables.house.listOfFloors[0].listOfWallElements.Single().refToModel.transform;
 		Assert.Equal(new Vector3(10, 0, -5), door.position);
 		Animator leaf = door.Find("Model/door").GetComponent<Animator>();
