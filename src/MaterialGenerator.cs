@@ -477,10 +477,10 @@ public class MaterialGenerator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Gives the edited item a new id, one above the highest id in its category, and appends a new
-    /// catalogue entry with its values; then saves as Save does (the typed fields, the thumbnail
-    /// when the toggle is on, the XML, the list). For example, if the highest id is 7 the new id is
-    /// 8, and an empty category starts at 0. The editor goes on editing the new entry.
+    /// Gives the edited item a new id, one above the highest id in its category, then saves as Save
+    /// does: finding no entry with that id, Save appends a new catalogue entry with the item's values.
+    /// For example, if the highest id is 7 the new id is 8, and an empty category starts at 0.
+    /// The editor goes on editing the new entry.
     /// </summary>
     public void SaveAsNew() {
         if (currentElementForEdit != null) {
@@ -492,37 +492,28 @@ public class MaterialGenerator : MonoBehaviour {
             }
             maxId += 1;
             currentElementForEdit.XML_ID = maxId;
-            // The entry is an object of its own, pointing at the catalogue model like the others;
-            // the edited copy stays the editor's.
-            ElementObject newEl = new ElementObject();
-            newEl.SetValues(currentElementForEdit);
-            newEl.refToModel = originalModel.refToModel;
-            GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Add(newEl);
         }
 
         if (currentHouseMaterialForEdit != null) {
-            bool walls = currentHouseMaterialForEdit.category == "Walls";
-            Dictionary<int, HouseMaterial> dicOfMaterials = walls ? GlobalVariables.dicOfWallMaterials : GlobalVariables.dicOfFloorMaterials;
             int maxId = -1;
-            // Wall and floor ids are taken from the dictionaries, not the lists.
-            foreach (HouseMaterial tmpEl in dicOfMaterials.Values) {
-                if (tmpEl.XML_ID > maxId) {
-                    maxId = tmpEl.XML_ID;
+            if (currentHouseMaterialForEdit.category == "Walls") {
+                // Wall and floor ids are taken from the dictionaries, not the lists.
+                foreach (HouseMaterial tmpEl in GlobalVariables.dicOfWallMaterials.Values) {
+                    if (tmpEl.XML_ID > maxId) {
+                        maxId = tmpEl.XML_ID;
+                    }
+                }
+            } else {
+                foreach (HouseMaterial tmpEl in GlobalVariables.dicOfFloorMaterials.Values) {
+                    if (tmpEl.XML_ID > maxId) {
+                        maxId = tmpEl.XML_ID;
+                    }
                 }
             }
             maxId += 1;
             currentHouseMaterialForEdit.XML_ID = currentHouseMaterialForEdit.id = maxId;
             // A material is named after its thumbnail, which is named after its id.
-            currentHouseMaterialForEdit.tumbSpriteName = currentHouseMaterialForEdit.nameOfMat = (walls ? "Wall_" : "FloorCell_") + maxId;
-
-            HouseMaterial newMat = new HouseMaterial();
-            newMat.SetValues(currentHouseMaterialForEdit);
-            dicOfMaterials.Add(newMat.XML_ID, newMat);
-            if (walls) {
-                GlobalVariables.listOfWallMaterials.Add(newMat);
-            } else {
-                GlobalVariables.listOfFloorMaterials.Add(newMat);
-            }
+            currentHouseMaterialForEdit.tumbSpriteName = currentHouseMaterialForEdit.nameOfMat = (currentHouseMaterialForEdit.category == "Walls" ? "Wall_" : "FloorCell_") + maxId;
         }
 
         Save();

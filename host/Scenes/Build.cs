@@ -65,6 +65,12 @@ namespace Host
 		}
 		public static Material Mat(string name) { return new Material(Shader.Find("Standard")) { name = name }; }
 
+		/// <summary>One blank logo a store (Stores.xml lists two), named Store_N.</summary>
+		public static List<Sprite> StoreLogos()
+		{
+			return Enumerable.Range(0, 2).Select(i => { Sprite b = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero); b.name = "Store_" + i; return b; }).ToList();
+		}
+
 		/// <summary>A box collider: what the game's raycasts hit.</summary>
 		public static GameObject Box(this GameObject go, float x, float y, float z, float cy = 0f)
 		{

@@ -3,7 +3,6 @@
 // (DressModel with its part holders and Accessories root) and the Canvas with the menus and
 // buttons the designer's scripts find by path. Art is blank.
 using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DressDesigner;
@@ -67,7 +66,7 @@ namespace Host
 			accessories.accessoryPrefab = prefab;
 
 			// One blank logo per store (Stores.xml's thumbs), for the Load list.
-			Carousel().listOfStoreLogo = Enumerable.Range(0, 2).Select(i => { Sprite b = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero); b.name = "Store_" + i; return b; }).ToList();
+			Carousel().listOfStoreLogo = StoreLogos();
 			Canvas(canvas, menus, model);
 			foreach (Component c in holder.GetComponents<Component>()) Fill(c, canvas);
 		}

@@ -474,7 +474,7 @@ namespace Host
 			qm.bossesLargeImages = new List<Sprite> { Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) };
 			qm.bossesThumbsImages = qm.bossesLargeImages;
 			// The stores' brand logos, by store id and named as Stores.xml's thumbs.
-			sm.listOfBrandTypes = Enumerable.Range(0, 2).Select(i => { Sprite b = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero); b.name = "Store_" + i; return b; }).ToList();
+			sm.listOfBrandTypes = StoreLogos();
 			human.progressLoading = Go(canvas, "ProgressLoading", typeof(Animator));
 			Go(human.progressLoading, "Ring/Inner", typeof(Animator));
 			human.progressLoading.transform.GetChild(0).gameObject.AddComponent<Image>();
