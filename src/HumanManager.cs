@@ -596,7 +596,7 @@ public class HumanManager : MonoBehaviour
         // After the avatar has walked to a dress rack, changedWaiting stays set and shortens the
         // idle wait before heading to a register from 3 to 0.5 seconds. It is cleared only once
         // that wait completes.
-        if ((goToElement != null && goToElement.rackForDresses && distance > 0.1f) || changedWaiting == true)
+        if ((goToElement != null && goToElement.rackForDresses && distance > 0.1f * Time.deltaTime) || changedWaiting == true)
         {
             changedWaiting = true;
             standing = 0.5f;

@@ -804,32 +804,54 @@ public class MaterialGenerator : MonoBehaviour {
                 }
             }
         }
-        bool walls = currentHouseMaterialForEdit.category == "Walls";
-        Dictionary<int, HouseMaterial> dicOfMaterials = walls ? GlobalVariables.dicOfWallMaterials : GlobalVariables.dicOfFloorMaterials;
-        List<HouseMaterial> listOfMaterials = walls ? GlobalVariables.listOfWallMaterials : GlobalVariables.listOfFloorMaterials;
-        // The catalogue keeps entries of its own (the dictionary's and the list's are the same
-        // objects); the edited copy stays the editor's.
-        HouseMaterial entry = null;
-        foreach (HouseMaterial tmpHouseEl in dicOfMaterials.Values) {
-            if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                entry = tmpHouseEl;
+        bool wasAdded = false;
+        if (currentHouseMaterialForEdit.category == "Walls") {
+            foreach (HouseMaterial tmpHouseEl in GlobalVariables.dicOfWallMaterials.Values) {
+                if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                    wasAdded = true;
+                    tmpHouseEl.SetValues(currentHouseMaterialForEdit);
+                }
             }
-        }
-        if (entry == null) {
-            entry = new HouseMaterial();
-            dicOfMaterials.Add(currentHouseMaterialForEdit.XML_ID, entry);
-        }
-        entry.SetValues(currentHouseMaterialForEdit);
-        int idForMaterial = -1;
-        for (int i = 0; i < listOfMaterials.Count; i++) {
-            if (listOfMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
-                idForMaterial = i;
+            if (!wasAdded) {
+                HouseMaterial newMat = new HouseMaterial();
+                newMat.SetValues(currentHouseMaterialForEdit);
+                GlobalVariables.dicOfWallMaterials.Add(currentHouseMaterialForEdit.XML_ID, newMat);
             }
-        }
-        if (idForMaterial >= 0) {
-            listOfMaterials[idForMaterial] = entry;
+            int idForMaterial = -1;
+            for (int i = 0; i < GlobalVariables.listOfWallMaterials.Count; i++) {
+                if (GlobalVariables.listOfWallMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                    idForMaterial = i;
+                }
+            }
+            // The list holds the dictionary's entry; a new id is appended.
+            if (idForMaterial >= 0) {
+                GlobalVariables.listOfWallMaterials[idForMaterial] = GlobalVariables.dicOfWallMaterials[currentHouseMaterialForEdit.XML_ID];
+            } else {
+                GlobalVariables.listOfWallMaterials.Add(GlobalVariables.dicOfWallMaterials[currentHouseMaterialForEdit.XML_ID]);
+            }
         } else {
-            listOfMaterials.Add(entry);
+            foreach (HouseMaterial tmpHouseEl in GlobalVariables.dicOfFloorMaterials.Values) {
+                if (tmpHouseEl.XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                    wasAdded = true;
+                    tmpHouseEl.SetValues(currentHouseMaterialForEdit);
+                }
+            }
+            if (!wasAdded) {
+                HouseMaterial newMat = new HouseMaterial();
+                newMat.SetValues(currentHouseMaterialForEdit);
+                GlobalVariables.dicOfFloorMaterials.Add(currentHouseMaterialForEdit.XML_ID, newMat);
+            }
+            int idForMaterial = -1;
+            for (int i = 0; i < GlobalVariables.listOfFloorMaterials.Count; i++) {
+                if (GlobalVariables.listOfFloorMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
+                    idForMaterial = i;
+                }
+            }
+            if (idForMaterial >= 0) {
+                GlobalVariables.listOfFloorMaterials[idForMaterial] = GlobalVariables.dicOfFloorMaterials[currentHouseMaterialForEdit.XML_ID];
+            } else {
+                GlobalVariables.listOfFloorMaterials.Add(GlobalVariables.dicOfFloorMaterials[currentHouseMaterialForEdit.XML_ID]);
+            }
         }
     }
 

@@ -27,7 +27,7 @@ public class AndroidTests : GameTest
 		Assert.True(SC.menuManager.textSareMenu.IsOpen);
 		Assert.False(SC.menuManager.screenShotMenu.gameObject.activeSelf);
 		// The message as typed into the text menu's field.
-		Run("press Canvas/textSareMenu/InputField/Text Text set_text \"Look at my shop\"",
+		Run("press Canvas/textSareMenu/InputField InputField set_text \"Look at my shop\"",
 			"press FacebookManager FacebookManager SharePost");
 
 		Assert.True(SC.menuManager.screenShotMenu.IsOpen);

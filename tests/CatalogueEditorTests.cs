@@ -91,6 +91,20 @@ public class CatalogueEditorTests : GameTest
 	}
 
 	[Fact]
+	public void AMoveReordersTheListOfElementsAndOfMaterials()
+	{
+		Start("MaterialGenerator");
+		Run("wait 2s");
+		Transform content = Find(Items.TrimEnd('/')).transform;
+		Select("Racks", "Rack_02");
+		Run("press ScriptsHolder MaterialGenerator MoveLeftRight true", "wait 2");
+		Assert.Equal(new[] { "ButtonForInstantiate", "Rack_02", "Rack_01" }, content.Cast<Transform>().Select(t => t.name));
+		Select("Walls", "Walls_1");
+		Run("press ScriptsHolder MaterialGenerator MoveLeftRight false", "wait 2");
+		Assert.Equal(new[] { "ButtonForInstantiate", "Walls_2", "Walls_1", "Walls_3" }, content.Cast<Transform>().Select(t => t.name));
+	}
+
+	[Fact]
 	public void WallAndFloorMaterialsAreSavedAndTheShopLoadsThem()
 	{
 		Start("MaterialGenerator");

@@ -53,6 +53,22 @@ public class ShopSceneTests : GameTest
 		Assert.Equal(new[] { "Exit" }, ZenvirixCMS.Instance.startedActions);
 	}
 
+	[Fact]
+	public void AMenuReopenedWhileClosingStaysOpenAndOneClosedWhileOpeningFreesTheShop()
+	{
+		StartShop();
+		Run("press ScriptsHolder MenuManager ShowMenu Canvas/questMenu", "wait 1s", "press ScriptsHolder MenuManager ShowMenu Canvas/InGameMenu",
+			"press ScriptsHolder MenuManager ShowMenu Canvas/questMenu", "wait 1s");
+		Assert.Contains("questMenu", OpenMenus());
+		Assert.True(Find("Canvas/questMenu").activeSelf);
+		Run("key Escape", "wait 1s");
+		Assert.False(Find("Canvas/questMenu").activeSelf);
+		// Closed two frames into its opening clip, which locks the GUI while it plays.
+		Run("press ScriptsHolder MenuManager ShowMenuOnTop Canvas/questMenu", "wait 2", "key Escape", "wait 1s");
+		Assert.False(Find("Canvas/questMenu").activeSelf);
+		Assert.False(GlobalVariables.clickedOnGUI);
+	}
+
 	static bool Shown(int wall) { return Find(Floor + "Walls/Wall_" + wall + "/WallCell_1/wallCell").activeSelf; }
 
 	[Fact]

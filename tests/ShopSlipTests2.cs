@@ -81,6 +81,24 @@ public class ShopSlipTests2 : GameTest
 	}
 
 	[Fact]
+	public void AfterCarryingClothesToARackTheAvatarHeadsToATillHalfASecondLater()
+	{
+		// An arrived order of Summer Dresses in storage slot 0.
+		StartWithStockedRack(0, s => s.Replace("<Ordered />", "<Ordered><OrderedCloth xmlID=\"1\" category=\"Dresses\" slotId=\"0\" ordered=\"" + DateTime.Now.AddHours(-1) + "\" /></Ordered>"));
+		HumanManager avatar = SC.humanManager;
+		Run("wait 5s", "press ScriptsHolder ScrollManger RefreshOrderedClothesScroll", "press ScriptsHolder MenuManager OpenOrderedClothesScroll true",
+			"press \"Canvas/orderedClothesScroll/ScrollRect/Holder/Content/Summer Dress_0\" ScrollItem OnScrollClick",
+			"tap " + Floor + "CreatedElements/" + SC.storageManager.listOfRacks.Single().refToModel.name);
+		Assert.True(avatar.settingOrder);
+		for (int i = 0; i < 120 * 30 && avatar.settingOrder; i++) Run("wait 1");
+		Assert.Equal(6, SC.storageManager.listOfRacks.Single().refToRackManager.countOfClothes);
+		Vector3 at = avatar.human.transform.position;
+		int frames = 0;
+		for (; frames < 90 && Vector3.Distance(avatar.human.transform.position, at) < 0.05f; frames++) Run("wait 1");
+		Assert.InRange(frames, 1, 30);
+	}
+
+	[Fact]
 	public void SkippingTheEndMessageFinishesTheTutorialOnce()
 	{
 		Directory.CreateDirectory(saveDir);

@@ -93,10 +93,11 @@ namespace Host
 		public static Menu Menu(Transform parent, string path)
 		{
 			// Its opening clip locks the GUI while it plays (Menu.LockGUI/UnlockGUI); its closing clip
-			// hides it at its end (Menu.ResetObject), so MenuManager.ShowPreviousMenu, which looks at
-			// which menus are active, finds it closed.
+			// unlocks it, should it close while opening, and hides it at its end (Menu.ResetObject), so
+			// MenuManager.ShowPreviousMenu, which looks at which menus are active, finds it closed.
 			return Go(parent, path, typeof(RectTransform), typeof(Animator), typeof(CanvasGroup), typeof(Menu))
-				.Clip("IsOpen", true, 0f, "LockGUI").Clip("IsOpen", true, 0.25f, "UnlockGUI").Clip("IsOpen", false, 0.25f, "ResetObject")
+				.Clip("IsOpen", true, 0f, "LockGUI").Clip("IsOpen", true, 0.25f, "UnlockGUI")
+				.Clip("IsOpen", false, 0.25f, "UnlockGUI").Clip("IsOpen", false, 0.25f, "ResetObject")
 				.Inactive().GetComponent<Menu>();
 		}
 

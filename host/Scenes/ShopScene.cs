@@ -154,7 +154,7 @@ namespace Host
 			shot.imageForShare = Add<Image>(mm.screenShotMenu.gameObject, "Image");
 			Root("FacebookManager", typeof(FacebookManager));
 			mm.shareTextInputField = Go(mm.textSareMenu.gameObject, "InputField/Text", typeof(Text));
-			mm.shareTextInputField.transform.parent.gameObject.AddComponent<InputField>();
+			mm.shareTextInputField.transform.parent.gameObject.AddComponent<InputField>().textComponent = mm.shareTextInputField.GetComponent<Text>();
 		}
 
 		/// <summary>Background traffic: a car template whose textures are named after it, and a road from Start
@@ -447,12 +447,13 @@ namespace Host
 			Go(mm.orderedClothesScroll, "ScrollRect/Holder/Content/BuySlot", typeof(LazyLoadManager), typeof(ScrollItemButique.ScrollItem));
 			mm.levelUpScroll = Scroll(canvas, "levelUpScroll", "BtnForInstantiate", item);
 			sm.questBtn = Scroll(canvas, "questScroll", "ButtonForInstantiate", item).transform.Find("ScrollRect/Holder/Content/ButtonForInstantiate").gameObject;
+			// The catalogue editor's canvas ends here: its lists hold its rows alone, as MaterialGenerator reads them.
+			if (tm == null) return;
 			// The native-ad tiles a list adds after every few items: clones of an inactive template beside its
 			// items (a refresh keeps it), lazy-loaded as the items are. The element list keeps it by name.
 			sm.fbNative_elementScroll = Go(mm.elementScroll, "ScrollRect/Holder/Content/NativeAd_elementsScroll", typeof(LazyLoadManager)).Inactive();
 			sm.fbNative_orderScroll = Go(mm.ordersScroll, "ScrollRect/Holder/Content/NativeAd_orderScroll", typeof(LazyLoadManager)).Inactive();
 			sm.fbNative_designClothesScroll = Go(mm.ordersScrollChangeClothes, "ScrollRect/Holder/Content/NativeAd_designClothesScroll", typeof(LazyLoadVerticalManager)).Inactive();
-			if (tm == null) return;
 			am.levelUpScrollAnimator = mm.levelUpScroll.GetComponent<Animator>();
 
 			// The tutorial panels sit under one parent (TutorialManager.Awake destroys it when done).

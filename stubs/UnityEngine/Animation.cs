@@ -182,21 +182,20 @@ namespace UnityEngine
                 if (c.parameter == p.name && c.value == null) { StartClip(c); started = true; }
             if (started) p.b = false;
         }
+        /// <summary>The parameter's clips of the value it left stop, without their events (the state
+        /// machine leaves their state); those of the new value start.</summary>
         void Changed(Param p, object value)
         {
+            running.RemoveAll(r => r.clip.parameter == p.name && r.clip.value != null && !Matches(r.clip, value));
             foreach (PlaceholderClip c in clips.ToArray())
-            {
-                if (c.parameter != p.name || c.value == null) continue;
-                bool match;
-                if (c.value is bool cb) match = value is bool vb && vb == cb;
-                else if (value is bool) match = false;
-                else
-                {
-                    try { match = Convert.ToDouble(c.value) == Convert.ToDouble(value); }
-                    catch (Exception) { match = false; }
-                }
-                if (match) StartClip(c);
-            }
+                if (c.parameter == p.name && c.value != null && Matches(c, value)) StartClip(c);
+        }
+        static bool Matches(PlaceholderClip c, object value)
+        {
+            if (c.value is bool cb) return value is bool vb && vb == cb;
+            if (value is bool) return false;
+            try { return Convert.ToDouble(c.value) == Convert.ToDouble(value); }
+            catch (Exception) { return false; }
         }
         void StartClip(PlaceholderClip c) { running.Add(new Running { clip = c }); }
 

@@ -275,7 +275,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [SerializeField] protected string m_Text = string.Empty;
-        public string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
+        [SerializeField] protected Text m_TextComponent;
+        /// <summary>The field's text, shown on its text component as it is set.</summary>
+        public string text { get { return m_Text; } set { m_Text = value ?? string.Empty; if (m_TextComponent != null) m_TextComponent.text = m_Text; } }
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
     }
 
     // ---------------- scrolling ----------------
