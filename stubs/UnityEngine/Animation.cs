@@ -32,7 +32,7 @@ namespace UnityEngine
     /// <summary>A clip a host describes so that an animation event fires without the clip asset: when
     /// the parameter is set to match (a trigger set, or a bool/int/float changing to value; a bool as
     /// the animator's update finds it), after length seconds of animator time the method function is
-    /// called, as Unity's animation events do.</summary>
+    /// called, as Unity's animation events do, unless the parameter changes to another value first.</summary>
     public class PlaceholderClip
     {
         public string parameter;
