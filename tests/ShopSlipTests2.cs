@@ -54,17 +54,13 @@ public class ShopSlipTests2 : GameTest
 	[Fact]
 	public void ClothesSellWhileTheShopIsClosedAtTheLevelsRate()
 	{
-		Start("House_01", tutorialDone: true);
-		Run("wait 5s");
-		Run(Lines(BuyRack));
-		Run("wait 1", "quit");
 		// Six of order 1 (sell price 12) on the rack, the shop closed four minutes ago at level 2
 		// (1.5 sold a minute).
-		string save = Path.Combine(saveDir, "SAVED_DESIGNS", "House_01.xml");
-		string xml = File.ReadAllText(save).Replace("category=\"Racks\"", "category=\"Racks\" orderId=\"1\" orderCategory=\"Dresses\" numOfClothes=\"6\"");
-		File.WriteAllText(save, Regex.Replace(xml, "saved=\"[^\"]*\"", "saved=\"" + DateTime.Now.AddMinutes(-4) + "\""));
-		PlayerPrefs.SetInt("Level", 2);
-		Start("House_01");
+		StartWithStockedRack(6, xml =>
+		{
+			PlayerPrefs.SetInt("Level", 2);
+			return Regex.Replace(xml, "saved=\"[^\"]*\"", "saved=\"" + DateTime.Now.AddMinutes(-4) + "\"");
+		});
 		Run("wait 1s");
 		Assert.Equal(0, SC.storageManager.listOfRacks.Single().refToRackManager.countOfClothes);
 		Assert.Equal(6 * 12, SC.storageManager.listOfCashRegisters.Sum(r => r.amountOfCash));
