@@ -334,7 +334,6 @@ public class MaterialMenager : MonoBehaviour {
     }
     public Material IntantiateMaterial(string matName)
     {
-        GlobalVariables.materials = new Dictionary<string, Material>();
         MeshRenderer renderer = GameObject.Find("MaterialsHolder").GetComponent<MeshRenderer>();
         int index = -1;
         int editorindex = 0;
