@@ -87,8 +87,7 @@ public class ScrollItem : MonoBehaviour {
 			index = -1;
 			int num = 0;
 
-			// The length comes from the list without ads, but PrepareThumb may index the list with
-			// ads at the same index.
+			// The length comes from the same list, with or without ads, that PrepareThumb indexes.
 			num = ReturnLengthOfList (GlobalVariables.partToRefresh); 
 			// When the list is empty, nothing is mapped and the card keeps its previous content.
 			if (num != 0) {
@@ -457,55 +456,57 @@ public class ScrollItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns the number of entries in the plain list for the given part, or 0 for an unknown
-	/// name. The switch must stay in step with PrepareThumb.
+	/// Returns the number of entries in the list PrepareThumb reads for the given part (the plain
+	/// one, or the one with ads while the ad pool holds any), or 0 for an unknown name. The switch
+	/// must stay in step with PrepareThumb.
 	/// </summary>
 	public int ReturnLengthOfList(string typeOfDressPart){
 		int num = 0;
+		bool plain = FacebookNativeManager.Instance == null || FacebookNativeManager.Instance.IsEmptyPool();
 		switch(typeOfDressPart)
 		{
 		case "DressBelts":
-			num = GlobalVariables.listOfDressBelts.Count;
+			num = (plain ? GlobalVariables.listOfDressBelts : GlobalVariables.listOfDressBeltsWithNative).Count;
 			break;
 		case "DressBottoms":
-			num = GlobalVariables.listOfDressBottoms.Count;
+			num = (plain ? GlobalVariables.listOfDressBottoms : GlobalVariables.listOfDressBottomsWithNative).Count;
 			break;
 		case "DressTops":
-			num = GlobalVariables.listOfDressTops.Count;
+			num = (plain ? GlobalVariables.listOfDressTops : GlobalVariables.listOfDressTopsWithNative).Count;
 			break;
 		case "DressRightSleeves":
-			num = GlobalVariables.dress.dressTop.listRightSleeves.Count;
+			num = (plain ? GlobalVariables.dress.dressTop.listRightSleeves : GlobalVariables.dress.dressTop.listRightSleevesWithNative).Count;
 			break;
 		case "DressLeftSleeves":
-			num = GlobalVariables.dress.dressTop.listLeftSleeves.Count;
+			num = (plain ? GlobalVariables.dress.dressTop.listLeftSleeves : GlobalVariables.dress.dressTop.listLeftSleevesWithNative).Count;
 			break;
 		case "Ribbons":
-			num = GlobalVariables.listOfRibbons.Count;
+			num = (plain ? GlobalVariables.listOfRibbons : GlobalVariables.listOfRibbonsWithNative).Count;
 			break;
 		case "Rhinestones":
-			num = GlobalVariables.listOfRhinestones.Count;
+			num = (plain ? GlobalVariables.listOfRhinestones : GlobalVariables.listOfRhinestonesWithNative).Count;
 			break;
 		case "RedColor":
 			if(GlobalVariables.currentAccessories != null && GlobalVariables.currentAccessories.isRhinestone)
 			{
-				num = GlobalVariables.listOfColorsForAccessories.Count;
+				num = (plain ? GlobalVariables.listOfColorsForAccessories : GlobalVariables.listOfColorsForAccessoriesWithNative).Count;
 			}
 			else
 			{
-				num = GlobalVariables.listOfColors.Count;
+				num = (plain ? GlobalVariables.listOfColors : GlobalVariables.listOfColorsWithNative).Count;
 			}
 			break;
 		case "GreenColor":
-			num = GlobalVariables.listOfColors.Count;
+			num = (plain ? GlobalVariables.listOfColors : GlobalVariables.listOfColorsWithNative).Count;
 			break;
 		case "BlueColor":
-			num = GlobalVariables.listOfColors.Count;
+			num = (plain ? GlobalVariables.listOfColors : GlobalVariables.listOfColorsWithNative).Count;
 			break;
 		case "Pattern":
-			num = GlobalVariables.listOfPatterns.Count;
+			num = (plain ? GlobalVariables.listOfPatterns : GlobalVariables.listOfPatternsWithNative).Count;
 			break;
 		case "Detail":
-			num = GlobalVariables.listOfDetailMaps.Count;
+			num = (plain ? GlobalVariables.listOfDetailMaps : GlobalVariables.listOfDetailMapsWithNative).Count;
 			break;
 		}
 
@@ -922,6 +923,7 @@ public class ScrollItem : MonoBehaviour {
 	
 	public void SetDressRightSleeve(Sleeve s)
 	{
+		s.LoadTextures_AO_N();
 		rightSleeve = s;
 		
 		if(s == GlobalVariables.dress.sleeveRight)
