@@ -287,10 +287,15 @@ public class MaterialMenager : MonoBehaviour {
 
     /// <summary>
     /// Starts the pulse from black on either the emission colour or, for rhinestones, the base
-    /// colour. A new tap replaces any pulse already running.
+    /// colour. A new tap replaces any pulse already running, which first ends at its start colour.
     /// </summary>
     public void ClickedOfMaterial(Material materialForAnim,bool isRhinestone, string typeOfDress)
     {
+        if (matForAnim != null)
+        {
+            matForAnim.SetColor(this.isRhinestone ? "_Color" : "_EmissionColor", startEmissionColor);
+        }
+        endEmissionVec = Parser.ColorToVec4(endEmissionColor);
         typeOfDressPart = typeOfDress;
         this.isRhinestone = isRhinestone;
         matForAnim = materialForAnim;
@@ -339,7 +344,7 @@ public class MaterialMenager : MonoBehaviour {
         int editorindex = 0;
         foreach (Material mInfo in renderer.sharedMaterials)
         {
-            if (mInfo.name == matName)
+            if (mInfo != null && mInfo.name == matName)
             {
                 index = editorindex;
             }
