@@ -429,8 +429,7 @@ namespace DressDesigner
         {
             foreach (Transform _scrollItem in transform)
             {
-                // This assigns into the copy of the array that sharedMaterials returns.
-                _scrollItem.Find("Background").GetComponent<MeshRenderer>().sharedMaterials[0] = GlobalVariables.materials["Deselected"];
+                _scrollItem.Find("Background").GetComponent<MeshRenderer>().sharedMaterials[0].CopyPropertiesFromMaterial(GlobalVariables.materials["Deselected"]);
             }
         }
 
