@@ -456,6 +456,10 @@ namespace DressDesigner
             RenderTexture.active = mainCamera.targetTexture;
             mainCamera.Render();
 
+            if (originalTexture != null)
+            {
+                Destroy(originalTexture);
+            }
             originalTexture = new Texture2D(mainCamera.targetTexture.width, mainCamera.targetTexture.height);
             originalTexture.ReadPixels(new Rect(0, 0, mainCamera.targetTexture.width, mainCamera.targetTexture.height), 0, 0);
             originalTexture.Apply();
@@ -510,6 +514,10 @@ namespace DressDesigner
             RenderTexture.active = mainCamera.targetTexture;
             mainCamera.Render();
 
+            if (depthTexture != null)
+            {
+                Destroy(depthTexture);
+            }
             depthTexture = new Texture2D(mainCamera.targetTexture.width, mainCamera.targetTexture.height);
             depthTexture.ReadPixels(new Rect(0, 0, mainCamera.targetTexture.width, mainCamera.targetTexture.height), 0, 0);
             depthTexture.Apply();
