@@ -137,16 +137,15 @@ namespace DressDesigner {
         }
 
         public void UpdatePool() {
-            // The string overload cannot stop a coroutine started from an IEnumerator, so repeated
-            // calls can run several refills side by side.
+            // Started by name, so the string overload stops an earlier refill and only one runs.
             StopCoroutine("UpdatePoolOneByOne");
-            StartCoroutine(UpdatePoolOneByOne());
+            StartCoroutine("UpdatePoolOneByOne");
         }
 
         IEnumerator UpdatePoolOneByOne() {
-            // The bound is re-evaluated each pass while Count grows, so with 0 of 3 buttons it may
-            // stop after two ads, each made 30 seconds apart.
-            for (int i = 0; i < maxBtns - poolOfBtns.Count; i++) {
+            // The number of missing buttons is taken once, so with 0 of 3 buttons three ads are
+            // made, each 30 seconds apart.
+            for (int i = 0, missing = maxBtns - poolOfBtns.Count; i < missing; i++) {
                 yield return new WaitForSeconds(30f);
                 CreateNativeAd();
             }
