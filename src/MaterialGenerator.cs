@@ -677,6 +677,7 @@ public class MaterialGenerator : MonoBehaviour {
 
         mainCamera.Render();
 
+        Destroy(depthTexture);
         depthTexture = new Texture2D(mainCamera.targetTexture.width, mainCamera.targetTexture.height);
         depthTexture.ReadPixels(new Rect(0, 0, mainCamera.targetTexture.width, mainCamera.targetTexture.height), 0, 0);
         depthTexture.Apply();
@@ -698,6 +699,7 @@ public class MaterialGenerator : MonoBehaviour {
 
         mainCamera.Render();
 
+        Destroy(originalTexture);
         originalTexture = new Texture2D(mainCamera.targetTexture.width, mainCamera.targetTexture.height);
         originalTexture.ReadPixels(new Rect(0, 0, mainCamera.targetTexture.width, mainCamera.targetTexture.height), 0, 0);
         originalTexture.Apply();

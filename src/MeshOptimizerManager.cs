@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Merges every active mesh under rootOfObjForOptimization into one object per material under a
-/// sibling "_OPTIMIZED" object, then hides the original root.
+/// Merges every active mesh under rootOfObjForOptimization into one object per material and
+/// lightmap page under a sibling "_OPTIMIZED" object, then hides the original root.
 /// </summary>
 public class MeshOptimizerManager : MonoBehaviour
 {
@@ -27,14 +27,18 @@ public class MeshOptimizerManager : MonoBehaviour
         dicOfFinishedObjects = new Dictionary<int, Transform>();
         List<Transform> tmpList = new List<Transform>();
         GetChildElements(rootOfObjForOptimization, tmpList);
-        // The root is hidden only after the hierarchy walk, and the walk includes inactive
-        // children, which are then filtered by activeSelf in CombineMeshes.
+        // The root is hidden only after the hierarchy walk, and the walk leaves out inactive
+        // objects with everything under them.
         rootOfObjForOptimization.gameObject.SetActive(false);
         CombineMeshes(tmpList);
     }
 
     void GetChildElements(Transform root, List<Transform> tmpList)
     {
+        if (!root.gameObject.activeSelf)
+        {
+            return;
+        }
         tmpList.Add(root);
         foreach (Transform child in root.transform)
         {
@@ -48,40 +52,37 @@ public class MeshOptimizerManager : MonoBehaviour
     /// </summary>
     void CombineMeshes(List<Transform> list)
     {
-        Dictionary<Material, List<Mesh>> dicMaterialMeshCopyRepeats = new Dictionary<Material, List<Mesh>>();
-        Dictionary<Material,int> dicLightmapIndex = new Dictionary<Material, int>();
-        Dictionary<Material,List<Matrix4x4>> dicMatrices = new Dictionary<Material,List<Matrix4x4>>();
+        Dictionary<KeyValuePair<Material, int>, List<Mesh>> dicMaterialMeshCopyRepeats = new Dictionary<KeyValuePair<Material, int>, List<Mesh>>();
+        Dictionary<KeyValuePair<Material, int>,int> dicLightmapIndex = new Dictionary<KeyValuePair<Material, int>, int>();
+        Dictionary<KeyValuePair<Material, int>,List<Matrix4x4>> dicMatrices = new Dictionary<KeyValuePair<Material, int>,List<Matrix4x4>>();
         foreach (Transform child in list)
         {
-            // activeSelf only checks the object's own flag, so a child under an inactive parent
-            // still gets combined.
             if (child.GetComponent<MeshFilter>() != null && child.gameObject.activeSelf)
             {
-                // Assumes a MeshRenderer sits beside every MeshFilter, and that the renderer has
-                // no more materials than the mesh has submeshes, because index m reads
-                // listSeperatedMeshes[m].
+                // Assumes a MeshRenderer sits beside every MeshFilter. Materials beyond the mesh's
+                // submeshes draw its last submesh again, as the engine draws them.
                 List<Mesh> listSeperatedMeshes = SeperateMeshToSubmashes(child.GetComponent<MeshRenderer>(), child.GetComponent<MeshFilter>());
                 for (int m = 0; m < child.GetComponent<MeshRenderer>().sharedMaterials.Length; m++)
                 {
                     Material submaterial = child.GetComponent<MeshRenderer>().sharedMaterials[m];
                     if (submaterial != null)
                     {
-                        if (dicMaterialMeshCopyRepeats.ContainsKey(submaterial))
+                        // Renderers sharing a material are combined per lightmap page.
+                        KeyValuePair<Material, int> materialPage = new KeyValuePair<Material, int>(submaterial, child.GetComponent<MeshRenderer>().lightmapIndex);
+                        if (dicMaterialMeshCopyRepeats.ContainsKey(materialPage))
                         {
-                            dicMaterialMeshCopyRepeats[submaterial].Add(listSeperatedMeshes[m]);
+                            dicMaterialMeshCopyRepeats[materialPage].Add(listSeperatedMeshes[Mathf.Min(m, listSeperatedMeshes.Count - 1)]);
                         }
                         else
                         {
                             List<Mesh> tmpList = new List<Mesh>();
-                            tmpList.Add(listSeperatedMeshes[m]);
-                            dicMaterialMeshCopyRepeats.Add(submaterial, tmpList);
+                            tmpList.Add(listSeperatedMeshes[Mathf.Min(m, listSeperatedMeshes.Count - 1)]);
+                            dicMaterialMeshCopyRepeats.Add(materialPage, tmpList);
                         }
 
-                        // Only the first renderer seen for a material sets its lightmap index;
-                        // later renderers sharing that material must use the same lightmap page.
-                        if (!dicLightmapIndex.ContainsKey(submaterial))
+                        if (!dicLightmapIndex.ContainsKey(materialPage))
                         {
-                            dicLightmapIndex.Add(submaterial, child.GetComponent<MeshRenderer>().lightmapIndex);
+                            dicLightmapIndex.Add(materialPage, child.GetComponent<MeshRenderer>().lightmapIndex);
                         }
                         else
                         {
@@ -90,22 +91,22 @@ public class MeshOptimizerManager : MonoBehaviour
 
                         Debug.Log(child.name + " AAAA " + child.GetComponent<MeshRenderer>().lightmapIndex);
 
-                        if (dicMatrices.ContainsKey(submaterial))
+                        if (dicMatrices.ContainsKey(materialPage))
                         {
-                            dicMatrices[submaterial].Add(child.localToWorldMatrix);
+                            dicMatrices[materialPage].Add(child.localToWorldMatrix);
                         }
                         else
                         {
                             List<Matrix4x4> tmpList1 = new List<Matrix4x4>();
                             tmpList1.Add(child.localToWorldMatrix);
-                            dicMatrices.Add(submaterial, tmpList1);
+                            dicMatrices.Add(materialPage, tmpList1);
                         }
                     }
                 }
             }
         }
 
-        foreach (Material key in dicMaterialMeshCopyRepeats.Keys)
+        foreach (KeyValuePair<Material, int> key in dicMaterialMeshCopyRepeats.Keys)
         {
             List<Mesh> listCopyRepeats = dicMaterialMeshCopyRepeats[key];
             CombineInstance[] combine = new CombineInstance[listCopyRepeats.Count];
@@ -116,14 +117,14 @@ public class MeshOptimizerManager : MonoBehaviour
                 combine[i].transform = dicMatrices[key][i];
             }
 
-            GameObject combinedObj = new GameObject(key.name);
+            GameObject combinedObj = new GameObject(key.Key.name);
             MeshFilter mf = combinedObj.AddComponent<MeshFilter>();
             mf.mesh = new Mesh();
             // Passing true merges all inputs into one submesh, matching the single sharedMaterial
             // assigned below.
             mf.sharedMesh.CombineMeshes(combine, true);
             MeshRenderer mr = combinedObj.AddComponent<MeshRenderer>();
-            mr.sharedMaterial = key;
+            mr.sharedMaterial = key.Key;
             // Lightmap UVs were already baked into uv2 with each renderer's scale and offset, so
             // the combined renderer keeps the default scale and offset and needs only the index.
             mr.lightmapIndex = dicLightmapIndex[key];
@@ -188,7 +189,7 @@ public class MeshOptimizerManager : MonoBehaviour
 
             //UVs
             Vector2[] vs = currentMesh.uv;
-            Vector2[] uvs = new Vector2[dictCounter];
+            Vector2[] uvs = new Vector2[vs.Length > 0 ? dictCounter : 0];
 
             //get all new uvs
             foreach (KeyValuePair<int, int> kvp in _mappedIndexes)
@@ -196,17 +197,21 @@ public class MeshOptimizerManager : MonoBehaviour
                 int oldIndex = kvp.Key;
                 int mappedIndex = kvp.Value;
 
-                uvs[mappedIndex] = vs[oldIndex];
+                if (uvs.Length > 0)
+                {
+                    uvs[mappedIndex] = vs[oldIndex];
+                }
             }
 
             //UV2s
-            Vector2[] vs2 = currentMesh.uv2;
+            // A mesh without a second UV set is lightmapped through its first.
+            Vector2[] vs2 = currentMesh.uv2.Length > 0 ? currentMesh.uv2 : currentMesh.uv;
             Vector2[] uv2s = new Vector2[dictCounter];
 
             // Each uv2 becomes uv2 * (x,y) + (z,w) of lightmapScaleOffset, e.g. (0.5,0.5) with
             // scale (0.25,0.25) and offset (0.5,0) gives (0.625,0.125), its place in the shared
             // lightmap.
-            if (currentMesh.uv2.Length > 0)
+            if (vs2.Length > 0)
             {
                 //get all new uv2s, mapped into the lightmap
                 foreach (KeyValuePair<int, int> kvp in _mappedIndexes)
@@ -226,9 +231,9 @@ public class MeshOptimizerManager : MonoBehaviour
 
             //Vertex Colors
             Color[] cs = currentMesh.colors;
-            // The array is sized by the source color count, so a mesh without vertex colors gets
+            // The array is sized by the new vertex count, but a mesh without vertex colors gets
             // an empty array and the copy is skipped.
-            Color[] colors = new Color[currentMesh.colors.Length];
+            Color[] colors = new Color[cs.Length > 0 ? dictCounter : 0];
 
             //get all new colors
             foreach (KeyValuePair<int, int> kvp in _mappedIndexes)
@@ -247,7 +252,7 @@ public class MeshOptimizerManager : MonoBehaviour
             meshToFill.triangles = triangles;
             meshToFill.uv = uvs;
 
-            if (uv2s.Length > 0)
+            if (vs2.Length > 0)
             {
                 meshToFill.uv2 = uv2s;
             }

@@ -53,6 +53,7 @@ public class ThumbGenerator : MonoBehaviour
 		// Uses the source prefab's name, not the clone's, so model A with ID 7 gives A_7.png.
 		spritePath = Path.Combine (spritePath, tmpHouseElement.refToModel.name + "_" + tmpHouseElement.XML_ID + ".png");
 		File.WriteAllBytes (spritePath, Bytes);
+		Destroy (tex);
 		Destroy (go);
 	}
 
