@@ -47,7 +47,8 @@ public class Issue24Tests : GameTest
 		Mesh page0 = merged.Single(t => t.name == "Paged" && t.GetComponent<MeshRenderer>().lightmapIndex == 0).GetComponent<MeshFilter>().sharedMesh;
 		Assert.Contains(new Vector2(1f, 0.5f), page0.uv2);
 
-		// A coloured mesh of two submeshes, each using three of its eight vertices: each part keeps its colours.
+		// A coloured mesh of two submeshes, each using three of its eight vertices: each part keeps its
+		// colours, one a vertex (the engine rejects a colour array of another length, so the parts are read).
 		GameObject coloured = Build.Go(buildings, "Coloured");
 		MeshRenderer r = Quad(coloured, uv, paged, paged);
 		Mesh a = new Mesh(), b = new Mesh();
