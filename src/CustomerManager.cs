@@ -244,12 +244,13 @@ public class CustomerManager : MonoBehaviour
                         }
 
                     }
-                    // The exclusive upper bound of Count - 1 means the last matching front piece
-                    // is never chosen. When only one matches, the range is (0, 0) and index 0 is
-                    // used.
-                    gO = listOfFrontGO[Random.Range(0, listOfFrontGO.Count - 1)];
-                    gO.SetActive(true);
-                    hairObjects.Add(gO);
+                    // Any matching front piece can be chosen; with none, the ponytail has no front.
+                    if (listOfFrontGO.Count > 0)
+                    {
+                        gO = listOfFrontGO[Random.Range(0, listOfFrontGO.Count)];
+                        gO.SetActive(true);
+                        hairObjects.Add(gO);
+                    }
                 }
 
                 break;
@@ -333,9 +334,10 @@ public class CustomerManager : MonoBehaviour
         sharedMat[1] = skinMaterial;
         dressRSleeveHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = sharedMat;
 
-        // Slot 0 of the face array is left null. Only slot 1 gets the tinted, per-renderer face
+        // Slot 0 keeps the face's own material. Only slot 1 gets the tinted, per-renderer face
         // material.
         Material[] mats = new Material[2];
+        mats[0] = face.GetComponent<SkinnedMeshRenderer>().sharedMaterial;
         mats[1] = face.GetComponent<SkinnedMeshRenderer>().material;
         mats[1].SetColor("_Color", skinColor);
         face.GetComponent<SkinnedMeshRenderer>().sharedMaterials = mats;
@@ -639,6 +641,7 @@ public class CustomerManager : MonoBehaviour
                                     {
                                         //if he has clothes on him he goes to dressroom
                                         SetDressingRoom();
+                                        LookNextElement();
                                     }
                                     else
                                     {
@@ -1055,7 +1058,7 @@ public class CustomerManager : MonoBehaviour
                         ResetCustomer();
                     }
                 }
-                else if (goToElement != null && goToElement.refToRackManager.countOfClothes == 0 || buyOnItem < 0) // if he hasn't set destination to next element or to go outside of shop
+                else if (buyOnItem < 0) // the chosen rack was passed or none had clothes; an empty rack before the chosen one is passed by
                 {
                     GetComponent<Animator>().SetLayerWeight(1, 0f);
                     ShowNeeds("Empty");
