@@ -68,7 +68,15 @@ public class DriverManager : MonoBehaviour
     void OnEnable()
     {    
        
-        Initialize();
+        // Orders queued by SetOrderEndElement before activation are kept; a driver activated
+        // again starts with the flags of a new one.
+        if(listOfElementsToSetOrder==null)
+        {
+            Initialize();
+        }
+        getBox = true;
+        arriredToShelf = false;
+        enterInTruck = false;
         MoveOrderToNextElement();
                         
     }
@@ -284,8 +292,7 @@ public class DriverManager : MonoBehaviour
             listOfElementsToSetOrder.Add(element);
             listOfOrderToSet.Add(order);
         }
-        // Activating the object runs OnEnable, which reinitializes the lists and starts the walk
-        // to the first queued element.
+        // Activating the object runs OnEnable, which starts the walk to the first queued element.
         gameObject.SetActive(true);
     }
 
