@@ -42,10 +42,13 @@ public class RackManager : MonoBehaviour {
 
 	/// <summary>
 	/// Creates one material per part type on the first hanger and shares it with every later
-	/// hanger, so all hangers use the same five materials.
+	/// hanger, so all hangers use the same five materials, made once per rack.
 	/// </summary>
+	private Dictionary<string, Material> dicOfMats;
 	private void SetMaterials () {
-		Dictionary<string, Material> dicOfMats = new Dictionary<string, Material>();
+		if (dicOfMats == null) {
+			dicOfMats = new Dictionary<string, Material>();
+		}
 
 		foreach (Transform child in this.transform.Find("Clothes")) {
 			if (dicOfMats.ContainsKey ("DressTop")) {
@@ -116,6 +119,7 @@ public class RackManager : MonoBehaviour {
 			}
 
 			countOfClothes = 0;
+			emptyRack = true;
 			// Must run before the order is cleared, because the order is passed in.
 			RemoveOrderFromShowWindows (currentOrder);
 			currentOrder = null;
