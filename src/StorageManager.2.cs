@@ -271,7 +271,7 @@ public class StorageManager : MonoBehaviour {
 					
 					ElementObject el = FindElementObj (hit.transform);
 					if ((el != null && el.refToRackManager != null && el.refToRackManager.currentOrder == null)
-						|| (el.refToRackManager != null && el.refToRackManager.currentOrder != null
+						|| (el != null && el.refToRackManager != null && el.refToRackManager.currentOrder != null
 							&& el.refToRackManager.currentOrder.XML_ID == clothesOrderForSettingOnRack.XML_ID
 							&& el.refToRackManager.currentOrder.category == clothesOrderForSettingOnRack.category)) {
 						storageGirl.SetOrderEndElement (clothesOrderForSettingOnRack, el);
@@ -561,7 +561,7 @@ public class StorageManager : MonoBehaviour {
 
 			BoxManager box = order.refToShelf.listOfBoxes [i].GetComponent<BoxManager> ();
 			if (box != null && box.GetCurrentOrder() != null) {
-				if (box.GetCurrentOrder ().XML_ID == order.XML_ID) {
+				if (box.GetCurrentOrder ().XML_ID == order.XML_ID && box.GetCurrentOrder ().category == order.category) {
 					box.SetOrder (null);
 					id = i;
 					break;
@@ -589,6 +589,7 @@ public class StorageManager : MonoBehaviour {
 					SC.scrollManger.RefreshSubQuestsPanel (SC.scrollManger.currentSelectedQuest);
 					SC.scrollManger.RefreshQuestScroll ();
 				}
+				order.learned = true;
 					
 				SC.scrollManger.RefreshOrdersScroll ();
 			} else {

@@ -224,7 +224,7 @@ public class SubQuest {
 	/// </summary>
 	private void BuyQuest (List<string> listOfCategories) {
 		foreach (string cat in SC.questManager.usedCategories) {
-			listOfCategories.Remove (cat);
+			listOfCategories.RemoveAll (c => c == cat);
 		}
 		if (listOfCategories.Count > 0) {
 
