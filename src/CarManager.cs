@@ -27,9 +27,10 @@ public class CarManager : MonoBehaviour
         else
         {
             // The 5-unit radius ends the trip; the route is freed before the replacement is
-            // queued.
+            // queued. The material instance CarsManager made for this car goes with it.
             SC.carsManager.ReturnPath(path);
             SC.carsManager.GenerateCar();
+            Destroy(this.transform.GetChild(0).GetComponent<MeshRenderer>().material);
             Destroy(this.gameObject);
         }
     }

@@ -33,6 +33,7 @@ public class CustomersManager : MonoBehaviour {
 	private int countOfNoMirrorMesage;
 	private int countOfNoCashRegister;
 	private int countOfNoDressingRoom;
+	private int countOfEmptyMesages;
 
 	private int messageAfterNumOfComplaint = 10;
 
@@ -278,17 +279,16 @@ public class CustomersManager : MonoBehaviour {
 			case "Jammed":
 				countOfJammedMesages++;
 				if(countOfJammedMesages >= messageAfterNumOfComplaint){
+					SC.menuManager.ShowAlertWithMessage(7);
 					countOfJammedMesages = 0;
 				}
 				break;
 				
-			// "Empty" shares the counter with "Jammed", so complaints of both kinds add up to the
-			// same alert.
 			case "Empty":
-				countOfJammedMesages++;
-				if(countOfJammedMesages >= messageAfterNumOfComplaint){
+				countOfEmptyMesages++;
+				if(countOfEmptyMesages >= messageAfterNumOfComplaint){
 					SC.menuManager.ShowAlertWithMessage(8);
-					countOfJammedMesages = 0;
+					countOfEmptyMesages = 0;
 				}
 				break;				
 		}

@@ -12,6 +12,7 @@ public class DoorManager : MonoBehaviour {
 	private List<UnityEngine.AI.NavMeshObstacle> obstacles;
 
 	private bool open;
+	private string openDirection;
 
 	private List<string> namesOfHumans;
 
@@ -64,6 +65,7 @@ public class DoorManager : MonoBehaviour {
 				// which way the door opens.
 				StartCoroutine (EnableDisableObstacle(true));
 						
+				openDirection = direction;
 				foreach(Animator tmpAnim in doorAnimators)
 				{
 					tmpAnim.SetBool(direction, true);
@@ -97,7 +99,7 @@ public class DoorManager : MonoBehaviour {
 
 				foreach(Animator tmpAnim in doorAnimators)
 				{
-					tmpAnim.SetBool(direction, false);
+					tmpAnim.SetBool(openDirection, false);
 				}
 			}			
 			Debug.Log("namesOfHumans EXIT " + namesOfHumans.Count);

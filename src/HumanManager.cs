@@ -818,9 +818,8 @@ public class HumanManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// This defaults to the first stand spot even if that spot is inactive or taken, and prefers
-    /// any free, active spot that is closer. distance is not updated inside the loop, so the last
-    /// spot closer than the first one wins, not necessarily the nearest.
+    /// The nearest free, active stand spot wins; only when none is free does the first stand spot
+    /// stay the target.
     /// </summary>
     void MoveHumanToStarageShelf(ElementObject element)
     {
@@ -828,7 +827,7 @@ public class HumanManager : MonoBehaviour
         {
 
             moveToPos = element.positionForHuman[0].transform.position;
-            float distance = Vector3.Distance(element.positionForHuman[0].transform.position, human.transform.position);
+            float distance = Mathf.Infinity;
             for (int i = 0; i < element.positionForHuman.Count; i++)
             {
                 if (element.positionForHuman[i].activeSelf == true && element.freePositionForHuman[i])
@@ -837,6 +836,7 @@ public class HumanManager : MonoBehaviour
                     if (tmpDistance < distance)
                     {
                         moveToPos = element.positionForHuman[i].transform.position;
+                        distance = tmpDistance;
                     }
                 }
             }
