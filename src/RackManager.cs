@@ -40,11 +40,12 @@ public class RackManager : MonoBehaviour {
 		}
 	}
 
+	private Dictionary<string, Material> dicOfMats;
+
 	/// <summary>
 	/// Creates one material per part type on the first hanger and shares it with every later
 	/// hanger, so all hangers use the same five materials, made once per rack.
 	/// </summary>
-	private Dictionary<string, Material> dicOfMats;
 	private void SetMaterials () {
 		if (dicOfMats == null) {
 			dicOfMats = new Dictionary<string, Material>();
