@@ -431,19 +431,18 @@ public class CameraManager : MonoBehaviour
             dicOfFinishedCorutines["LerpLookAtToHuman"] = false;
             dicOfFinishedCorutines["LerpPosToHuman"] = false;
 
-            // StopCoroutine is given a new enumerator instance here, which is not the one already
-            // running.
-            StopCoroutine(LerpPosToHumanCorutine());
-            StartCoroutine(LerpPosToHumanCorutine());
+            // Started by name, so StopCoroutine stops the copy still running from a previous call.
+            StopCoroutine("LerpPosToHumanCorutine");
+            StartCoroutine("LerpPosToHumanCorutine");
 
-            StopCoroutine(LerpZoomToHuman());
-            StartCoroutine(LerpZoomToHuman());
+            StopCoroutine("LerpZoomToHuman");
+            StartCoroutine("LerpZoomToHuman");
 
-            StopCoroutine(LerpCameraPosToHuman());
-            StartCoroutine(LerpCameraPosToHuman());
+            StopCoroutine("LerpCameraPosToHuman");
+            StartCoroutine("LerpCameraPosToHuman");
 
-            StopCoroutine(LerpLookAtToHumanCorutine());
-            StartCoroutine(LerpLookAtToHumanCorutine());
+            StopCoroutine("LerpLookAtToHumanCorutine");
+            StartCoroutine("LerpLookAtToHumanCorutine");
         }
     }
 
@@ -533,12 +532,12 @@ public class CameraManager : MonoBehaviour
             {
                 if (!disableingObjects)
                 {
-                    StartCoroutine(FindElementToDisable());
+                    StartCoroutine("FindElementToDisable");
                 }
             }
             else
             {
-                StopCoroutine(FindElementToDisable());
+                StopCoroutine("FindElementToDisable");
                 disableingObjects = false;
                 SC.houseManager.ShowHideOuterWalls();
             }
@@ -733,7 +732,7 @@ public class CameraManager : MonoBehaviour
     void LerpRotationToHuman()
     {
         var humanRotationEuler = SC.humanManager.human.transform.eulerAngles;
-        if (humanRotationEuler.y > 180)
+        if (humanRotationEuler.y >= 180)
         {
             humanRotationEuler.y -= 180;
         }
