@@ -255,10 +255,8 @@ public class EditElementManager : MonoBehaviour
                     {
 						ClothesOrder co = eo.refToRackManager.currentOrder;
 						int count = eo.refToRackManager.countOfClothes;
-						// The product and the division by 2 are integer arithmetic before the
-						// float cast, so the half is truncated; a sell price of 15 with 3 clothes
-						// gives 45 / 2 = 22, not 23.
-						int sumToReturn = Mathf.RoundToInt ((float)((co.itemSellPrice * count) / 2));
+						// Half the clothes' sell price, rounded as the element's refund is.
+						int sumToReturn = Mathf.RoundToInt (co.itemSellPrice * count / 2f);
 						MoneyManager.Instance.AddMoney (sumToReturn, "SellAllClothesFromRack", co.XML_ID.ToString());
 					}
 				}
@@ -1013,8 +1011,9 @@ public class EditElementManager : MonoBehaviour
 					eo.ShowHideWallCells (false);
 				}
 
-				eo.SetCorrectPosition (eo.GetCorrectPosition ());
+				eo.SetCurrentPosition (eo.GetCorrectPosition ());
 
+				eo.SetCurrentRotation (eo.GetCorrectRotation ());
 				eo.SetCorrectRotation (eo.GetCorrectRotation ());
 				SC.materialManager.GlowElementToRed (false, eo);
 				SC.cameraManager.SetPositionToFocus (eo.GetCorrectPosition ());
@@ -1202,8 +1201,8 @@ public class EditElementManager : MonoBehaviour
                     {
 						wc.refToWallElement = currentElement;
 					}
-					// As written, an invalid rotation is saved as the valid one here.
-					if (!isOnCorrectPos)
+					// Only a valid rotation and its wall cells become the stored valid state.
+					if (isOnCorrectPos)
                     {
 						currentElement.SetCorrectRotation (currentElement.GetCurrentRotation ());
 						if (!currentElement.isHouseElement)
