@@ -275,7 +275,7 @@ public class ElementObject
 				List<Material> tmpMats = new List<Material>();
 				foreach (Material tmpMat in tMat) {
 					
-					string tmpStringOfMaterial = tmpMat.name;
+					string tmpStringOfMaterial = tmpMat != null ? tmpMat.name : string.Empty;
 					if (tmpStringOfMaterial != "Glass" 
 						&& tmpStringOfMaterial != "FloorOut"
 						&& tmpStringOfMaterial != "InnerWall"
@@ -476,12 +476,12 @@ public class ElementObject
 						MeshFilter mf = itemInRoot.GetComponent<MeshFilter> ();
 						
 						if (mr != null && mf != null) {
-							Material[] mats = new Material[mf.mesh.subMeshCount];
-							for (int j = 0; j < mr.sharedMaterials.Length; j++) {
+							Material[] mats = new Material[mf.sharedMesh.subMeshCount];
+							for (int j = 0; j < mr.sharedMaterials.Length && j < mats.Length; j++) {
 								mats [j] = mr.sharedMaterials [j];
 							}
 							
-							for (int i = 0; i < mf.mesh.subMeshCount; i++) {
+							for (int i = 0; i < mf.sharedMesh.subMeshCount; i++) {
 								
 								string tmpStr = string.Empty; 
 								if (mats [i] != null) {			

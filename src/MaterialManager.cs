@@ -154,7 +154,7 @@ public class MaterialManager : MonoBehaviour
 					Debug.Log("mrend " + mrend.transform.name);
 					Material[] currMats = mrend.sharedMaterials;
 					for(int j = 0; j <currMats.Length; j++){
-						if(currMats[j].GetInstanceID() == matForAnim.GetInstanceID()){
+						if(currMats[j] != null && currMats[j].GetInstanceID() == matForAnim.GetInstanceID()){
 							currMats[j] = oldMat;
 						}
 					}
@@ -203,7 +203,7 @@ public class MaterialManager : MonoBehaviour
 						Material oldMat = dicOfOldMaterials [mat.GetInstanceID ()];
 						Material[] currMats = mrend.sharedMaterials;
 						for (int i = 0; i < currMats.Length; i++) {
-							if (currMats [i].GetInstanceID () == mat.GetInstanceID ()) {
+							if (currMats [i] != null && currMats [i].GetInstanceID () == mat.GetInstanceID ()) {
 								currMats [i] = oldMat;
 							}
 						}		
