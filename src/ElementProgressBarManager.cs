@@ -11,6 +11,7 @@ public class ElementProgressBarManager : MonoBehaviour
     public ElementObject currentElement;
     private Image progressImage;
     private bool fromLoad;
+    private bool finished;
 	// Use this for initialization
     void Awake()
     {
@@ -46,12 +47,16 @@ public class ElementProgressBarManager : MonoBehaviour
             }
             else
             {
+                finished = true;
                 Destroy(gameObject);
             }
         }
 	}
     void OnDestroy()
     {
+        // Only a bar closed by its build time finishes the element; a scene unload or a removed
+        // element does not.
+        if (!finished) return;
 		if( SC.tutorialManager != null && !SC.tutorialManager.IsFinished() &&  
 		   		SC.tutorialManager.ReturnCurrentState() ==  TutorialState.SetRack)
 		{
@@ -62,12 +67,11 @@ public class ElementProgressBarManager : MonoBehaviour
 			}
                
 		}
-        // Runs on every destroy, including scene unload, so the element is marked bought whenever
-        // this object goes away with an element set.
         UpdateBeforeDelete();
     }
     public void Destroy()
     {
+        finished = true;
         Destroy(gameObject);
     }
     public void UpdateBeforeDelete()
