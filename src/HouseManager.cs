@@ -565,9 +565,9 @@ public class HouseManager : MonoBehaviour {
 
     public Vector3 GetPosAndRotateSticky(Vector3 pos) {
         Floor floor = GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor];
-        // If nothing beats the seed distance, this placeholder cell is the one used for the
-        // rotation below.
-        WallCell closestWallCell = new WallCell(); ;
+        // If nothing beats the seed distance, the seed cell is the one used for the rotation
+        // below.
+        WallCell closestWallCell = floor.listOfOuterWalls[0].listOfWallCells[0];
         // The search is seeded with the first cell of the first outer wall, so the floor needs at
         // least one outer wall that has a cell.
         Vector3 closestPos = floor.listOfOuterWalls[0].listOfWallCells[0].refToModel.transform.position; ;

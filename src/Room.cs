@@ -272,6 +272,8 @@ public class Room : ElementObject
 							}
 						}
 					}
+				GlobalVariables.house.mainRoom.listOuterWalls.RemoveAt(i);
+				tmpFloor.listOfOuterWalls.Remove(wTmp);
 				GlobalVariables.house.mainRoom.listOuterWalls.Add(wTmp);
 				tmpFloor.listOfOuterWalls.Add(wTmp);
 			}

@@ -532,7 +532,7 @@ public class SaveManager : MonoBehaviour {
 
             // Only cells that differ from the room's starting material or rotation are written.
             // Cells left out are taken to use the room defaults.
-            if (GlobalVariables.dicOfFloorMaterials[r.startFloorMat].XML_ID != f.currentMatID ||
+            if (r.startFloorMat != f.currentMatID ||
                 rot != GlobalVariables.house.mainRoom.startFloorMatRotation)
             {
                 XElement cell = new XElement("Cell");

@@ -152,7 +152,7 @@ public class Wall : ElementObject
 				endPole.refToBaseObj.SetActive (!show);
 			}
 		}
-		showWall = show;
+		showWall = showStartPole = showEndPole = show;
 	}
 
 }
