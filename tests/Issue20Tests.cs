@@ -102,8 +102,8 @@ public class Issue20Tests : GameTest
 		Run("press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 6s", "press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 6s");
 		Assert.Equal(1, Copies(SC.cameraManager, "FindElementToDisable"));
 
-		// Left before the lerps end: the way back is not fought by the way in.
-		Run("press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 3");
+		// Left before the lerps in end: the way back is not fought by the way in.
+		Run("press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 6s", "press ScriptsHolder HumanManager ClickedOnEditHumanBtn", "wait 3");
 		SC.humanManager.editHuman = false;
 		SC.cameraManager.LerpPosRotZoomToHuman(true);
 		Run("wait 6s");
