@@ -43,7 +43,7 @@ public class Issue20Tests : GameTest
 	}
 
 	[Fact]
-	public void OkOnAnInvalidSpotPutsAPlacedRackBack()
+	public void OkOnAnInvalidSpotPutsAPlacedRackBackAndItsMaterialsAreMade()
 	{
 		Start("House_01", tutorialDone: true);
 		Run("wait 5s");
@@ -59,6 +59,13 @@ public class Issue20Tests : GameTest
 		Run("press ScriptsHolder EditElementManager OkBtnPressed", "wait 1");
 		Assert.Equal(from, rack.refToModel.transform.position);
 		Assert.Equal(from, rack.GetCurrentPosition());
+
+		// A model whose renderer has an empty slot, one more than its mesh's submeshes.
+		MeshRenderer mr = rack.refToModel.transform.Find("Model").GetComponent<MeshRenderer>();
+		mr.sharedMaterials = new[] { mr.sharedMaterials[0], null };
+		Assert.Contains(null, rack.GetMaterialsForModel());
+		rack.InstantiateMaterials();
+		Assert.NotNull(mr.sharedMaterials[0]);
 	}
 
 	[Fact]
