@@ -60,9 +60,7 @@ namespace ScrollItemButique
 		{
 			int sec = Mathf.RoundToInt((float)numOfMillSec / 1000);
 			int remaindSec = sec % 60;
-			// Minutes are rounded instead of floored, so 89 s gives min 1 (1.48 rounds down) but
-			// 90 s gives min 2, even though 30 s remain.
-			int min = Mathf.RoundToInt((float)((Mathf.RoundToInt((float)sec / 60) % 60)));
+			int min = Mathf.RoundToInt((float)((Mathf.FloorToInt((float)sec / 60) % 60)));
 			// Integer division happens before the cast, so hours are floored. 7199 s gives 1, not
 			// 2.
 			int hour = Mathf.RoundToInt((float)(sec / 3600));
@@ -104,8 +102,7 @@ namespace ScrollItemButique
 			// The duration uses local wall-clock time, so a change to the device clock shifts the
 			// countdown.
 			TimeSpan span = DateTime.Now - currentOrderedClothes.orderedTime;
-			// This cast to int limits the measurable span to about 24.8 days of milliseconds.
-			int numOfPassedMicsec = (int)span.TotalMilliseconds;
+			int numOfPassedMicsec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
 			int numOfMillSecForOrderDelivery = currentOrderedClothes.numOfSecToFinishOrder * 1000;
 			GameObject textObject = transform.Find("Time").transform.Find("ParsedTime").gameObject;
 			// The text is set before the bound check, so on the final frame the remainder is 0 or
@@ -136,7 +133,7 @@ namespace ScrollItemButique
 			Image image = transform.Find("Content_Price_Level").Find("TimeTab").Find("TimeTab").GetComponent<Image>();
 			trasnformObj.gameObject.SetActive(true);
 			TimeSpan span = DateTime.Now - currentOrder.startLearning;
-			int numOfPassedMicsec = (int)span.TotalMilliseconds;
+			int numOfPassedMicsec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
 			int numOfMillSecForOrderDelivery = currentOrder.timeForLearning * 1000;
 			GameObject textObject = trasnformObj.Find("Time").gameObject;
 			textObject.GetComponent<Text>().text = ParseTime(numOfMillSecForOrderDelivery - numOfPassedMicsec);
@@ -226,6 +223,9 @@ namespace ScrollItemButique
 				if (ExperienceManager.Instance.Level >= currentHouseElement.unlockAfterLvl){
 					transform.Find("Background_Lock").gameObject.SetActive(false);
 					transform.Find("Background").gameObject.SetActive(true);
+					transform.Find("Content_Price_Level").Find("Coin").gameObject.SetActive(true);
+					transform.Find("Content_Price_Level").Find("ExpTab").gameObject.SetActive(true);
+					transform.Find("Content_Price_Level").Find("TimeTab").gameObject.SetActive(true);
 				}else{
 					transform.Find("Background_Lock").gameObject.SetActive(true);
 					transform.Find("Background").gameObject.SetActive(false);
@@ -322,6 +322,8 @@ namespace ScrollItemButique
 					transform.Find("Background_Lock").gameObject.SetActive(false);
 					transform.Find("Background").gameObject.SetActive(true);
 					transform.Find("Lv").gameObject.SetActive(false);
+					transform.Find("Content_Price_Level").Find("Coin").gameObject.SetActive(true);
+					transform.Find("Content_Price_Level").Find("ExpTab").gameObject.SetActive(true);
 				}else{
 					transform.Find("Background_Lock").gameObject.SetActive(true);
 					transform.Find("Background").gameObject.SetActive(false);
@@ -382,6 +384,8 @@ namespace ScrollItemButique
 				}
 				else
 				{
+					transform.Find("Content_Price_Level").Find("Coin").gameObject.SetActive(true);
+					transform.Find("Content_Price_Level").Find("TimeTab").Find("Time").gameObject.SetActive(true);
 					transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject.SetActive(true);	
 					transform.Find("Content_Price_Level").Find("TimeTab").Find("Time").GetComponent<Text>().text = ParseTime(currentOrder.timeForLearning * 1000);
 					transform.Find("Content_Price_Level").Find("Coin").Find("Price").GetComponent<Text>().text = currentOrder.learningPrice.ToString();
@@ -398,6 +402,9 @@ namespace ScrollItemButique
 			}
 			else
 			{
+				transform.Find("Content_Price_Level").Find("Coin").gameObject.SetActive(true);
+				transform.Find("Content_Price_Level").Find("ExpTab").gameObject.SetActive(true);
+				transform.Find("Content_Price_Level").Find("TimeTab").Find("Time").gameObject.SetActive(true);
 				transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject.SetActive(true);	
 				transform.Find("Content_Price_Level").Find("Coin").Find("Price").GetComponent<Text>().text = currentOrder.buyPrice.ToString();
 				transform.Find("Content_Price_Level").Find("ExpTab").Find("Experience").GetComponent<Text>().text = currentOrder.itemSellExp.ToString();
