@@ -75,9 +75,8 @@ public class ScreenShotManager : MonoBehaviour
             if (aspectX > aspectY)
             {
                 // The capture is fitted to the shorter screen side. Example: 1920x1080 with aspect
-                // 1920:1080 gives delta 1080/1920 = 0.5625, so the block is 1080 x 607.5,
-                // truncated to 1080 x 607.
-                delta = Screen.height / aspectX;
+                // 1920:1080 gives delta 1080/1080 = 1, so the block is the whole 1920 x 1080.
+                delta = Screen.height / aspectY;
             }
             else
             {
@@ -93,7 +92,7 @@ public class ScreenShotManager : MonoBehaviour
             }
             else
             {
-                delta = Screen.width / aspectY;
+                delta = Screen.width / aspectX;
             }
         }
 
@@ -157,6 +156,7 @@ public class ScreenShotManager : MonoBehaviour
                 ApplyLogoToTexture(texture);
             }
         }
+        texture.Apply();
 
         yield return null;
 
@@ -169,6 +169,9 @@ public class ScreenShotManager : MonoBehaviour
             Rect rec = new Rect(0, 0, texture.width, texture.height);
             // Pivot (0,0) puts the sprite origin at its bottom-left corner.
             Sprite sprite = Sprite.Create(texture, rec, new Vector2(0, 0));
+            // The previous capture's sprite lost its texture above and is freed with it.
+            if (setToImage.sprite != null && setToImage.sprite.texture == null)
+                Destroy(setToImage.sprite);
             setToImage.sprite = sprite;
         }
 
