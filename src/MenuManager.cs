@@ -277,9 +277,12 @@ public class MenuManager : MonoBehaviour
     public void ShowAlertWithMessageAndComment(int idOfMessage, string comment)
     {
         Debug.Log(comment);
-        // An entry is skipped if either its id or its comment is already queued, so two different
-        // messages sharing an empty comment cannot both be waiting.
-        if (!listOfCommentsForAlert.Contains(comment) && !listOfMessagesForAlert.Contains(idOfMessage))
+        // An entry is skipped only if the same id is already queued with the same comment.
+        bool alreadyQueued = false;
+        for (int i = 0; i < listOfMessagesForAlert.Count; i++)
+            if (listOfMessagesForAlert[i] == idOfMessage && listOfCommentsForAlert[i] == comment)
+                alreadyQueued = true;
+        if (!alreadyQueued)
         {
             listOfMessagesForAlert.Add(idOfMessage);
             listOfCommentsForAlert.Add(comment);
@@ -495,9 +498,8 @@ public class MenuManager : MonoBehaviour
     {
         foreach (ElementObject e in SC.customersManger.listOfElementsForCustomers)
         {
-            // Assumes every element model has an "Arrow" child, unlike the show path which checks
-            // for it.
-            e.refToModel.transform.Find("Arrow").gameObject.SetActive(false);
+            if (e.refToModel.transform.Find("Arrow") != null)
+                e.refToModel.transform.Find("Arrow").gameObject.SetActive(false);
         }
         // Clearing the pending order here ties the order's lifetime to the arrows.
         SC.storageManager.SetClothesOrderForSettingOnRack(null);
