@@ -191,9 +191,9 @@ public class TutorialManager : MonoBehaviour {
             UnityEngine.Debug.Log("CheckFinishMoveTut " + deltaMove);
             deltaMove += deltaPos;
 
-            // The sum keeps growing during the 2 second delay, so FinishMoveTut can be called, and
-            // start another delayed change, several times.
-            if (deltaMove > endDeltaMove) {
+            // The sum keeps growing during the 2 second delay, so the pending change to Rotate
+            // keeps FinishMoveTut from starting another one.
+            if (deltaMove > endDeltaMove && changeToState != TutorialState.Rotate) {
 
                 FinishMoveTut();
 
@@ -210,7 +210,7 @@ public class TutorialManager : MonoBehaviour {
             deltaRotate += deltaRot;
 
             // Rotation ends after more than 150 in total, which several small moves can reach.
-            if (deltaRotate > endDeltaRotate) {
+            if (deltaRotate > endDeltaRotate && changeToState != TutorialState.Zoom) {
 
                 FinishRotate();
 
@@ -227,7 +227,7 @@ public class TutorialManager : MonoBehaviour {
             deltaZoom += deltaZo;
 
             // Zoom ends once the summed deltas pass 100; negative deltas lower the sum.
-            if (deltaZoom > endDeltaZoom) {
+            if (deltaZoom > endDeltaZoom && changeToState != TutorialState.SetRack) {
 
                 FinishZoom();
 
