@@ -76,8 +76,8 @@ public class DailyRewardManager : MonoBehaviour {
 		{
 			currentDay = PlayerPrefs.GetInt("RewardedDay");
 			// The date is stored with DateTime.ToString and read back with DateTime.Parse, both in
-			// the current culture.
-			previousDate = DateTime.Parse(PlayerPrefs.GetString("RewardedDate"));
+			// the invariant culture.
+			previousDate = DateTime.Parse(PlayerPrefs.GetString("RewardedDate"), System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -207,7 +207,7 @@ public class DailyRewardManager : MonoBehaviour {
 		currentDay ++;
 		PlayerPrefs.SetInt("RewardedDay", currentDay);
 
-		PlayerPrefs.SetString("RewardedDate",  DateTime.Now.ToString());
+		PlayerPrefs.SetString("RewardedDate",  DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		
 		collectRewardBtn.SetActive(false);
 		

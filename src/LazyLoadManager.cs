@@ -98,6 +98,8 @@ public class LazyLoadManager : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 	public void ChangedPosition() {
 		int numOfColumns = transform.GetComponent<ScrollRect>().transform.GetChild(0).GetChild(0).transform.childCount;
 		numOfColumns--;
+		if(numOfColumns < 0)
+			return;
 
 		//startPosition
 		float contentXStartPosition = 0f;
