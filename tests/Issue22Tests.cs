@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using ScrollItemButique;
 using UnityEngine;
 using Xunit;
@@ -79,5 +80,37 @@ public class Issue22Tests : GameTest
 		Run("press ScriptsHolder ScreenShotManager CreateImagesForShare");
 		for (int i = 0; i < 5 && shot.texture == null; i++) Run("wait 1");
 		Assert.Equal(new[] { 1280, 720 }, new[] { shot.texture.width, shot.texture.height });
+	}
+
+	/// <summary>Plays the two gestures in turn until the tutorial reaches the step; the menu of the
+	/// step before is closed by then.</summary>
+	void Until(TutorialState state, Menu menu, string gesture, string back)
+	{
+		bool open = true;
+		for (int i = 0; i < 60 && SC.tutorialManager.ReturnCurrentState() != state; i++)
+		{
+			Run(i % 2 == 0 ? gesture : back);
+			if (SC.tutorialManager.ReturnCurrentState() != state) open = menu.IsOpen;
+		}
+		Assert.Equal(state, SC.tutorialManager.ReturnCurrentState());
+		Assert.False(open, menu.name + " open");
+	}
+
+	[Fact]
+	public void EachCameraStepOfTheTutorialIsSetUpOnceThoughItsGestureGoesOnDuringTheDelay()
+	{
+		Directory.CreateDirectory(saveDir);
+		File.WriteAllText(Path.Combine(saveDir, "PlayerPrefs.txt"), "tutorial=s:Move\n");
+		Start("House_01");
+		Run("wait 6s");
+		// Each gesture goes on until the next step begins, which is then played at once.
+		TutorialManager tutorial = SC.tutorialManager;
+		string twist = "touch2 440 360 840 360 640 560 640 160 5";
+		Until(TutorialState.Rotate, tutorial.moveMenu, "drag 900 300 300 400 5", "drag 300 400 900 300 5");
+		Until(TutorialState.Zoom, tutorial.rotateMenu, twist, twist);
+		Until(TutorialState.SetRack, tutorial.zoomMenu, "touch2 340 360 940 360 590 360 690 360 5", "touch2 590 360 690 360 340 360 940 360 5");
+		Run("press ScriptsHolder MenuManager ClickedOnCategoryBtn", "wait 3s");
+		Assert.Equal(TutorialState.SetRack, tutorial.ReturnCurrentState());
+		Assert.False(tutorial.setRackMenu.IsOpen);
 	}
 }
