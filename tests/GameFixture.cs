@@ -65,6 +65,20 @@ public abstract class GameTest : IDisposable
 		Run("wait 1");
 	}
 
+	/// <summary>Picks a category in the catalogue, then an element of it.</summary>
+	protected static string[] Pick(string category, string element)
+	{
+		return new[] { "press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/" + category + " ScrollItem OnCurrentElementCategoryClick " + category,
+			"press Canvas/elementScroll/ScrollRect/Holder/Content/" + element + " ScrollItem OnScrollClick", "wait 1s" };
+	}
+
+	/// <summary>Rack_01 takes 20 s to build in this test's copy of the catalogue.</summary>
+	protected void BuildRackIn20s()
+	{
+		string catalogue = Path.Combine(dataDir, "Resources", "XML", "HouseElements.xml");
+		File.WriteAllText(catalogue, File.ReadAllText(catalogue).Replace("name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"0\"", "name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"20\""));
+	}
+
 	protected static GameObject Find(string path) { return GameHost.Find(path); }
 
 	public void Dispose()

@@ -12,8 +12,7 @@ public class Issue20Tests : GameTest
 
 	static string[] Buy(string category, string name)
 	{
-		return new[] { Category, "press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/" + category + " ScrollItem OnCurrentElementCategoryClick " + category,
-			"press Canvas/elementScroll/ScrollRect/Holder/Content/" + name + " ScrollItem OnScrollClick", "wait 1s" };
+		return new[] { Category }.Concat(Pick(category, name)).ToArray();
 	}
 
 	[Fact]
@@ -48,7 +47,7 @@ public class Issue20Tests : GameTest
 		Start("House_01", tutorialDone: true);
 		Run("wait 5s");
 		Run(Buy("Racks", "Rack_01"));
-		Run("tap EditElementButtons/Ok", "wait 1s", Buy("Racks", "Rack_01")[2], "wait 1s");
+		Run("tap EditElementButtons/Ok", "wait 1s", Pick("Racks", "Rack_01")[1], "wait 1s");
 		Run("wait 1s", "tap " + Floor + "Rooms/Room_1/Floor/Cell_12", "wait 1", "tap EditElementButtons/Ok", "wait 1s");
 		Run(Category, "wait 1s", "tap " + Floor + "CreatedElements/Rack_01_2", "wait 1s");
 		ElementObject rack = GlobalVariables.house.currentSelectedElement;
@@ -71,8 +70,7 @@ public class Issue20Tests : GameTest
 	[Fact]
 	public void ARackStillBuildingIsNotFinishedByLeavingTheShop()
 	{
-		string catalogue = Path.Combine(dataDir, "Resources", "XML", "HouseElements.xml");
-		File.WriteAllText(catalogue, File.ReadAllText(catalogue).Replace("name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"0\"", "name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"20\""));
+		BuildRackIn20s();
 		Start("House_01", tutorialDone: true);
 		Run("wait 5s");
 		Run(Buy("Racks", "Rack_01"));

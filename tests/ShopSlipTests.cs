@@ -8,13 +8,6 @@ public class ShopSlipTests : GameTest
 {
 	const string Floor = "3DScene/House/Floors/Floor_1/";
 
-	/// <summary>Picks a category in the catalogue, then an element of it.</summary>
-	static string[] Pick(string category, string element)
-	{
-		return new[] { "press Canvas/elementCategoryScroll/ScrollRect/Holder/Content/" + category + " ScrollItem OnCurrentElementCategoryClick " + category,
-			"press Canvas/elementScroll/ScrollRect/Holder/Content/" + element + " ScrollItem OnScrollClick", "wait 1s" };
-	}
-
 	/// <summary>A new game (no rack at the start) with two racks bought, the second moved to a free cell.</summary>
 	void TwoRacks()
 	{

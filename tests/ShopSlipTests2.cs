@@ -21,8 +21,7 @@ public class ShopSlipTests2 : GameTest
 	public void AnElementIsBuildingForItsSetTime()
 	{
 		// Rack_01 built in 20 s in a copy of the catalogue; after 1 s it is still building.
-		string catalogue = Path.Combine(dataDir, "Resources", "XML", "HouseElements.xml");
-		File.WriteAllText(catalogue, File.ReadAllText(catalogue).Replace("name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"0\"", "name=\"Rack_01\" price=\"100\" exp=\"20\" secForCreation=\"20\""));
+		BuildRackIn20s();
 		Start("House_01", tutorialDone: true);
 		Run("wait 5s");
 		Run(Lines(BuyRack));
