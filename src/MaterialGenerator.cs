@@ -866,6 +866,11 @@ public class MaterialGenerator : MonoBehaviour {
         List<Material> myMaterials = currentElementForEdit.GetMaterialsForModel();
         currentElementForEdit.listOfMaterials = new List<ElementObjectMaterial>();
         foreach (Material tmpMaterial in myMaterials) {
+            // An empty slot keeps an empty entry, as SetMaterial counts every slot.
+            if (tmpMaterial == null) {
+                currentElementForEdit.listOfMaterials.Add(new ElementObjectMaterial { nameOfShader = string.Empty });
+                continue;
+            }
             string tmpName = tmpMaterial.name;
             if (tmpName != "Glass" &&
                 tmpName != "FloorOut" &&

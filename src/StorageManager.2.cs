@@ -578,7 +578,7 @@ public class StorageManager : MonoBehaviour {
 		if (!order.learned) {
 			TimeSpan elapsedTime = DateTime.Now - order.startLearning;
 
-			int elapsedMiliSec = (int)elapsedTime.TotalMilliseconds;
+			int elapsedMiliSec = (int)Math.Min(elapsedTime.TotalMilliseconds, int.MaxValue);
 
 			int learningMilisecs = order.timeForLearning * 1000;
 
@@ -608,7 +608,7 @@ public class StorageManager : MonoBehaviour {
 
 			TimeSpan elapsedTime = DateTime.Now - order.orderedTime;
 
-			int elapsedMiliSec = (int)elapsedTime.TotalMilliseconds;
+			int elapsedMiliSec = (int)Math.Min(elapsedTime.TotalMilliseconds, int.MaxValue);
 
 			int learningMilisecs = order.numOfSecToFinishOrder * 1000;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -19,8 +20,13 @@ public class CatalogueEditorTests : GameTest
 			"press Canvas/elementScroll/ScrollRect/Holder/Content/Rack_01 ScrollItem OnScrollClick", "wait 2");
 		foreach (string field in new[] { "price", "exp", "unlockAfterLvl", "secForCreation" })
 			Find("Canvas/" + field).GetComponent<InputField>().text = field == "price" ? "123" : "1";
+		// The edited model's renderer with an empty slot before its material: each slot keeps its entry.
+		var edited = (ElementObject)typeof(MaterialGenerator).GetField("currentElementForEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Find("ScriptsHolder").GetComponent<MaterialGenerator>());
+		MeshRenderer mr = edited.refToModel.transform.Find("Model").GetComponent<MeshRenderer>();
+		mr.sharedMaterials = new[] { null, mr.sharedMaterials[0] };
 		Run("press ScriptsHolder MaterialGenerator Save", "wait 2");
 		Assert.Contains("name=\"Rack_01\" price=\"123\"", File.ReadAllText(Path.Combine(dataDir, "Resources/XML/HouseElements.xml")));
+		Assert.Equal(new[] { "", "ElementShader" }, Saved("Racks", 0).Elements("Material").Select(m => (string)m.Attribute("shader")));
 
 		Start("House_01");
 		Run("wait 1");
