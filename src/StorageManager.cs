@@ -1,449 +1,705 @@
 using UnityEngine;
-using System.Collections.Generic;
+using System.Collections;
 using System;
-using System.Linq;
+using System.Collections.Generic;
 
+public class StorageManager : MonoBehaviour {
 
+	public Animator orderIndicator;
+	public List<ClothesOrder> listOfOrderedClothesInStorage;
+	public List<ClothesOrder> listOfLearningClothesInStorage;
+	public List<StorageShelf> listOfStorageShelves;
+	public int numOfUnlockedSlots;
+	public List<ElementObject> listOfShowWindows;
+	public List<ElementObject> listOfRacks;
+	public List<ElementObject> listOfCashRegisters;
 
-/// <summary>
-/// A random quest made of up to several distinct subquests, with experience, coin and gem rewards.
-/// </summary>
-public class Quest {
-	public bool finished;
-	public string name;
-	public int id;
-	public List<SubQuest> listOfSubQuests;
-	public int exp;
-	public int money;
-	public int gems;
-	public bool valid;
-	public int bossType;
-	public int questTip;
-	
-	public Quest() {
-		listOfSubQuests = new List<SubQuest>();
+	public ClothesOrder clothesOrderForSettingOnRack;
+	RaycastHit hit;
+	Vector3 lastMousePosition;
+
+	public HumanManager storageGirl;
+
+	public List<Material> listOfBoxMaterials;
+	public List<Material> listOfBagsMaterials;
+
+	public GameObject refToHumanBox;
+
+	[HideInInspector]
+	public bool finishSelling;
+
+	void Awake(){
+		listOfCashRegisters = new List<ElementObject> ();
+		listOfRacks = new List<ElementObject> ();
+		listOfShowWindows = new List<ElementObject> ();
+		listOfLearningClothesInStorage = new List<ClothesOrder> ();
+		listOfStorageShelves = new List<StorageShelf> ();
+		listOfOrderedClothesInStorage = new List<ClothesOrder> ();
 	}
-	
-	public Quest(int id) {
-		// Range with int arguments excludes the maximum, so the index is always valid.
-		bossType = UnityEngine.Random.Range (0, SC.questManager.bossesLargeImages.Count);
-		this.id = id;
-		finished = false;
-		listOfSubQuests = new List<SubQuest> ();
-		int numOfSubQuests;
-		// Up to level 5 a quest holds 1 or 2 subquests. The upper bound is exclusive.
-		if(ExperienceManager.Instance.Level <= 5) {
-			numOfSubQuests = UnityEngine.Random.Range (1, 3);
-		} else {
-			numOfSubQuests = UnityEngine.Random.Range (1, GlobalVariables.numOfQuestsInQuests);
-		}
 
-		for (int i = 0; i < numOfSubQuests; i++) {
-			// Duplicates with the same category and id, and subquests that failed to be created,
-			// are dropped. A quest can therefore end up with fewer subquests than it rolled.
-			SubQuest subquest = new SubQuest(listOfSubQuests.Count);
-			bool subSame = false;
-			foreach(SubQuest sq in listOfSubQuests) {
-				if(subquest.catToBuyOrderLearn == sq.catToBuyOrderLearn && subquest.idToBuyOrderLearn == sq.idToBuyOrderLearn) {
-					subSame = true;
+	public void RemoveElement(ElementObject el){
+		int index = -1;
+		if(el.rackForDresses){
+			for(int i =0 ; i<listOfRacks.Count;i++){
+				if(listOfRacks[i].id == el.id){
+					index = i;
 				}
 			}
-			if(subquest.created && !subSame) {
-				listOfSubQuests.Add (subquest);
+			if(index!=-1)listOfRacks.RemoveAt(index);
+		}
+		index = -1;
+		if(el.cashRegister){
+			for(int i =0 ; i<listOfCashRegisters.Count;i++){
+				if(listOfCashRegisters[i].id == el.id){
+					index = i;
+				}
 			}
+			if(index!=-1)listOfCashRegisters.RemoveAt(index);
 		}
-		// A quest with no subquests is marked invalid.
-		if(listOfSubQuests.Count != 0) {
-			valid = true;
-		} else {
-			valid = false;
-		}
-		List<QuestType> listOfTypes = new List<QuestType> ();
-		foreach (SubQuest subQuest in listOfSubQuests) {
-			listOfTypes.Add(subQuest.typeOfQuest);
-		}
-		// The name lists each distinct type once, with a trailing space. For example: "Buy Sell ".
-		listOfTypes = listOfTypes.ToList().Distinct().ToList();
 
-		foreach (QuestType type in listOfTypes) {
-			name = name + type.ToString() + " ";
-		}
-		
-		// Past the level table, the last level's rewards are used. Below it, level L uses entry
-		// L-1.
-		Level lvl = GlobalVariables.listOfLevels[GlobalVariables.listOfLevels.Count-1];
-		if(ExperienceManager.Instance.Level < GlobalVariables.listOfLevels.Count) {
-			lvl = GlobalVariables.listOfLevels [ExperienceManager.Instance.Level-1];
-		}
-		int tempExp = UnityEngine.Random.Range (lvl.minQuestExp, lvl.maxQuestExp);
-		// Rounds down to a multiple of 10. For example, 437 becomes 430. Level 1 always gets
-		// exactly 400.
-		tempExp = tempExp - tempExp % 10;
-		if(ExperienceManager.Instance.Level == 1) {
-			exp = 400;
-		} else {
-			exp = tempExp;
-		}
-		int currentLevel = ExperienceManager.Instance.Level;
-		int tempCoins = UnityEngine.Random.Range (lvl.minQuestCoins, lvl.maxQuestCoins);
-		tempCoins = tempCoins - tempCoins % 10;
-		money = tempCoins;
+	}
 
-		questTip = UnityEngine.Random.Range (0, 4);
+	public void SellClothes(){
+		if (listOfCashRegisters.Count == 0 || listOfRacks.Count == 0) {
+			finishSelling = true;
+			return;
+		}
+		StartCoroutine (UpdateSellClothesAfterStart ());
+		StopNotification ();
+	}
 
-		SC.questManager.questCount++;
-		Debug.Log ("SC.questManager.questCount " + SC.questManager.questCount);
-		// Every tenth quest that is built grants 1 or 2 gems. The counter counts invalid quests
-		// too.
-		if (SC.questManager.questCount % 10 == 0) {
-			gems = UnityEngine.Random.Range(1,3);
+	void StopNotification(){
+		int id = -1;
+
+		if (PlayerPrefs.HasKey ("NotificationId")) {
+			id = PlayerPrefs.GetInt ("NotificationId");
+		}
+
+		if (id != -1) {
+			#if UNITY_ANDROID
+			AndroidExtension.CallMethod("cancelNotification",id);
+			#elif UNITY_IPHONE
+			IPhoneExtension.CancelNotification(id);
+			#endif
 		}
 	}
-}
 
-/// <summary>
-/// One task inside a quest. created stays false when no type has a valid target.
-/// </summary>
-public class SubQuest {
+	IEnumerator UpdateSellClothesAfterStart(){
 
-	public int id;
-	public bool finished;
-	public QuestType typeOfQuest;
-	public string nameOfItem;
-	public int idToBuyOrderLearn;
-	public string catToBuyOrderLearn;
-	public int countToBuyOrderLearn;
-	public bool created;
+		yield return new WaitForEndOfFrame ();
+		yield return new WaitForEndOfFrame ();
+		TimeSpan offset = DateTime.Now.Subtract (GlobalVariables.house.savedHouse);
 
-	public SubQuest() {}
+		Debug.Log ("offset.TotalMinutes " + offset.TotalMinutes);
 
-	public SubQuest(int id) {
-		created = false;
-		this.id = id;
-		finished = false;
-		Dictionary<QuestType, List<string>> dicOfPosibleQuests = new Dictionary<QuestType, List<string>> ();
-		List<string> listOfPosibleCatForSingleQuest = new List<string> ();
-		listOfPosibleCatForSingleQuest = CanCreateBuyQuest ();
-		if (listOfPosibleCatForSingleQuest.Count != 0) {
-			dicOfPosibleQuests.Add(QuestType.Buy, listOfPosibleCatForSingleQuest);
-		} 
-		listOfPosibleCatForSingleQuest = CanCreateLearnQuest ();
-		if (listOfPosibleCatForSingleQuest.Count != 0) {
-			dicOfPosibleQuests.Add(QuestType.Learn, listOfPosibleCatForSingleQuest);
+		float tmpSellPerMinute = GlobalVariables.listOfLevels [GlobalVariables.listOfLevels.Count - 1].selPerMinute;
+
+		if (ExperienceManager.Instance.Level < GlobalVariables.listOfLevels.Count) {
+			tmpSellPerMinute = GlobalVariables.listOfLevels [(ExperienceManager.Instance.Level - 1)].selPerMinute;
 		}
-		listOfPosibleCatForSingleQuest = CanCreateOrderQuest ();
-		if (listOfPosibleCatForSingleQuest.Count != 0) {
-			dicOfPosibleQuests.Add(QuestType.Order, listOfPosibleCatForSingleQuest);
+
+		int numOfClothes = Mathf.RoundToInt (tmpSellPerMinute * Math.Abs((float)offset.TotalMinutes));
+		Debug.Log ("COUNT FOR SELL " + numOfClothes);
+
+		int i = 0;
+		List<ElementObject> tmpListOfRacks = new List<ElementObject> ();
+		foreach (ElementObject obj in listOfRacks) {
+			tmpListOfRacks.Add (obj);
 		}
-		listOfPosibleCatForSingleQuest = CanCreateSellQuest ();
-		if (listOfPosibleCatForSingleQuest.Count != 0) {
-			dicOfPosibleQuests.Add(QuestType.Sell, listOfPosibleCatForSingleQuest);
-		}
-		listOfPosibleCatForSingleQuest = CanCreateTryQuest ();
-		if (listOfPosibleCatForSingleQuest.Count != 0) {
-			dicOfPosibleQuests.Add(QuestType.Try, listOfPosibleCatForSingleQuest);
-		}
-			// The type is picked uniformly from the types that have at least one eligible
-			// category.
-			List<QuestType> listOfTypeKeys = new List<QuestType> (dicOfPosibleQuests.Keys.Distinct());
-			int rand = UnityEngine.Random.Range (0, listOfTypeKeys.Count);
-		if(listOfTypeKeys.Count != 0) {
-			switch (listOfTypeKeys [rand]) {
-			case QuestType.Buy:
-				BuyQuest (dicOfPosibleQuests[QuestType.Buy]);
-				break;
-			case QuestType.Order:
-				OrderQuest (dicOfPosibleQuests[QuestType.Order]);
-				break;
-			case QuestType.Learn:
-				LearnQuest (dicOfPosibleQuests[QuestType.Learn]);
-				break;
-			case QuestType.Sell:
-				SellQuest (dicOfPosibleQuests[QuestType.Sell]);
-				break;
-			case QuestType.Try:
-				TryQuest (dicOfPosibleQuests[QuestType.Try]);
-				break;
-			}
-		}
-	}
-	
-	/// <summary>
-	/// A category counts once at least one of its items is unlocked at the current level. Cash
-	/// registers need level above 5; static elements and storage shelves are excluded. Walls and
-	/// floors also count through their materials, so they can be added twice, which raises their
-	/// chance of being picked.
-	/// </summary>
-	private List<string> CanCreateBuyQuest () {
-		List<string> listOfCategories = new List<string> ();
-		foreach (string category in GlobalVariables.namesOfAllCategories) {
-			int level = ExperienceManager.Instance.Level;
-			if(category == "CashRegisters") {
-				if (GlobalVariables.dicOfListOfHouseElements.ContainsKey (category) && level > 5) {
-					foreach (ElementObject el in GlobalVariables.dicOfListOfHouseElements[category]) {
-						if (el.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-							listOfCategories.Add (category);
-							break;
+		Dictionary<int,int> amountOfCashByCahsReg = new Dictionary<int, int> ();
+		int amountOfExp = 0;
+		while (i < numOfClothes) {
+			if (tmpListOfRacks.Count > 0) {
+				int removeId = -1;
+				for (int j = 0; j < tmpListOfRacks.Count; j++) {
+
+					if (tmpListOfRacks [j].refToRackManager.countOfClothes != 0 && i < numOfClothes) {
+
+						ElementObject tmpCashReg = listOfCashRegisters [UnityEngine.Random.Range (0, listOfCashRegisters.Count)];
+						int amountOfMoneyTmp = 0;
+
+						if (amountOfCashByCahsReg.ContainsKey (tmpCashReg.id)) {
+							amountOfMoneyTmp = amountOfCashByCahsReg [tmpCashReg.id];
+							amountOfCashByCahsReg.Remove (tmpCashReg.id);
 						}
-					}
-				}
-			} else if (GlobalVariables.dicOfListOfHouseElements.ContainsKey (category) && category != "StaticElements" && category != "StorageShelves") {
-				foreach (ElementObject el in GlobalVariables.dicOfListOfHouseElements[category]) {
-					if (el.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfCategories.Add (category);
-						break;
-					}
-				}
-			}
+							
+						amountOfMoneyTmp+=tmpListOfRacks [j].refToRackManager.currentOrder.itemSellPrice;
 
-			if (category == "Walls") {
-				foreach (HouseMaterial mat in GlobalVariables.dicOfWallMaterials.Values) {
-					if (mat.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfCategories.Add (category);
-						break;
-					}
-				}			
-			}
+						amountOfCashByCahsReg.Add (tmpCashReg.id, amountOfMoneyTmp);
 
-			if (category == "Floors") {
-				foreach (HouseMaterial mat in GlobalVariables.dicOfFloorMaterials.Values) {
-					if (mat.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfCategories.Add (category);
-						break;
+						amountOfExp += tmpListOfRacks [j].refToRackManager.currentOrder.itemSellExp;
+
+						SC.questManager.SellCloth (tmpListOfRacks [j].refToRackManager.currentOrder,false);
+
+						tmpListOfRacks [j].refToRackManager.RemoveCloth ();
+						i += 1;
+
+					} else {
+						removeId = j;
 					}
 				}
-			}
-		}
-		return listOfCategories;
-	}
-	
-	/// <summary>
-	/// Removes categories already used by other quests. This changes the list the caller passed in.
-	/// If nothing is left, no subquest is created. Otherwise the chosen category is recorded as
-	/// used.
-	/// </summary>
-	private void BuyQuest (List<string> listOfCategories) {
-		foreach (string cat in SC.questManager.usedCategories) {
-			listOfCategories.RemoveAll (c => c == cat);
-		}
-		if (listOfCategories.Count > 0) {
-
-			typeOfQuest = QuestType.Buy;
-
-			int rand = UnityEngine.Random.Range (0, listOfCategories.Count);
-			catToBuyOrderLearn = listOfCategories [rand];
-			
-			if (catToBuyOrderLearn == "Walls") {
-				List<HouseMaterial> listOfWallMaterials = new List<HouseMaterial> ();
-				foreach (HouseMaterial mat in GlobalVariables.dicOfWallMaterials.Values) {
-					if (mat.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfWallMaterials.Add (mat);
-					}
+				if (removeId != -1) {
+					tmpListOfRacks.RemoveAt (removeId);
 				}
-				int index = UnityEngine.Random.Range (0, listOfWallMaterials.Count);
-				idToBuyOrderLearn = listOfWallMaterials [index].XML_ID;
-				nameOfItem = listOfWallMaterials [index].nameOfMat;
-			} else if (catToBuyOrderLearn == "Floors") {
-				List<HouseMaterial> listOfFloorMaterials = new List<HouseMaterial> ();
-				foreach (HouseMaterial mat in GlobalVariables.dicOfFloorMaterials.Values) {
-					if (mat.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfFloorMaterials.Add (mat);
-					}
-				}
-				int index = UnityEngine.Random.Range (0, listOfFloorMaterials.Count);
-				idToBuyOrderLearn = listOfFloorMaterials [index].XML_ID;
-				nameOfItem = listOfFloorMaterials [index].nameOfMat;
 			} else {
-				List<ElementObject> listOfElementsForQuest = new List<ElementObject> ();
-				foreach (ElementObject element in GlobalVariables.dicOfListOfHouseElements[catToBuyOrderLearn]) {
-					if (element.unlockAfterLvl <= ExperienceManager.Instance.Level) {
-						listOfElementsForQuest.Add (element);
-					}
-				}
-				int index = UnityEngine.Random.Range (0, listOfElementsForQuest.Count);
-				
-				idToBuyOrderLearn = listOfElementsForQuest [index].XML_ID;
-				nameOfItem = listOfElementsForQuest[index].name;
-
+				i = numOfClothes;
 			}
-			created = true;
-			countToBuyOrderLearn = 1;
-			SC.questManager.usedCategories.Add (catToBuyOrderLearn);
-		}
-	}
 
-	/// <summary>
-	/// Eligible items are learned, level-allowed, and not already in storage.
-	/// </summary>
-	private List<string> CanCreateOrderQuest () {
-		List<string> listOfCategories = new List<string> ();
-		foreach (string category in GlobalVariables.namesOfOrderCategoryNames) {
-			foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[category]) {
-				bool sameOrder = false;
-				foreach (ClothesOrder orderInStorageShelf in SC.storageManager.listOfOrderedClothesInStorage) {
-					if (orderInStorageShelf.XML_ID == order.XML_ID) {
-						sameOrder = true;
-					}
-				}
-				if (!sameOrder && order.learned && order.level <= ExperienceManager.Instance.Level) {
-					listOfCategories.Add (category);
-					break;
+		}
+		int amountOfCash = 0;
+		foreach (ElementObject cashReg in listOfCashRegisters) {
+			foreach (int key in amountOfCashByCahsReg.Keys) {
+				if (cashReg.id == key) {
+					AddCashToCashRegister (amountOfCashByCahsReg [key], cashReg.id);
 				}
 			}
 		}
-		return listOfCategories;
+		foreach (int key in amountOfCashByCahsReg.Keys) {
+			amountOfCash += amountOfCashByCahsReg [key];
+		}
+			
+		ExperienceManager.Instance.AddExperience (amountOfExp, "Buy", "ExpAfterStart");
+
+		Debug.Log ("EARNED MONEY  " + amountOfCash);
+
+		SC.questManager.IsFinishedQuest ();
+
+		foreach (ElementObject rack in listOfRacks) {
+			if (rack.refToRackManager.countOfClothes <= 0) {
+				rack.refToRackManager.currentOrder = null;
+			}
+		}
+		finishSelling = true;
+
 	}
 
-	/// <summary>
-	/// The picked item ignores the level check, unlike CanCreateOrderQuest. If nothing qualifies,
-	/// created stays true but the id and name stay unset.
-	/// </summary>
-	private void OrderQuest (List<string> listOfCategories) {
-		created = true;
-		typeOfQuest = QuestType.Order;
-		int rand = UnityEngine.Random.Range (0, listOfCategories.Count);
-		catToBuyOrderLearn = listOfCategories [rand];
+	public void SellClothAfterStart(ClothesOrder order, ElementObject cashReg){
 
-		List<ClothesOrder> listOfPossibleOrder = new List<ClothesOrder> ();
-		foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[catToBuyOrderLearn]) {
-			bool sameOrder = false;
-			foreach (ClothesOrder orderInStorageShelf in SC.storageManager.listOfOrderedClothesInStorage) {
-				if (orderInStorageShelf.XML_ID == order.XML_ID) {
-					sameOrder = true;
+		SC.questManager.SellCloth (order, false);
+
+		ExperienceManager.Instance.AddExperience (order.itemSellExp, "Buy", "Clothes");
+		MoneyManager.Instance.AddMoney (0, "BuyClothItem", order.idOfStore + "_" + order.XML_ID);
+		AddCashToCashRegister (order.itemSellPrice, cashReg.id);
+	}
+
+
+	void AutoCollectMoney(){
+		foreach (ElementObject cashReg in listOfCashRegisters) {
+			CollctMoneyFromCashRegister (cashReg);
+		}
+	}
+
+	void CollctMoneyFromCashRegister(ElementObject cash){
+		if (cash != null) {
+			ElementObject currentCashRegister = FindCashRegister (cash.id);
+
+			int amountOfMoney = currentCashRegister.amountOfCash;
+			if (amountOfMoney >= 0) {
+				currentCashRegister.amountOfCash = 0;
+				currentCashRegister.UpdateCashRegister ();
+				MoneyManager.Instance.AddMoney (amountOfMoney, "CollectMoney", currentCashRegister.XML_ID.ToString());
+				SC.particleManager.LerpParticle (currentCashRegister.refToModel.transform.Find ("Money").transform, SC.cameraManager.endHolderForCoins, "Coins", amountOfMoney);
+				SC.particleManager.LerpParticle (currentCashRegister.refToModel.transform.Find ("Money").transform, SC.cameraManager.endHolderForExp, "Exp", 10);
+
+
+				ExperienceManager.Instance.AddExperience (10, "CollectMoney", currentCashRegister.XML_ID.ToString());
+
+				if (!SC.tutorialManager.IsFinished ()) {
+					SC.tutorialManager.HideHand ();
 				}
-			}
-			if (!sameOrder && order.learned) {
-				listOfPossibleOrder.Add(order);
-			}
-		}
-		if (listOfPossibleOrder.Count > 0) {
 
-			int rand1 = UnityEngine.Random.Range (0, listOfPossibleOrder.Count);
-			idToBuyOrderLearn = listOfPossibleOrder [rand1].XML_ID;
-			nameOfItem = listOfPossibleOrder [rand1].nameOfOrder;
-			countToBuyOrderLearn = 1;
-		}
-	}
-
-	private List<string> CanCreateLearnQuest () {
-		List<string> listOfCategories = new List<string> ();
-		foreach (string category in GlobalVariables.namesOfOrderCategoryNames) {
-			foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[category]) {
-				if (!order.learned && order.level <= ExperienceManager.Instance.Level) {
-					listOfCategories.Add (category);
-					break;
+				Animator cashAnimator = currentCashRegister.refToModel.transform.Find ("Money").transform.GetComponent<Animator> ();
+				if (cashAnimator != null) {
+					cashAnimator.SetBool ("Show", false);
 				}
-			}
-		}
-		return listOfCategories;
-	}
 
-	private void LearnQuest (List<string> listOfCategories) {
-		created = true;
-		typeOfQuest = QuestType.Learn;
-		int rand = UnityEngine.Random.Range (0, listOfCategories.Count);
-		catToBuyOrderLearn = listOfCategories [rand];
-
-		List<ClothesOrder> listOfPossibleOrder = new List<ClothesOrder> ();
-		foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[catToBuyOrderLearn]) {
-			if (!order.learned && order.level <= ExperienceManager.Instance.Level) {
-				listOfPossibleOrder.Add(order);
-			}
-		}
-		int rand1 = UnityEngine.Random.Range (0, listOfPossibleOrder.Count);
-		idToBuyOrderLearn = listOfPossibleOrder [rand1].XML_ID;
-		nameOfItem = listOfPossibleOrder [rand1].nameOfOrder;
-		countToBuyOrderLearn = 1;
-	}
-
-	private List<string> CanCreateSellQuest () {
-		List<string> listOfCategories = new List<string> ();
-		foreach (string category in GlobalVariables.namesOfOrderCategoryNames) {
-			foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[category]) {
-				if (order.learned && order.level <= ExperienceManager.Instance.Level) {
-					listOfCategories.Add (category);
-					break;
+				if(!SC.tutorialManager.IsFinished() && SC.tutorialManager.ReturnCurrentState()==TutorialState.CollectMoney){
+					SC.tutorialManager.FinishCollcetMoney();
 				}
 			}
 		}
-		return listOfCategories;
 	}
 
-	/// <summary>
-	/// The sell count grows with level. Levels 1 and 2 give 5 and 7. At level L of 3 or more it is
-	/// drawn from [2L-1, 2L+3), so level 4 gives 7 to 10.
-	/// </summary>
-	private void SellQuest (List<string> listOfCategories) {
-		created = true;
-		typeOfQuest = QuestType.Sell;
-		int rand = UnityEngine.Random.Range (0, listOfCategories.Count);
-		catToBuyOrderLearn = listOfCategories [rand];
-		
-		List<ClothesOrder> listOfPossibleOrder = new List<ClothesOrder> ();
-		foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[catToBuyOrderLearn]) {
-			if (order.learned && order.level <= ExperienceManager.Instance.Level) {
-				listOfPossibleOrder.Add(order);
-			}
-		}
-		int rand1 = UnityEngine.Random.Range (0, listOfPossibleOrder.Count);
-		ClothesOrder chosenOrder = listOfPossibleOrder [rand1];
-		idToBuyOrderLearn = chosenOrder.XML_ID;
-		nameOfItem = listOfPossibleOrder [rand1].nameOfOrder;
-		int currentLevel = ExperienceManager.Instance.Level;
-		if (currentLevel <= 2) {
-			int index = currentLevel - 1;
-			if(index < 0) {
-				index = 0;
-			}
-			countToBuyOrderLearn = 5 + index * 2;
+	float currentTimeAutoCollect;
+	void Update () {
+
+		if (currentTimeAutoCollect < 60) {
+			currentTimeAutoCollect += Time.deltaTime;
 		} else {
-			countToBuyOrderLearn = UnityEngine.Random.Range (5 + (currentLevel - 3) * 2, 5 + (currentLevel - 1) * 2);
+			currentTimeAutoCollect = 0;
+
+			if (SC.tutorialManager.ReturnCurrentState () == TutorialState.Finished) {
+				AutoCollectMoney ();
+			}
+		}
+
+
+		if (listOfOrderedClothesInStorage.Count > 0) {
+			orderIndicator.SetBool ("Start", true);
+		}else{
+			orderIndicator.SetBool ("Start", false);
+		}
+
+		if (!GlobalVariables.clickedOnGUI && !SC.cameraManager.lookFromTop && !SC.cameraManager.rotateing && !SC.cameraManager.zooming && !SC.cameraManager.moveing) {
+		
+			//CHECK DE TOUCH FOR COLLECT MONEY
+			if (Input.GetMouseButtonUp (0) && Vector3.Distance (lastMousePosition, Input.mousePosition) < 20f) {
+				if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (Input.mousePosition), out hit, Mathf.Infinity, GlobalVariables.layerBox)) {
+					BoxManager boxManager = hit.transform.parent.GetComponent<BoxManager> ();
+					if (boxManager != null) {
+						boxManager.ClickedOnBox ();
+					}
+				} else {
+					if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (Input.mousePosition), out hit, Mathf.Infinity, GlobalVariables.layerCash)) {
+						ElementObjectInspector el = hit.transform.parent.GetComponent<ElementObjectInspector> ();
+						CollctMoneyFromCashRegister (el.element);
+
+					}
+				}
+			}
+
+			//CHECK DE TOUCH FOR SET CLOTHES ON RACK
+			if (Input.GetMouseButtonUp (0) && Vector3.Distance (lastMousePosition, Input.mousePosition) < 20f && clothesOrderForSettingOnRack != null) {
+
+				float distanceTmp = Mathf.Infinity;
+
+				if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (Input.mousePosition), out hit, Mathf.Infinity, GlobalVariables.layerFloor)) {
+					distanceTmp = Vector3.Distance (SC.cameraManager.mainCamera.transform.position, hit.point);
+				}
+
+				if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (Input.mousePosition), out hit, distanceTmp, GlobalVariables.layerElement)) {
+					
+					ElementObject el = FindElementObj (hit.transform);
+					if ((el != null && el.refToRackManager != null && el.refToRackManager.currentOrder == null)
+						|| (el != null && el.refToRackManager != null && el.refToRackManager.currentOrder != null
+							&& el.refToRackManager.currentOrder.XML_ID == clothesOrderForSettingOnRack.XML_ID
+							&& el.refToRackManager.currentOrder.category == clothesOrderForSettingOnRack.category)) {
+						storageGirl.SetOrderEndElement (clothesOrderForSettingOnRack, el);
+					}
+				}
+					
+				if(!SC.tutorialManager.IsFinished() && SC.tutorialManager.ReturnCurrentState()==TutorialState.SetOnRack){
+					SC.menuManager.ShowOrderBtnInIngameMenu(true);
+				}
+
+				SC.menuManager.ShowArrowsOnRacks (false);
+				clothesOrderForSettingOnRack = null;
+			}
+		}
+		if (!GlobalVariables.clickedOnGUI && Input.GetMouseButtonDown (0)) {
+			lastMousePosition = Input.mousePosition;
+		}
+
+	}
+
+	public void AddRack(ElementObject rack){
+		listOfRacks.Add (rack);
+	}
+
+	public void AddShowWindows(ElementObject ob){
+		listOfShowWindows.Add (ob);
+	}
+
+	public void AddStorageShelf(ElementObject shelf){
+		StorageShelf shelfForAdd = new StorageShelf(shelf.refToModel);
+		listOfStorageShelves.Add (shelfForAdd);
+
+		numOfUnlockedSlots += shelfForAdd.listOfBoxes.Count;
+	}
+
+	public void SetCashToCashRegister(int idOfCashRegister){
+		StartCoroutine (SetCashToCashRegisterCorutine (idOfCashRegister));
+	}
+
+	IEnumerator SetCashToCashRegisterCorutine(int idOfCashRegister){
+		yield return new WaitForEndOfFrame ();
+		yield return new WaitForEndOfFrame ();
+
+		ElementObject currentCashRegister = FindCashRegister (idOfCashRegister);
+		currentCashRegister.refToModel.transform.Find ("Money").gameObject.SetActive (true);
+
+		TextMesh moneyLabelTM = currentCashRegister.refToModel.transform.Find ("Money").GetChild (0).Find ("MoneyLabel").GetComponent<TextMesh> ();
+		moneyLabelTM.text = currentCashRegister.amountOfCash.ToString ();
+
+		Animator cashAnimator = currentCashRegister.refToModel.transform.Find ("Money").transform.GetComponent<Animator> ();
+		if (cashAnimator != null) {
+
+			if(currentCashRegister.amountOfCash > 0 && SC.tutorialManager.IsFinished()){
+				cashAnimator.SetBool ("Show", true);
+			}
 		}
 	}
 
-	/// <summary>
-	/// Eligible items are learned, level-allowed, and not yet tried by a customer.
-	/// </summary>
-	private List<string> CanCreateTryQuest () {
-		List<string> listOfCategories = new List<string> ();
-		foreach (string category in GlobalVariables.namesOfOrderCategoryNames) {
-			foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[category]) {
-				bool sameOrder = false;
-				foreach (ClothesOrder orderInUsedClothes in SC.humanManager.listOfUsedClothes) {
-					if (orderInUsedClothes.XML_ID == order.XML_ID) {
-						sameOrder = true;
-					}
-				}
-				if (!sameOrder && order.level <= ExperienceManager.Instance.Level && order.learned) {
-					listOfCategories.Add (category);
+	ElementObject FindCashRegister(int idOfCashRegister){
+
+		ElementObject retElement = null;
+		foreach (ElementObject cashReg in listOfCashRegisters) {
+			if (cashReg.id == idOfCashRegister) {
+				retElement = cashReg;
+			}
+		}
+
+		return retElement;
+	}
+
+	public void AddCashToCashRegister(int amountOfCash, int idOfCashRegister){
+
+		ElementObject currentCashRegister = FindCashRegister (idOfCashRegister);
+
+		currentCashRegister.amountOfCash += amountOfCash;
+		TextMesh moneyLabelTM = currentCashRegister.refToModel.transform.Find ("Money").GetChild (0).Find ("MoneyLabel").GetComponent<TextMesh> ();
+		moneyLabelTM.text = currentCashRegister.amountOfCash.ToString ();
+
+		currentCashRegister.UpdateCashRegister ();
+		Animator cashAnimator = currentCashRegister.refToModel.transform.Find ("Money").transform.GetComponent<Animator> ();
+		if (cashAnimator != null && currentCashRegister.amountOfCash > 0) {
+			cashAnimator.SetBool ("Show", true);
+		}
+
+	}
+
+	public void AddCashRegister(ElementObject cash){
+
+		listOfCashRegisters.Add (cash);
+		SetCashToCashRegister (cash.id);
+	}
+
+	public void RemoveOrderFromStorage(ClothesOrder order){
+		StartCoroutine (RemoveOrderFromStorageCorutine(order));
+	}
+
+	IEnumerator RemoveOrderFromStorageCorutine(ClothesOrder order){
+		order.ordered = false;
+		int indexToDelete = -1;
+		int id = 0;
+		foreach (ClothesOrder orderOr in listOfOrderedClothesInStorage) {
+			if (orderOr.id == order.id) {
+				indexToDelete = id;
+			}
+			id++;
+		}
+
+		ClothesOrder tmpClothesOrder = new ClothesOrder ();
+		tmpClothesOrder.SetValues (listOfOrderedClothesInStorage [indexToDelete]);
+
+		listOfOrderedClothesInStorage.RemoveAt (indexToDelete);
+
+		SC.scrollManger.RefreshOrderedClothesScroll ();
+
+		yield return new WaitForEndOfFrame ();
+		if (clothesOrderForSettingOnRack != null) {
+			if (clothesOrderForSettingOnRack.id != order.id) {
+				Debug.Log ("HERE " + clothesOrderForSettingOnRack.id);
+				SC.scrollManger.SelectOrderedClothes (clothesOrderForSettingOnRack, false);
+			} else {
+				SC.storageManager.SetClothesOrderForSettingOnRack (null);
+				SC.menuManager.ShowArrowsOnRacks (false);
+			}
+		} else {
+			SC.storageManager.SetClothesOrderForSettingOnRack (null);
+			SC.menuManager.ShowArrowsOnRacks (false);
+		}
+
+		refToHumanBox.transform.Find ("Mesh").GetComponent<MeshRenderer> ().sharedMaterial = listOfBoxMaterials [order.idOfStore];
+		storageGirl.humanMover.SetBox (refToHumanBox, true);
+	}
+
+	public ElementObject FindElementObj(Transform root){
+		ElementObject retElement = null;
+		if(root.GetComponent<ElementObjectInspector>()!=null){
+			retElement = root.GetComponent<ElementObjectInspector>().element;
+		}else{
+			retElement = FindElementObj(root.parent);
+		}
+
+		ElementObject elObj = null;
+
+		foreach (ElementObject el in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfElements) {
+			if (el.id == retElement.id) {
+				elObj = el;
+			}
+		}
+
+		return elObj;
+	}
+
+	public void UpdateLearnedOrder(ClothesOrder order){
+
+		int id = -1;
+		int i = 0;
+		foreach (ClothesOrder tmpOrder in listOfLearningClothesInStorage) {
+			if (tmpOrder.XML_ID == order.XML_ID && tmpOrder.category == order.category) {
+				id = i;
+			}
+			i++;
+		}
+		listOfLearningClothesInStorage [id].SetValues (order);
+	}
+
+	public int GetNumberOfFreeSlots(){
+	
+		return  numOfUnlockedSlots- listOfOrderedClothesInStorage.Count;
+	}
+
+	public void UpdateArrivedOrder(ClothesOrder order){
+
+		int id = -1;
+		int i = 0;
+		foreach (ClothesOrder tmpOrder in listOfOrderedClothesInStorage) {
+			if (tmpOrder.id == order.id) {
+				id = i;
+			}
+			i++;
+		}
+		listOfOrderedClothesInStorage [id].SetValues (order);
+	}
+
+	public void UpdateParsedOrders(ClothesOrder order){
+
+		int idInArray = -1;
+		int i = 0;
+		foreach (ClothesOrder tmpOrder in GlobalVariables.dicOfClothOredersByStores [GlobalVariables.listOfStores[order.idOfStore].nameOfStore]) {
+			if (tmpOrder.XML_ID == order.XML_ID && tmpOrder.category == order.category) {
+				idInArray = i;
+			}
+			i++;
+		}
+		GlobalVariables.dicOfClothOredersByStores [GlobalVariables.listOfStores[order.idOfStore].nameOfStore] [idInArray].SetValues (order);
+
+		i = 0;
+		foreach (ClothesOrder tmpOrder in GlobalVariables.dicOfClothOredersByCategories[order.category]) {
+			if (tmpOrder.XML_ID == order.XML_ID && tmpOrder.idOfStore == order.idOfStore) {
+				idInArray = i;
+			}
+			i++;
+		}
+		GlobalVariables.dicOfClothOredersByCategories [order.category] [idInArray].SetValues (order);
+
+		idInArray = -1;
+		i = 0;
+		foreach (ClothesOrder lOrder in listOfLearningClothesInStorage) {
+			if (lOrder.XML_ID == order.XML_ID && lOrder.idOfStore == order.idOfStore) {
+				idInArray = i;
+			}
+			i++;
+		}
+		if (idInArray != -1) {
+			listOfLearningClothesInStorage.RemoveAt (idInArray);
+			listOfLearningClothesInStorage.Insert (idInArray, order);
+		}
+	}
+
+	//RACK SETTER
+
+	public void SetClothesOrderForSettingOnRack(ClothesOrder order){
+		clothesOrderForSettingOnRack = order;
+	}
+
+	public ClothesOrder GetClothOrderForSettingOnRack(){
+		return clothesOrderForSettingOnRack;
+	}
+
+	public void AddOrderedClothes(ClothesOrder order, bool setCurrentTime){
+
+		int id = -1;
+		foreach (ClothesOrder tmpCloth in listOfOrderedClothesInStorage) {
+			if (tmpCloth.id > id) {
+				id = tmpCloth.id;
+			}
+		}
+		id++;
+		order.id = id;
+
+		order.ordered = true;
+
+
+		if (setCurrentTime) {
+			order.orderedTime = DateTime.Now;
+		}
+		listOfOrderedClothesInStorage.Add (order);
+
+		UpdateArrived (order);
+		UpdateArrivedOrder (order);
+	}
+
+	public void AddLearningClothes(ClothesOrder order, bool setCurrentTime){
+		if (setCurrentTime) {
+			order.startLearning = DateTime.Now;
+		}
+
+		bool isExist = false;
+		foreach (ClothesOrder o in listOfLearningClothesInStorage) {
+			if (o.XML_ID == order.XML_ID && o.category == order.category) {
+				isExist = true;
+			}
+		}
+
+		if (!isExist) {
+			listOfLearningClothesInStorage.Add (order);
+		}
+		UpdateLearning (order);
+	}
+
+	public void AddSlotToStorage(){
+		
+		numOfUnlockedSlots ++;
+	}
+
+	public int GetNumberOfSlots(){
+		return numOfUnlockedSlots;
+	}
+
+	public void AddBoxToStorage(ClothesOrder order){
+
+	}
+
+	public void RemoveBoxFromStorage(ClothesOrder order){
+		Debug.Log ("RemoveBoxFromStorage");
+
+		int id = -1;
+		for (int i = 0; i < order.refToShelf.listOfBoxes.Count; i++) {
+
+			BoxManager box = order.refToShelf.listOfBoxes [i].GetComponent<BoxManager> ();
+			if (box != null && box.GetCurrentOrder() != null) {
+				if (box.GetCurrentOrder ().XML_ID == order.XML_ID && box.GetCurrentOrder ().category == order.category) {
+					box.SetOrder (null);
+					id = i;
 					break;
 				}
 			}
 		}
-		return listOfCategories;
-	}
+		storageGirl.humanMover.SetBox (order.refToShelf.listOfBoxes [id], true);
 
-	private void TryQuest (List<string> listOfCategories) {
-		created = true;
-		typeOfQuest = QuestType.Try;
-		int rand = UnityEngine.Random.Range (0, listOfCategories.Count);
-		catToBuyOrderLearn = listOfCategories [rand];
-		
-		List<ClothesOrder> listOfPossibleOrder = new List<ClothesOrder> ();
-		foreach (ClothesOrder order in GlobalVariables.dicOfClothOredersByCategories[catToBuyOrderLearn]) {
-			bool sameOrder = false;
-			foreach (ClothesOrder orderInUsedClothes in SC.humanManager.listOfUsedClothes) {
-				if (orderInUsedClothes.XML_ID == order.XML_ID) {
-					sameOrder = true;
+
+		order.refToShelf.UpdateBoxes ();
+	}
+	public void UpdateLearning(ClothesOrder order){
+
+		if (!order.learned) {
+			TimeSpan elapsedTime = DateTime.Now - order.startLearning;
+
+			int elapsedMiliSec = (int)Math.Min(elapsedTime.TotalMilliseconds, int.MaxValue);
+
+			int learningMilisecs = order.timeForLearning * 1000;
+
+			if (elapsedMiliSec > learningMilisecs) {
+				if (!order.learned) {
+					SC.questManager.FinishLearnSubQuest (order.category, order.XML_ID);
+					SC.menuManager.ShowAlertWithMessageAndComment (1, order.nameOfOrder);
+					SC.scrollManger.RefreshSubQuestsPanel (SC.scrollManger.currentSelectedQuest);
+					SC.scrollManger.RefreshQuestScroll ();
 				}
-			}
-			if (!sameOrder && order.learned && order.level <= ExperienceManager.Instance.Level) {
-				listOfPossibleOrder.Add(order);
+				order.learned = true;
+					
+				SC.scrollManger.RefreshOrdersScroll ();
+			} else {
+				order.learning = true;
+				float timeForLearning = Math.Abs ((elapsedMiliSec - learningMilisecs) / 1000f);
+
+				StartCoroutine (ShowLearningMessage (timeForLearning, order));
 			}
 		}
-		int rand1 = UnityEngine.Random.Range (0, listOfPossibleOrder.Count);
-		idToBuyOrderLearn = listOfPossibleOrder [rand1].XML_ID;
-		nameOfItem = listOfPossibleOrder [rand1].nameOfOrder;
-		countToBuyOrderLearn = 1;
 	}
+
+	public void UpdateArrived(ClothesOrder order){
+
+		Debug.Log ("UpdateArrived");
+		if (!order.arrived) {
+
+			TimeSpan elapsedTime = DateTime.Now - order.orderedTime;
+
+			int elapsedMiliSec = (int)Math.Min(elapsedTime.TotalMilliseconds, int.MaxValue);
+
+			int learningMilisecs = order.numOfSecToFinishOrder * 1000;
+
+			if (elapsedMiliSec > learningMilisecs) {
+				if (!order.arrived) {
+					SC.menuManager.ShowAlertWithMessageAndComment (0, order.nameOfOrder);
+				}
+				order.arrived = true;
+				UpdateArrivedOrder (order);
+
+
+				SC.scrollManger.RefreshOrderedClothesScroll ();
+				AddBoxToStorage (order);
+				SC.scrollManger.RefreshOrdersCategoryScroll ();
+
+			} else {
+				float timeTimeToArrive = Math.Abs ((elapsedMiliSec - learningMilisecs) / 1000f);
+
+				StartCoroutine (ShowArriveMessage (timeTimeToArrive, order));
+				StartCoroutine (CallDeliveryTruck (timeTimeToArrive-19, order));
+			}
+		}else{
+			AddBoxToStorage(order);
+		}
+	}
+
+	IEnumerator ShowLearningMessage(float sec, ClothesOrder order){
+		string nameOfCLoth = order.nameOfOrder;
+		string category = order.category;
+		int xmlIdOfOrder = order.XML_ID;
+		int idInArray = -1;
+		for (int i = 0; i < GlobalVariables.dicOfClothOredersByCategories [category].Count; i++) {
+			if (GlobalVariables.dicOfClothOredersByCategories [category] [i].XML_ID == order.XML_ID) {
+				idInArray = i;
+			}
+		}
+		yield return new WaitForSeconds (sec);
+
+		order = GlobalVariables.dicOfClothOredersByCategories [category][idInArray];
+
+		if (!order.learned) {
+			order.learning = false;
+			order.learned = true;
+			UpdateLearnedOrder (order);
+			UpdateParsedOrders (order);
+
+			SC.questManager.FinishLearnSubQuest (order.category, order.XML_ID);
+
+			SC.scrollManger.RefreshQuestScroll ();
+			SC.scrollManger.RefreshSubQuestsPanel (SC.scrollManger.currentSelectedQuest);
+
+			if (order.refToScrollItem != null && SC.menuManager.changeClothes.IsOpen) {
+				order.refToScrollItem.GetComponent<ScrollItemButique.ScrollItem> ().SetCurrentOrder (order);
+			}
+			SC.menuManager.ShowAlertWithMessageAndComment (1, nameOfCLoth);
+
+		if (!SC.tutorialManager.IsFinished () && SC.tutorialManager.ReturnCurrentState () == TutorialState.DesignCloth) {
+			SC.tutorialManager.FinishDesignClothes ();
+		}
+		}
+	}
+
+	IEnumerator ShowArriveMessage(float sec, ClothesOrder order){
+		Debug.Log ("ShowArriveMessage"+order.id);
+		string nameOfCLoth = order.nameOfOrder;
+
+		yield return new WaitForSeconds (sec);
+		if (!order.arrived) {
+			string urlToThumb = "OrderThumbs/" + order.category + "/Order_" + order.XML_ID;
+
+			SC.popUpManager.ShowOrderPopWithMessage (0, urlToThumb);
+
+			order.arrived = true;
+			AddBoxToStorage (order);
+			UpdateArrivedOrder (order);
+
+			if (!SC.tutorialManager.IsFinished () && SC.tutorialManager.ReturnCurrentState () == TutorialState.OrderClothes) {
+				SC.tutorialManager.FinishOrderClothes ();
+			}
+		}
+			
+	}
+
+	IEnumerator CallDeliveryTruck(float sec, ClothesOrder order){
+		
+		yield return new WaitForSeconds (sec);
+
+
+		if (!order.arrived) {
+			SC.deliverManager.SetOrderToDeliver (order);
+		}
+	}
+
 }
