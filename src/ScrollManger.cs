@@ -395,7 +395,7 @@ public class ScrollManger : MonoBehaviour {
 		if (sortOrdersByCat) {
 			
 			foreach (string name in GlobalVariables.namesOfOrderCategoryNames) {
-				GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+				GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 
 				tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrderCategory (name);
 				tmpBtn.name = name;
@@ -410,7 +410,7 @@ public class ScrollManger : MonoBehaviour {
 				// A store is listed only if it has at least one order at or below the player's
 				// level; for designed clothes that order must also be learned.
 				if ((!designedClothes && HasOrdersHigherLevelThenCurrent(st.nameOfStore)) || (designedClothes && HasDesginedClothesHigherLevelThenCurrent(st.nameOfStore))) {
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 
 					tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrderStore (st.nameOfStore);
 
@@ -758,7 +758,7 @@ public class ScrollManger : MonoBehaviour {
 				{
 					
 
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 
 
 
@@ -784,7 +784,7 @@ public class ScrollManger : MonoBehaviour {
 					if (indexForNativeAd >= GlobalVariables.stepForNativeAds &&
 						indexForNativeAd % GlobalVariables.stepForNativeAds == 0 && !PlayerPrefs.HasKey ("RemoveAds")) {
 
-						GameObject tmpAD = GameObject.Instantiate (fbNative_elementScroll) as GameObject;
+						GameObject tmpAD = GameObject.Instantiate (fbNative_elementScroll);
 						if (tmpAD != null) {
 							tmpAD.transform.SetParent (fbNative_elementScroll.transform.parent, false);
 							tmpAD.transform.localScale = new Vector3 (1, 1, 1);
@@ -806,7 +806,7 @@ public class ScrollManger : MonoBehaviour {
 			foreach (HouseMaterial el in tmpList) {
 				if (SceneManager.GetActiveScene ().name == "MaterialGenerator" ||
 				    (ExperienceManager.Instance != null && el.unlockAfterLvl <= ReturnMaxLevel (tmpList))) {
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 
 					tmpBtn.GetComponent<ScrollItem> ().SetCurrentHouseMaterial (el);
 					tmpBtn.SetActive (true);
@@ -819,7 +819,7 @@ public class ScrollManger : MonoBehaviour {
 					if (indexForNativeAd >= GlobalVariables.stepForNativeAds &&
 						indexForNativeAd % GlobalVariables.stepForNativeAds == 0 && !PlayerPrefs.HasKey ("RemoveAds")) {
 
-						GameObject tmpAD = GameObject.Instantiate (fbNative_elementScroll) as GameObject;
+						GameObject tmpAD = GameObject.Instantiate (fbNative_elementScroll);
 						if (tmpAD != null) {
 							tmpAD.transform.SetParent (fbNative_elementScroll.transform.parent, false);
 							tmpAD.transform.localScale = new Vector3 (1, 1, 1);
@@ -847,7 +847,7 @@ public class ScrollManger : MonoBehaviour {
 		foreach (Store tmpStore in GlobalVariables.listOfStores) {
 			foreach (ClothesOrder cl in GlobalVariables.dicOfClothOredersByStores[tmpStore.nameOfStore]) {
 				if (cl.level == level) {
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 
 					string tmpPath = "OrderThumbs/" + cl.category + "/Order_" + cl.XML_ID;
 					tmpBtn.GetComponent<LazyLoadManager> ().SetPathForImage (tmpPath);
@@ -861,7 +861,7 @@ public class ScrollManger : MonoBehaviour {
 		{
 			foreach (ElementObject el in GlobalVariables.dicOfListOfHouseElements[key]) {
 				if (el.unlockAfterLvl == level) {
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 					string tmpPath = "Thumbs/" + el.refToModel.name + "_" + el.XML_ID;
 					tmpBtn.GetComponent<LazyLoadManager> ().SetPathForImage (tmpPath);
 					tmpBtn.SetActive (true);
@@ -902,7 +902,7 @@ public class ScrollManger : MonoBehaviour {
 			int maxLevel = ReturnMaxLevel (GlobalVariables.dicOfClothOredersByCategories [currentSelectedCategoryForOrder]);
 			foreach (ClothesOrder cl in GlobalVariables.dicOfClothOredersByCategories[currentSelectedCategoryForOrder]) {
 				if (cl.level <= ExperienceManager.Instance.Level || (ExperienceManager.Instance != null && cl.level <= maxLevel)) {
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 					tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrder (cl);
 					tmpBtn.SetActive (true);
 					tmpBtn.transform.SetParent (root);
@@ -921,7 +921,7 @@ public class ScrollManger : MonoBehaviour {
 			foreach (ClothesOrder tmpOrder in list) {
 				if (onlyLearned) {
 					if (tmpOrder.level <= ExperienceManager.Instance.Level && tmpOrder.learned == true) {
-						GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+						GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 						tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrder (tmpOrder);
 						tmpBtn.SetActive (true);
 						tmpBtn.transform.SetParent (root);
@@ -939,7 +939,7 @@ public class ScrollManger : MonoBehaviour {
 						if (indexForNativeAd >= GlobalVariables.stepForNativeAds &&
 							indexForNativeAd % GlobalVariables.stepForNativeAds == 0 && !PlayerPrefs.HasKey ("RemoveAds")) {
 						
-							GameObject tmpAD = GameObject.Instantiate (fbNative_orderScroll) as GameObject;
+							GameObject tmpAD = GameObject.Instantiate (fbNative_orderScroll);
 							if (tmpAD != null) {
 								tmpAD.transform.SetParent (fbNative_orderScroll.transform.parent, false);
 								tmpAD.transform.localScale = new Vector3 (1, 1, 1);
@@ -960,7 +960,7 @@ public class ScrollManger : MonoBehaviour {
 					}
 
 					if (tmpOrder.level <= ExperienceManager.Instance.Level || (ExperienceManager.Instance != null && tmpOrder.level <= maxLevel)) {
-						GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+						GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 						tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrder (tmpOrder);
 						tmpBtn.SetActive (true);
 						tmpBtn.transform.SetParent (root);
@@ -978,7 +978,7 @@ public class ScrollManger : MonoBehaviour {
 						// its first item.
 						if (indexForNativeAd % indexAd == 0 && !PlayerPrefs.HasKey ("RemoveAds")) {
 
-							GameObject tmpAD = GameObject.Instantiate (fbNative_designClothesScroll) as GameObject;
+							GameObject tmpAD = GameObject.Instantiate (fbNative_designClothesScroll);
 							if (tmpAD != null) {
 								tmpAD.transform.SetParent (fbNative_designClothesScroll.transform.parent, false);
 								tmpAD.transform.localScale = new Vector3 (1, 1, 1);
@@ -1045,7 +1045,7 @@ public class ScrollManger : MonoBehaviour {
 				if (cl.slotId == i) {
 					isFree = true;
 					//Add this prefab to the Scroll
-					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation)as GameObject;
+					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 					cl.refToScrollItem = tmpBtn;
 					tmpBtn.SetActive (true);
 					tmpBtn.GetComponent<ScrollItem> ().SetCurrentOrderedClothes (cl);
@@ -1061,7 +1061,7 @@ public class ScrollManger : MonoBehaviour {
 				}
 			}
 			if (!isFree) {
-				GameObject tmpBtn = GameObject.Instantiate (freeSlot, freeSlot.transform.position, freeSlot.transform.rotation)as GameObject;
+				GameObject tmpBtn = GameObject.Instantiate (freeSlot, freeSlot.transform.position, freeSlot.transform.rotation);
 				tmpBtn.GetComponent<ScrollItem> ().SetCurrentStorageShelf (i);
 				tmpBtn.name = "FreeSlot_" + i;
 				tmpBtn.SetActive (true);
@@ -1098,7 +1098,7 @@ public class ScrollManger : MonoBehaviour {
 		ScrollItem itemToClick = null;
 		//Active quests
 		foreach (Quest q in SC.questManager.listOfActiveQuests) {
-			GameObject tmpBtn = GameObject.Instantiate (questBtn, questBtn.transform.position, questBtn.transform.rotation)as GameObject;
+			GameObject tmpBtn = GameObject.Instantiate (questBtn, questBtn.transform.position, questBtn.transform.rotation);
 			tmpBtn.GetComponent<ScrollItem> ().SetCurrentQuest (q);
 			// The first active quest is clicked by default unless the previously selected quest is
 			// still in the list.

@@ -60,16 +60,16 @@ namespace ScrollItemButique
 		{
 			int sec = Mathf.RoundToInt((float)numOfMillSec / 1000);
 			int remaindSec = sec % 60;
-			int min = Mathf.RoundToInt((float)((Mathf.FloorToInt((float)sec / 60) % 60)));
-			// Integer division happens before the cast, so hours are floored. 7199 s gives 1, not
-			// 2.
-			int hour = Mathf.RoundToInt((float)(sec / 3600));
+			int min = Mathf.RoundToInt(Mathf.FloorToInt((float)sec / 60) % 60);
+			// Integer division happens before the rounding, so hours are floored. 7199 s gives 1,
+			// not 2.
+			int hour = Mathf.RoundToInt(sec / 3600);
 
 			if (hour != 0)
 			{
 				// When hours are present, minutes are reduced modulo the total minutes of those
 				// hours. With hour 1 this keeps min below 60.
-				min = Mathf.RoundToInt((float)(min % (hour * 60)));
+				min = Mathf.RoundToInt(min % (hour * 60));
 			}
 
 			string modifiedsec = string.Empty;
@@ -207,10 +207,10 @@ namespace ScrollItemButique
 			string path = "Thumbs/" + currentHouseElement.refToModel.name + "_" + currentHouseElement.XML_ID;
 			GetComponent<LazyLoadManager>().SetPathForImage(path);
 
-			GameObject textObject = (GameObject)transform.Find("Content_Price_Level").Find("ExpTab").Find("Experience").gameObject;
+			GameObject textObject = transform.Find("Content_Price_Level").Find("ExpTab").Find("Experience").gameObject;
 			textObject.GetComponent<Text>().text = currentHouseElement.exp.ToString();
 
-			textObject = (GameObject)transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject;
+			textObject = transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject;
 			textObject.GetComponent<Text>().text = currentHouseElement.price.ToString();
 
 			// The MaterialGenerator scene has no quests or levels, so the quest marker and lock
@@ -253,7 +253,7 @@ namespace ScrollItemButique
 			string parsedTime = ParseTime(currentHouseElement.numOfSecForCreation * 1000);
 			if (parsedTime != string.Empty)
 			{
-				textObject = (GameObject)transform.Find("Content_Price_Level").Find("TimeTab").Find("Time").gameObject;
+				textObject = transform.Find("Content_Price_Level").Find("TimeTab").Find("Time").gameObject;
 				textObject.GetComponent<Text>().text = parsedTime;
 			}
 			else
@@ -307,10 +307,10 @@ namespace ScrollItemButique
 
 			GetComponent<LazyLoadManager>().SetPathForImage(path);
 
-			GameObject textObject = (GameObject)transform.Find("Content_Price_Level").Find("ExpTab").Find("Experience").gameObject;
+			GameObject textObject = transform.Find("Content_Price_Level").Find("ExpTab").Find("Experience").gameObject;
 			textObject.GetComponent<Text>().text = currentHouseMaterial.exp.ToString();
 
-			textObject = (GameObject)transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject;
+			textObject = transform.Find("Content_Price_Level").Find("Coin").Find("Price").gameObject;
 			textObject.GetComponent<Text>().text = currentHouseMaterial.price.ToString();
 
 			if (SceneManager.GetActiveScene().name != "MaterialGenerator")
@@ -581,7 +581,7 @@ namespace ScrollItemButique
 
 			foreach (SubQuest sq in currentQuest.listOfSubQuests)
 			{
-				GameObject sqElement = Instantiate(SC.questManager.refToSubQuest, SC.questManager.refToSubQuest.transform.position, SC.questManager.refToSubQuest.transform.rotation) as GameObject;
+				GameObject sqElement = Instantiate(SC.questManager.refToSubQuest, SC.questManager.refToSubQuest.transform.position, SC.questManager.refToSubQuest.transform.rotation);
 				// The id is copied into a local so that each listener captures its own value.
 				int id = sq.id;
 				sqElement.GetComponent<Button>().onClick.AddListener(() =>
