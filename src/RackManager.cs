@@ -264,7 +264,7 @@ public class RackManager : MonoBehaviour {
 	/// </summary>
 	public bool RemoveCloth () {
 		if (currentOrder != null) {
-			int temp = countOfClothes;
+			int countBefore = countOfClothes;
 			countOfClothes -= 1;
 			if (countOfClothes <= 0) {
 				emptyRack = true;
@@ -273,7 +273,7 @@ public class RackManager : MonoBehaviour {
 				sellAllClothesAnimator.SetBool ("Show", false);
 			}
 			UpdateClothes ();
-			if (temp >= 1) {
+			if (countBefore >= 1) {
 				return true;
 			} else {
 				// Resets a count that would otherwise go below zero.

@@ -1037,13 +1037,13 @@ public class ScrollManger : MonoBehaviour {
 		GameObject buySlot = root.Find ("BuySlot").gameObject;
 
 		for (int i = 0; i < SC.storageManager.numOfUnlockedSlots; i++) {
-			// Despite its name this flag is true when the slot holds an order; a free-slot tile is
-			// added only when it stays false.
-			bool isFree = false;
+			// True when the slot holds an order; a free-slot tile is added only when it stays
+			// false.
+			bool isTaken = false;
 
 			foreach (ClothesOrder cl in SC.storageManager.listOfOrderedClothesInStorage) {
 				if (cl.slotId == i) {
-					isFree = true;
+					isTaken = true;
 					//Add this prefab to the Scroll
 					GameObject tmpBtn = GameObject.Instantiate (btnInst, btnInst.transform.position, btnInst.transform.rotation);
 					cl.refToScrollItem = tmpBtn;
@@ -1060,7 +1060,7 @@ public class ScrollManger : MonoBehaviour {
 					}
 				}
 			}
-			if (!isFree) {
+			if (!isTaken) {
 				GameObject tmpBtn = GameObject.Instantiate (freeSlot, freeSlot.transform.position, freeSlot.transform.rotation);
 				tmpBtn.GetComponent<ScrollItem> ().SetCurrentStorageShelf (i);
 				tmpBtn.name = "FreeSlot_" + i;

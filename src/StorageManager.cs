@@ -610,9 +610,9 @@ public class StorageManager : MonoBehaviour {
 
 			int elapsedMiliSec = (int)Math.Min(elapsedTime.TotalMilliseconds, int.MaxValue);
 
-			int learningMilisecs = order.numOfSecToFinishOrder * 1000;
+			int arrivalMilisecs = order.numOfSecToFinishOrder * 1000;
 
-			if (elapsedMiliSec > learningMilisecs) {
+			if (elapsedMiliSec > arrivalMilisecs) {
 				if (!order.arrived) {
 					SC.menuManager.ShowAlertWithMessageAndComment (0, order.nameOfOrder);
 				}
@@ -625,10 +625,10 @@ public class StorageManager : MonoBehaviour {
 				SC.scrollManger.RefreshOrdersCategoryScroll ();
 
 			} else {
-				float timeTimeToArrive = Math.Abs ((elapsedMiliSec - learningMilisecs) / 1000f);
+				float timeToArrive = Math.Abs ((elapsedMiliSec - arrivalMilisecs) / 1000f);
 
-				StartCoroutine (ShowArriveMessage (timeTimeToArrive, order));
-				StartCoroutine (CallDeliveryTruck (timeTimeToArrive-19, order));
+				StartCoroutine (ShowArriveMessage (timeToArrive, order));
+				StartCoroutine (CallDeliveryTruck (timeToArrive-19, order));
 			}
 		}else{
 			AddBoxToStorage(order);

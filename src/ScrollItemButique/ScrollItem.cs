@@ -102,15 +102,15 @@ namespace ScrollItemButique
 			// The duration uses local wall-clock time, so a change to the device clock shifts the
 			// countdown.
 			TimeSpan span = DateTime.Now - currentOrderedClothes.orderedTime;
-			int numOfPassedMicsec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
+			int numOfPassedMillSec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
 			int numOfMillSecForOrderDelivery = currentOrderedClothes.numOfSecToFinishOrder * 1000;
 			GameObject textObject = transform.Find("Time").transform.Find("ParsedTime").gameObject;
 			// The text is set before the bound check, so on the final frame the remainder is 0 or
 			// negative and ParseTime shows an empty label.
-			textObject.GetComponent<Text>().text = ParseTime(numOfMillSecForOrderDelivery - numOfPassedMicsec);
-			if (numOfPassedMicsec < numOfMillSecForOrderDelivery)
+			textObject.GetComponent<Text>().text = ParseTime(numOfMillSecForOrderDelivery - numOfPassedMillSec);
+			if (numOfPassedMillSec < numOfMillSecForOrderDelivery)
 			{
-				float value = (float)numOfPassedMicsec / (float)numOfMillSecForOrderDelivery;
+				float value = (float)numOfPassedMillSec / (float)numOfMillSecForOrderDelivery;
 				image.fillAmount = value;
 			}
 			else
@@ -129,17 +129,17 @@ namespace ScrollItemButique
 		/// </summary>
 		void UpdateTimeForOrderedClothesLearning()
 		{
-			Transform trasnformObj = transform.Find("Content_Price_Level").Find("TimeTab").transform;
+			Transform timeTab = transform.Find("Content_Price_Level").Find("TimeTab").transform;
 			Image image = transform.Find("Content_Price_Level").Find("TimeTab").Find("TimeTab").GetComponent<Image>();
-			trasnformObj.gameObject.SetActive(true);
+			timeTab.gameObject.SetActive(true);
 			TimeSpan span = DateTime.Now - currentOrder.startLearning;
-			int numOfPassedMicsec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
-			int numOfMillSecForOrderDelivery = currentOrder.timeForLearning * 1000;
-			GameObject textObject = trasnformObj.Find("Time").gameObject;
-			textObject.GetComponent<Text>().text = ParseTime(numOfMillSecForOrderDelivery - numOfPassedMicsec);
-			if (numOfPassedMicsec < numOfMillSecForOrderDelivery)
+			int numOfPassedMillSec = (int)Math.Min(span.TotalMilliseconds, int.MaxValue);
+			int numOfMillSecForLearning = currentOrder.timeForLearning * 1000;
+			GameObject textObject = timeTab.Find("Time").gameObject;
+			textObject.GetComponent<Text>().text = ParseTime(numOfMillSecForLearning - numOfPassedMillSec);
+			if (numOfPassedMillSec < numOfMillSecForLearning)
 			{
-				float value = (float)numOfPassedMicsec / (float)numOfMillSecForOrderDelivery;
+				float value = (float)numOfPassedMillSec / (float)numOfMillSecForLearning;
 				image.fillAmount = value;
 			}
 			else
