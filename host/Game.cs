@@ -39,8 +39,7 @@ namespace Host
 			order["WallCellInspector"] = -30;
 			order["WallInspector"] = -20;
 			order["RoomInspector"] = -10;
-			// HouseManager.Start loads the shop (Parser) into managers whose own Start must have run
-			// (QuestManager.Start makes the reward texts SetReward fills).
+			// HouseManager.Start loads the shop (Parser) into managers whose own Start must have run.
 			order["HouseManager"] = 10;
 		}
 
