@@ -963,24 +963,22 @@ public class MaterialGenerator : MonoBehaviour {
         currentHouseMaterialForEdit = new HouseMaterial();
         currentHouseMaterialForEdit.SetValues(tmpMat);
         string tmpPath = "Textures/";
-        Material tmpModel = null;
+        Material editedMaterial = null;
         if (tmpMat.category == "Walls") {
             // Index 1 is the material that gets edited. The renderer must have at least two shared
             // materials.
-            tmpModel = refToMaterialModelWall.GetComponent<MeshRenderer>().sharedMaterials[1];
+            editedMaterial = refToMaterialModelWall.GetComponent<MeshRenderer>().sharedMaterials[1];
         } else {
-            tmpModel = refToMaterialModelFloor.GetComponent<MeshRenderer>().sharedMaterials[1];
+            editedMaterial = refToMaterialModelFloor.GetComponent<MeshRenderer>().sharedMaterials[1];
         }
-        // The variable names are crossed, but the net result is that nameOfMainTex goes to
-        // _MainTex and nameOfAOTex goes to _AO.
-        Texture2D aoTex = Resources.Load(tmpPath + currentHouseMaterialForEdit.nameOfMainTex) as Texture2D;
-        Texture2D mainTex = Resources.Load(tmpPath + currentHouseMaterialForEdit.nameOfAOTex) as Texture2D;
+        Texture2D mainTex = Resources.Load(tmpPath + currentHouseMaterialForEdit.nameOfMainTex) as Texture2D;
+        Texture2D aoTex = Resources.Load(tmpPath + currentHouseMaterialForEdit.nameOfAOTex) as Texture2D;
 
-        tmpModel.SetTexture("_AO", mainTex);
-        tmpModel.SetFloat("_Specular", currentHouseMaterialForEdit.specular);
-        tmpModel.SetColor("_Color", currentHouseMaterialForEdit.mainColor);
-        tmpModel.SetTexture("_MainTex", aoTex);
-        tmpModel.SetTextureScale("_MainTex", new Vector2(currentHouseMaterialForEdit.mainTileX, currentHouseMaterialForEdit.mainTileY));
+        editedMaterial.SetTexture("_AO", aoTex);
+        editedMaterial.SetFloat("_Specular", currentHouseMaterialForEdit.specular);
+        editedMaterial.SetColor("_Color", currentHouseMaterialForEdit.mainColor);
+        editedMaterial.SetTexture("_MainTex", mainTex);
+        editedMaterial.SetTextureScale("_MainTex", new Vector2(currentHouseMaterialForEdit.mainTileX, currentHouseMaterialForEdit.mainTileY));
 
         exp.text = currentHouseMaterialForEdit.exp.ToString();
         price.text = currentHouseMaterialForEdit.price.ToString();
