@@ -339,8 +339,8 @@ public class MaterialGenerator : MonoBehaviour {
     /// </summary>
     void Update() {
 
-        Rect spawnArea = new Rect(0, 0, Screen.width, Screen.height);
-        if (!GlobalVariables.clickedOnGUI && spawnArea.Contains(Input.mousePosition)) {
+        Rect screenArea = new Rect(0, 0, Screen.width, Screen.height);
+        if (!GlobalVariables.clickedOnGUI && screenArea.Contains(Input.mousePosition)) {
             if (Input.GetAxis("Mouse ScrollWheel") < 0f) {
 
                 // Field of view is kept between 2 and 40 degrees in 0.5 steps.
@@ -761,42 +761,42 @@ public class MaterialGenerator : MonoBehaviour {
         }
         foreach (Material tmpObj in tmpRendererForMaterial.sharedMaterials) {
             if (tmpObj.name == "MaterialForGeneration") {
-                foreach (string element in propertiesNames) {
-                    if (tmpObj.HasProperty(element)) {
+                foreach (string propertyName in propertiesNames) {
+                    if (tmpObj.HasProperty(propertyName)) {
                         Texture tmp = null;
-                        switch (element) {
+                        switch (propertyName) {
                             case "_MainTex":
-                                tmp = tmpObj.GetTexture(element);
+                                tmp = tmpObj.GetTexture(propertyName);
                                 if (tmp != null) {
                                     Debug.Log(tmp.name);
                                     currentHouseMaterialForEdit.nameOfMainTex = tmp.name;
-                                    Vector2 tmpOffset = tmpObj.GetTextureScale(element);
-                                    currentHouseMaterialForEdit.mainTileX = tmpOffset.x;
-                                    currentHouseMaterialForEdit.mainTileY = tmpOffset.y;
+                                    Vector2 tiling = tmpObj.GetTextureScale(propertyName);
+                                    currentHouseMaterialForEdit.mainTileX = tiling.x;
+                                    currentHouseMaterialForEdit.mainTileY = tiling.y;
 
                                 }
                                 break;
                             case "_AO":
-                                tmp = tmpObj.GetTexture(element);
+                                tmp = tmpObj.GetTexture(propertyName);
                                 if (tmp != null) {
                                     Debug.Log(tmp.name);
                                     currentHouseMaterialForEdit.nameOfAOTex = tmp.name;
-                                    Vector2 tmpOffset = tmpObj.GetTextureScale(element);
-                                    currentHouseMaterialForEdit.aoTileX = tmpOffset.x;
-                                    currentHouseMaterialForEdit.aoTileY = tmpOffset.y;
+                                    Vector2 tiling = tmpObj.GetTextureScale(propertyName);
+                                    currentHouseMaterialForEdit.aoTileX = tiling.x;
+                                    currentHouseMaterialForEdit.aoTileY = tiling.y;
                                 }
                                 break;
                             case "_Specular":
-                                Debug.Log(tmpObj.GetFloat(element));
-                                currentHouseMaterialForEdit.specular = tmpObj.GetFloat(element);
+                                Debug.Log(tmpObj.GetFloat(propertyName));
+                                currentHouseMaterialForEdit.specular = tmpObj.GetFloat(propertyName);
 
                                 break;
                             case "_Color":
-                                Debug.Log(tmpObj.GetColor(element));
-                                currentHouseMaterialForEdit.mainColor = tmpObj.GetColor(element);
+                                Debug.Log(tmpObj.GetColor(propertyName));
+                                currentHouseMaterialForEdit.mainColor = tmpObj.GetColor(propertyName);
                                 break;
                             case "_Normal":
-                                tmp = tmpObj.GetTexture(element);
+                                tmp = tmpObj.GetTexture(propertyName);
                                 if (tmp != null) {
                                     Debug.Log(tmp.name);
                                 }
@@ -880,28 +880,28 @@ public class MaterialGenerator : MonoBehaviour {
 
                 ElementObjectMaterial emo = new ElementObjectMaterial();
                 emo.nameOfShader = tmpMaterial.shader.name;
-                foreach (string element in propertiesNames) {
-                    if (tmpMaterial.HasProperty(element)) {
+                foreach (string propertyName in propertiesNames) {
+                    if (tmpMaterial.HasProperty(propertyName)) {
                         Texture tmp = null;
-                        switch (element) {
+                        switch (propertyName) {
                             case "_MainTex":
-                                tmp = tmpMaterial.GetTexture(element);
+                                tmp = tmpMaterial.GetTexture(propertyName);
                                 if (tmp != null) {
                                     Debug.Log(tmp.name);
                                     emo.nameOfMainTex = tmp.name;
-                                    Vector2 tmpOffset = tmpMaterial.GetTextureScale(element);
-                                    emo.mainTileX = tmpOffset.x;
-                                    emo.mainTileY = tmpOffset.y;
+                                    Vector2 tiling = tmpMaterial.GetTextureScale(propertyName);
+                                    emo.mainTileX = tiling.x;
+                                    emo.mainTileY = tiling.y;
                                 }
                                 break;
                             case "_Specular":
-                                Debug.Log(tmpMaterial.GetFloat(element));
-                                emo.specular = tmpMaterial.GetFloat(element);
+                                Debug.Log(tmpMaterial.GetFloat(propertyName));
+                                emo.specular = tmpMaterial.GetFloat(propertyName);
 
                                 break;
                             case "_Color":
-                                Debug.Log(tmpMaterial.GetColor(element));
-                                emo.color = tmpMaterial.GetColor(element);
+                                Debug.Log(tmpMaterial.GetColor(propertyName));
+                                emo.color = tmpMaterial.GetColor(propertyName);
                                 break;
                         }
                     }
