@@ -159,9 +159,9 @@ public class MaterialGenerator : MonoBehaviour {
             }
         } else {
             if (currentElementForEdit != null) {
-                // The count is taken before removal, so cot - 1 is the last valid index once the
+                // The count is taken before removal, so count - 1 is the last valid index once the
                 // item is reinserted.
-                int cot = GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Count;
+                int count = GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Count;
                 for (int i = 0; i < GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Count; i++) {
                     if (GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category][i].XML_ID == currentElementForEdit.XML_ID) {
                         destinationId = i;
@@ -171,14 +171,14 @@ public class MaterialGenerator : MonoBehaviour {
                 GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].RemoveAt(destinationId);
                 id = destinationId;
                 destinationId += 1;
-                if (destinationId <= cot - 1) {
+                if (destinationId <= count - 1) {
                     GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(destinationId, movedElement);
                 } else {
-                    // The item was already last, so it goes back to the end. For example, with cot
+                    // The item was already last, so it goes back to the end. For example, with count
                     // 5 and the item at 4, it is reinserted at 4.
-                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(cot - 1, movedElement);
+                    GlobalVariables.dicOfListOfHouseElements[currentElementForEdit.category].Insert(count - 1, movedElement);
                 }
-                if (destinationId >= cot - 1) {
+                if (destinationId >= count - 1) {
                     moveRightBtn.SetActive(false);
                 }
                 moveLeftBtn.SetActive(true);
@@ -186,7 +186,7 @@ public class MaterialGenerator : MonoBehaviour {
             
             if (currentHouseMaterialForEdit != null) {
                 if (currentHouseMaterialForEdit.category == "Walls") {
-                    int cot = GlobalVariables.listOfWallMaterials.Count;
+                    int count = GlobalVariables.listOfWallMaterials.Count;
                     for (int i = 0; i < GlobalVariables.listOfWallMaterials.Count; i++) {
                         if (GlobalVariables.listOfWallMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
                             destinationId = i;
@@ -196,19 +196,19 @@ public class MaterialGenerator : MonoBehaviour {
                     GlobalVariables.listOfWallMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId += 1;
-                    if (destinationId <= cot - 1) {
+                    if (destinationId <= count - 1) {
                         GlobalVariables.listOfWallMaterials.Insert(destinationId, movedMaterial);
                     } else {
-                        GlobalVariables.listOfWallMaterials.Insert(cot - 1, movedMaterial);
+                        GlobalVariables.listOfWallMaterials.Insert(count - 1, movedMaterial);
 
                     }
 
-                    if (destinationId >= cot - 1) {
+                    if (destinationId >= count - 1) {
                         moveRightBtn.SetActive(false);
                     }
                     moveLeftBtn.SetActive(true);
                 } else {
-                    int cot = GlobalVariables.listOfFloorMaterials.Count;
+                    int count = GlobalVariables.listOfFloorMaterials.Count;
                     for (int i = 0; i < GlobalVariables.listOfFloorMaterials.Count; i++) {
                         if (GlobalVariables.listOfFloorMaterials[i].XML_ID == currentHouseMaterialForEdit.XML_ID) {
                             destinationId = i;
@@ -218,14 +218,14 @@ public class MaterialGenerator : MonoBehaviour {
                     GlobalVariables.listOfFloorMaterials.RemoveAt(destinationId);
                     id = destinationId;
                     destinationId += 1;
-                    if (destinationId <= cot - 1) {
+                    if (destinationId <= count - 1) {
                         GlobalVariables.listOfFloorMaterials.Insert(destinationId, movedMaterial);
                     } else {
-                        GlobalVariables.listOfFloorMaterials.Insert(cot - 1, movedMaterial);
+                        GlobalVariables.listOfFloorMaterials.Insert(count - 1, movedMaterial);
 
                     }
 
-                    if (destinationId >= cot - 1) {
+                    if (destinationId >= count - 1) {
                         moveRightBtn.SetActive(false);
                     }
                     moveLeftBtn.SetActive(true);
@@ -236,10 +236,10 @@ public class MaterialGenerator : MonoBehaviour {
         // The scroll content's children are offset by one from the list indices, so both indices
         // get +1 before the child is moved. For example, moving item 2 left moves child 3 to
         // sibling index 2.
-        Transform tmpTr = SC.menuManager.elementScroll.transform.Find("ScrollRect").Find("Holder").Find("Content").transform;
+        Transform content = SC.menuManager.elementScroll.transform.Find("ScrollRect").Find("Holder").Find("Content").transform;
         destinationId += 1;
         id += 1;
-        tmpTr.GetChild(id).SetSiblingIndex(destinationId);
+        content.GetChild(id).SetSiblingIndex(destinationId);
     }
 
     /// <summary>
@@ -391,16 +391,16 @@ public class MaterialGenerator : MonoBehaviour {
             }
 
             if (Input.GetMouseButton(2)) {
-                Vector3 tmp = mainCameraHolder.transform.position;
+                Vector3 holderPosition = mainCameraHolder.transform.position;
                 float x = (Input.mousePosition.x - lastMousePosition.x);
                 // Pixel movement is scaled by 0.01, so a 100-pixel drag pans by one world unit,
                 // against the mouse direction.
                 x *= 0.01f;
                 float y = (Input.mousePosition.y - lastMousePosition.y);
                 y *= 0.01f;
-                tmp.y -= y;
-                tmp.x -= x;
-                mainCameraHolder.transform.position = tmp;
+                holderPosition.y -= y;
+                holderPosition.x -= x;
+                mainCameraHolder.transform.position = holderPosition;
                 lastMousePosition = Input.mousePosition;
             }
 
@@ -648,16 +648,16 @@ public class MaterialGenerator : MonoBehaviour {
             !root.name.Contains("Shadow")) {
             MeshRenderer tmpRendererForMaterial = root.GetComponent<MeshRenderer>();
             if (tmpRendererForMaterial != null) {
-                Material[] tmp = new Material[tmpRendererForMaterial.sharedMaterials.Length];
+                Material[] restoredMaterials = new Material[tmpRendererForMaterial.sharedMaterials.Length];
                 int index = 0;
                 foreach (Material tmpObj in tmpRendererForMaterial.sharedMaterials) {
                     Shader oldShader = listOfOldShaders[tmpObj.GetInstanceID()];
                     tmpObj.shader = oldShader;
-                    tmp[index] = tmpObj;
+                    restoredMaterials[index] = tmpObj;
                     index++;
                 }
                 // Reassigning the array writes the restored materials back to the renderer.
-                tmpRendererForMaterial.sharedMaterials = tmp;
+                tmpRendererForMaterial.sharedMaterials = restoredMaterials;
             }
         }
         foreach (Transform child in root) {
@@ -763,13 +763,13 @@ public class MaterialGenerator : MonoBehaviour {
             if (tmpObj.name == "MaterialForGeneration") {
                 foreach (string propertyName in propertiesNames) {
                     if (tmpObj.HasProperty(propertyName)) {
-                        Texture tmp = null;
+                        Texture texture = null;
                         switch (propertyName) {
                             case "_MainTex":
-                                tmp = tmpObj.GetTexture(propertyName);
-                                if (tmp != null) {
-                                    Debug.Log(tmp.name);
-                                    currentHouseMaterialForEdit.nameOfMainTex = tmp.name;
+                                texture = tmpObj.GetTexture(propertyName);
+                                if (texture != null) {
+                                    Debug.Log(texture.name);
+                                    currentHouseMaterialForEdit.nameOfMainTex = texture.name;
                                     Vector2 tiling = tmpObj.GetTextureScale(propertyName);
                                     currentHouseMaterialForEdit.mainTileX = tiling.x;
                                     currentHouseMaterialForEdit.mainTileY = tiling.y;
@@ -777,10 +777,10 @@ public class MaterialGenerator : MonoBehaviour {
                                 }
                                 break;
                             case "_AO":
-                                tmp = tmpObj.GetTexture(propertyName);
-                                if (tmp != null) {
-                                    Debug.Log(tmp.name);
-                                    currentHouseMaterialForEdit.nameOfAOTex = tmp.name;
+                                texture = tmpObj.GetTexture(propertyName);
+                                if (texture != null) {
+                                    Debug.Log(texture.name);
+                                    currentHouseMaterialForEdit.nameOfAOTex = texture.name;
                                     Vector2 tiling = tmpObj.GetTextureScale(propertyName);
                                     currentHouseMaterialForEdit.aoTileX = tiling.x;
                                     currentHouseMaterialForEdit.aoTileY = tiling.y;
@@ -796,9 +796,9 @@ public class MaterialGenerator : MonoBehaviour {
                                 currentHouseMaterialForEdit.mainColor = tmpObj.GetColor(propertyName);
                                 break;
                             case "_Normal":
-                                tmp = tmpObj.GetTexture(propertyName);
-                                if (tmp != null) {
-                                    Debug.Log(tmp.name);
+                                texture = tmpObj.GetTexture(propertyName);
+                                if (texture != null) {
+                                    Debug.Log(texture.name);
                                 }
                                 break;
                         }
@@ -882,13 +882,13 @@ public class MaterialGenerator : MonoBehaviour {
                 emo.nameOfShader = tmpMaterial.shader.name;
                 foreach (string propertyName in propertiesNames) {
                     if (tmpMaterial.HasProperty(propertyName)) {
-                        Texture tmp = null;
+                        Texture texture = null;
                         switch (propertyName) {
                             case "_MainTex":
-                                tmp = tmpMaterial.GetTexture(propertyName);
-                                if (tmp != null) {
-                                    Debug.Log(tmp.name);
-                                    emo.nameOfMainTex = tmp.name;
+                                texture = tmpMaterial.GetTexture(propertyName);
+                                if (texture != null) {
+                                    Debug.Log(texture.name);
+                                    emo.nameOfMainTex = texture.name;
                                     Vector2 tiling = tmpMaterial.GetTextureScale(propertyName);
                                     emo.mainTileX = tiling.x;
                                     emo.mainTileY = tiling.y;
