@@ -43,7 +43,7 @@ public class ThumbGenerator : MonoBehaviour
 		// Restore the previous target so later rendering is not left on the camera texture.
 		RenderTexture.active = currentRT;
 
-		var Bytes = tex.EncodeToPNG ();
+		var bytes = tex.EncodeToPNG ();
 
 		string spritePath = Path.Combine (Application.persistentDataPath, "Sprites");
 		if (!Directory.Exists (spritePath)) {
@@ -52,7 +52,7 @@ public class ThumbGenerator : MonoBehaviour
 
 		// Uses the source prefab's name, not the clone's, so model A with ID 7 gives A_7.png.
 		spritePath = Path.Combine (spritePath, tmpHouseElement.refToModel.name + "_" + tmpHouseElement.XML_ID + ".png");
-		File.WriteAllBytes (spritePath, Bytes);
+		File.WriteAllBytes (spritePath, bytes);
 		Destroy (tex);
 		Destroy (go);
 	}
