@@ -75,9 +75,9 @@ public class MeshOptimizerManager : MonoBehaviour
                         }
                         else
                         {
-                            List<Mesh> tmpList = new List<Mesh>();
-                            tmpList.Add(listSeperatedMeshes[Mathf.Min(m, listSeperatedMeshes.Count - 1)]);
-                            dicMaterialMeshCopyRepeats.Add(materialPage, tmpList);
+                            List<Mesh> meshes = new List<Mesh>();
+                            meshes.Add(listSeperatedMeshes[Mathf.Min(m, listSeperatedMeshes.Count - 1)]);
+                            dicMaterialMeshCopyRepeats.Add(materialPage, meshes);
                         }
 
                         if (!dicLightmapIndex.ContainsKey(materialPage))
@@ -97,9 +97,9 @@ public class MeshOptimizerManager : MonoBehaviour
                         }
                         else
                         {
-                            List<Matrix4x4> tmpList1 = new List<Matrix4x4>();
-                            tmpList1.Add(child.localToWorldMatrix);
-                            dicMatrices.Add(materialPage, tmpList1);
+                            List<Matrix4x4> matrices = new List<Matrix4x4>();
+                            matrices.Add(child.localToWorldMatrix);
+                            dicMatrices.Add(materialPage, matrices);
                         }
                     }
                 }
@@ -141,7 +141,7 @@ public class MeshOptimizerManager : MonoBehaviour
     List<Mesh> SeperateMeshToSubmashes(MeshRenderer currentMeshRenderer, MeshFilter meshFilter)
     {
         Mesh currentMesh = meshFilter.sharedMesh;
-        Vector4 LightmapScaleOffset = currentMeshRenderer.lightmapScaleOffset;
+        Vector4 lightmapScaleOffset = currentMeshRenderer.lightmapScaleOffset;
         List<Mesh> listMeshes = new List<Mesh>();
 
         for (int sub = 0; sub < currentMesh.subMeshCount; sub++)
@@ -221,11 +221,11 @@ public class MeshOptimizerManager : MonoBehaviour
 
                     uv2s[mappedIndex] = vs2[oldIndex];
 
-                    uv2s[mappedIndex].x *= LightmapScaleOffset.x;
-                    uv2s[mappedIndex].y *= LightmapScaleOffset.y;
+                    uv2s[mappedIndex].x *= lightmapScaleOffset.x;
+                    uv2s[mappedIndex].y *= lightmapScaleOffset.y;
 
-                    uv2s[mappedIndex].x += LightmapScaleOffset.z;
-                    uv2s[mappedIndex].y += LightmapScaleOffset.w;
+                    uv2s[mappedIndex].x += lightmapScaleOffset.z;
+                    uv2s[mappedIndex].y += lightmapScaleOffset.w;
                 }
             }
 
