@@ -71,7 +71,7 @@ namespace DressDesigner
         {
             lastInstantiateId++;
             acc.instantiateId = lastInstantiateId;
-            GameObject go = Instantiate(accessoryPrefab) as GameObject;
+            GameObject go = Instantiate(accessoryPrefab);
             go.name = acc.name + "_" + acc.instantiateId;
             go.transform.SetParent(rootOfAccessories);
             go.transform.position = position;

@@ -19,7 +19,7 @@ namespace DressDesigner{
         private void Start() {
             // Instantiated so the warning material is a private copy per accessory, while the
             // blink material is shared as is.
-            wrongPositionMaterial = (Material)Instantiate(GlobalVariables.materials["WrongPosition"]);
+            wrongPositionMaterial = Instantiate(GlobalVariables.materials["WrongPosition"]);
             wrongPositionMaterialForBlink = GlobalVariables.materials["WrongPosChangeColor"];
             accessoriesMenagerScript = GameObject.Find("ScriptsHolder").GetComponent<AccessoriesMenager>();
         }

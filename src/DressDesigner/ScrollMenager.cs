@@ -640,7 +640,7 @@ namespace DressDesigner
             }
             foreach(SaveItem sItem in GlobalVariables.listSaveItem)
             {
-                GameObject new_item = Instantiate(go) as GameObject;
+                GameObject new_item = Instantiate(go);
                 new_item.transform.SetParent(content.transform);
                 new_item.SetActive(true);
                 new_item.name = "Button_" + sItem.indexName;
