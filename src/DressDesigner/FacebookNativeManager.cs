@@ -238,8 +238,7 @@ namespace DressDesigner {
         }
 
         public GameObject GetNativeAd() {
-            GameObject go = null;
-            return go;
+            return null;
         }
     }
 }
