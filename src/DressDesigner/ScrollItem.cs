@@ -121,7 +121,7 @@ public class ScrollItem : MonoBehaviour {
 				ClearScrollItem ();
 			
 				bool lockedElement = false;
-				int num2 = PrepareThumb (out lockedElement);
+				int id = PrepareThumb (out lockedElement);
 				// Out-of-range slots still prepare a thumbnail from the wrapped index, but stay
 				// hidden. Only slots 0 to num-1 are shown and labelled with the entry id.
 				if(myCurrentCardNum < 0 || myCurrentCardNum >= num)
@@ -134,7 +134,7 @@ public class ScrollItem : MonoBehaviour {
 						lockedElement = true;
 					}
 					// The label shows the entry's own id, not the index it was reached by.
-					transform.Find ("ID").GetComponent<TextMesh> ().text = num2.ToString ();
+					transform.Find ("ID").GetComponent<TextMesh> ().text = id.ToString ();
 				}
 			}
 		}
@@ -978,7 +978,7 @@ public class ScrollItem : MonoBehaviour {
 				cO = GlobalVariables.listOfStandardClothes[i];
 		}
 		
-		Sprite s  = null;
+		Sprite logo  = null;
 		
 		Store StoreRef = null;
 		
@@ -993,20 +993,20 @@ public class ScrollItem : MonoBehaviour {
 		// An idOfStore of -1 means the order has no store, so no logo is looked up.
 		if(cO != null && cO.idOfStore != -1)
 		{
-			foreach(Sprite m1 in scrollMenagerSctipt.listOfStoreLogo)
+			foreach(Sprite sprite in scrollMenagerSctipt.listOfStoreLogo)
 			{
-				if(m1.name == StoreRef.nameOfthumb)
+				if(sprite.name == StoreRef.nameOfthumb)
 				{
-					s = m1;
+					logo = sprite;
 				}
 			}
 		}
 		
-		ImageLogo.sprite = s;
+		ImageLogo.sprite = logo;
 		
 		Color c = Color.white;
 		// With no logo, the image is made fully transparent instead of showing a blank sprite.
-		if(s == null)
+		if(logo == null)
 			c.a = 0;
 		else
 			c.a = 1;
