@@ -130,7 +130,7 @@ namespace DressDesigner
         void DeleteOrder(SaveItem sItem)
         {
             ClothesOrder cOrderToDelete = null;
-            String folder = String.Empty;
+            String path = String.Empty;
             int index = -1;
             // The loop does not break, so if several orders share the XML_ID, the last match is
             // the one removed.
@@ -169,28 +169,28 @@ namespace DressDesigner
             if (cOrderToDelete != null)
             {
                 // Thumbnails for both kinds of order are looked up under the Dresses folder.
-                folder = Path.Combine(Parser.GetDataPath(true), @"OrderThumbs/Dresses/Order_" + cOrderToDelete.XML_ID + ".png");
-                if (File.Exists(folder))
+                path = Path.Combine(Parser.GetDataPath(true), @"OrderThumbs/Dresses/Order_" + cOrderToDelete.XML_ID + ".png");
+                if (File.Exists(path))
                 {
-                    File.Delete(folder);
+                    File.Delete(path);
                 }
                 else
                 {
-                    Debug.Log("Ne postoji putanja do thumbnaila za sacuvan dizajn:  " + folder);
+                    Debug.Log("Ne postoji putanja do thumbnaila za sacuvan dizajn:  " + path);
                 }
                 // Each part's diffuse texture is stored as a png named after the texture, so every
                 // part file is deleted as well.
                 foreach (DressPartDesign dpd in cOrderToDelete.desingOfParts)
                 {
-                    folder = Path.Combine(Parser.GetDataPath(true), @"Orders/Dresses/");
-                    folder += dpd.nameOfDiffuseTex + ".png";
-                    if (File.Exists(folder))
+                    path = Path.Combine(Parser.GetDataPath(true), @"Orders/Dresses/");
+                    path += dpd.nameOfDiffuseTex + ".png";
+                    if (File.Exists(path))
                     {
-                        File.Delete(folder);
+                        File.Delete(path);
                     }
                     else
                     {
-                        Debug.Log("Ne postoji putanja do thumbnaila za sacuvan dizajn:  " + folder);
+                        Debug.Log("Ne postoji putanja do thumbnaila za sacuvan dizajn:  " + path);
                     }
 
                 }
@@ -784,8 +784,8 @@ namespace DressDesigner
 
 
 
-            Transform parentTransform2 = GameObject.Find("Canvas").transform.Find("SelectModels").Find("DressMap");
-            foreach (Transform child in parentTransform2)
+            Transform dressMap = GameObject.Find("Canvas").transform.Find("SelectModels").Find("DressMap");
+            foreach (Transform child in dressMap)
             {
                 if (child.name != "Background")
                     child.GetChild(0).GetComponent<Image>().enabled = false;
