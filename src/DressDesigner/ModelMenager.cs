@@ -292,11 +292,11 @@ namespace DressDesigner
                         // Stays empty when no store has the order's idOfStore; SaveToShop then
                         // treats the design as a standard cloth.
                         string nameOfStore = string.Empty;
-                        foreach (Store s1 in GlobalVariables.listOfStores)
+                        foreach (Store store in GlobalVariables.listOfStores)
                         {
-                            if (s1.id == tmpOrder.idOfStore)
+                            if (store.id == tmpOrder.idOfStore)
                             {
-                                nameOfStore = s1.nameOfStore;
+                                nameOfStore = store.nameOfStore;
                             }
                         }
                         SaveToShop(nameOfStore);
