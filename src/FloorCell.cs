@@ -35,7 +35,7 @@ public class FloorCell : ElementObject
 		Material[] mats = (refToModel.GetComponent<MeshRenderer> ()).sharedMaterials;
 		// The angle goes to the shader in radians, so 90 degrees is sent as about 1.5708; slot 1
 		// of the renderer must hold the floor material.
-		mats[1].SetFloat("_Angle", (float)(currentRotation * Mathf.Deg2Rad));
+		mats[1].SetFloat("_Angle", currentRotation * Mathf.Deg2Rad);
 		(refToModel.GetComponent<MeshRenderer>()).sharedMaterials = mats;
 	}
 

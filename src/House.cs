@@ -63,13 +63,13 @@ public class House {
 		// of the template's. This keeps the look the player last gave that kind of element.
 		ElementObject returnedLastPlacedElement = floor.ReturnCreatedElement(el);
 
-		newElement.refToModel = MonoBehaviour.Instantiate (el.refToModel) as GameObject;
+		newElement.refToModel = MonoBehaviour.Instantiate (el.refToModel);
 		
 		if (returnedLastPlacedElement != null) {
 			// DestroyImmediate removes the template's "Model" now, so the later Find("Model")
 			// calls see only the copied one.
 			UnityEngine.Object.DestroyImmediate(newElement.refToModel.transform.Find("Model").gameObject);
-			GameObject model= MonoBehaviour.Instantiate(returnedLastPlacedElement.refToModel.transform.Find ("Model").gameObject, Vector3.zero, returnedLastPlacedElement.refToModel.transform.Find ("Model").transform.rotation)  as GameObject;
+			GameObject model= MonoBehaviour.Instantiate(returnedLastPlacedElement.refToModel.transform.Find ("Model").gameObject, Vector3.zero, returnedLastPlacedElement.refToModel.transform.Find ("Model").transform.rotation);
 			model.name = "Model";
 			model.transform.SetParent(newElement.refToModel.transform);
 			model.transform.localPosition = Vector3.zero;
@@ -152,7 +152,7 @@ public class House {
 		ElementObject newElement = new ElementObject ();
 		newElement.SetValues (el);
 
-		newElement.refToModel = MonoBehaviour.Instantiate (el.refToModel) as GameObject;
+		newElement.refToModel = MonoBehaviour.Instantiate (el.refToModel);
 		newElement.InstantiateMaterials ();
 		newElement.refToModel.name = objectName;
 		newElement.refToModel.transform.SetParent (parentOfInstantiatedElements);

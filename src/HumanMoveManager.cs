@@ -237,7 +237,7 @@ public void Move(Vector3 move)
     {
         if (instantiate)
         {
-            currentBox = Instantiate(box) as GameObject;
+            currentBox = Instantiate(box);
             currentBox.SetActive(true);
         }
         else
@@ -256,7 +256,7 @@ public void Move(Vector3 move)
     {
         if (instantiate)
         {
-            currentCloth = Instantiate(cloth) as GameObject;
+            currentCloth = Instantiate(cloth);
         }
         else
         {

@@ -14,7 +14,7 @@ public class ParticlesManager : MonoBehaviour {
 
 	public void LerpParticle (Transform from, Transform to, string kind, int amount) {
 		GameObject prefab = kind == "Coins" ? coinsParticle : expParticle;
-		GameObject particle = Instantiate (prefab, from.position, Quaternion.identity) as GameObject;
+		GameObject particle = Instantiate (prefab, from.position, Quaternion.identity);
 		particle.SetActive (true);
 		StartCoroutine (Lerp (particle.transform, from.position, to));
 	}
