@@ -112,9 +112,9 @@ public class Floor : ElementObject
 
 	public ElementObject ReturnCreatedElement(ElementObject el)
 	{
-		foreach (ElementObject elTmp in listOfElements) {
-			if (elTmp.XML_ID == el.XML_ID && elTmp.category == el.category) {
-				return elTmp;
+		foreach (ElementObject placedEl in listOfElements) {
+			if (placedEl.XML_ID == el.XML_ID && placedEl.category == el.category) {
+				return placedEl;
 			}
 		}
 
@@ -139,11 +139,11 @@ public class Floor : ElementObject
 		}
 		// The upper element must already be in the dictionary, or the lookup throws.
 		if (el.isHolderForUpperElement && el.refToUpperElement != null) {
-			ElementObject tmpHolderEl = dicOfElements[el.refToUpperElement.id];
-			ElementObject tmpHolded = dicOfElements[el.id];
-			tmpHolderEl.refToHolderElement = tmpHolded;
-			dicOfElements.Remove(tmpHolderEl.id);
-			dicOfElements.Add(tmpHolderEl.id, tmpHolderEl);
+			ElementObject upperElement = dicOfElements[el.refToUpperElement.id];
+			ElementObject holderElement = dicOfElements[el.id];
+			upperElement.refToHolderElement = holderElement;
+			dicOfElements.Remove(upperElement.id);
+			dicOfElements.Add(upperElement.id, upperElement);
 		}
 	}
 
@@ -157,13 +157,13 @@ public class Floor : ElementObject
 			}
 		}
 		if (dicOfElements[elId].up || dicOfElements[elId].isSink) {
-			ElementObject tmpEl = dicOfElements[elId].refToHolderElement;
-			if (tmpEl != null) {
-				if (elId == tmpEl.refToUpperElement.id) {
-					tmpEl.refToUpperElement = null;
+			ElementObject holderElement = dicOfElements[elId].refToHolderElement;
+			if (holderElement != null) {
+				if (elId == holderElement.refToUpperElement.id) {
+					holderElement.refToUpperElement = null;
 				}
 				if (dicOfElements[elId].isSink) {
-					tmpEl.refToModel.transform.Find("Model").Find("board").gameObject.SetActive(true);
+					holderElement.refToModel.transform.Find("Model").Find("board").gameObject.SetActive(true);
 				}
 			}
 		}

@@ -184,8 +184,8 @@ public class House {
 
 	public List<WallCell> GetOuterWallCells () {
 		List<WallCell> wallCells = new List<WallCell> ();
-		Floor floor1 = GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor];
-		foreach (Wall wall in floor1.listOfOuterWalls) {
+		Floor floor = GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor];
+		foreach (Wall wall in floor.listOfOuterWalls) {
 			foreach (WallCell cell in wall.listOfWallCells) {
 				wallCells.Add (cell);
 			}
