@@ -18,12 +18,12 @@ public class HouseManager : MonoBehaviour {
 
     private void GetDressBackedMashes(Transform root)
     {
-        MeshFilter mr = root.GetComponent<MeshFilter>();
-        if (mr != null)
+        MeshFilter meshFilter = root.GetComponent<MeshFilter>();
+        if (meshFilter != null)
         {
             // Dictionary.Add throws on a repeated key, so node names in the backed prefab must be
             // unique.
-            dicOfDressBackedMeshes.Add(root.name, mr.sharedMesh);
+            dicOfDressBackedMeshes.Add(root.name, meshFilter.sharedMesh);
         }
 
         foreach (Transform child in root)
@@ -127,12 +127,12 @@ public class HouseManager : MonoBehaviour {
         dicOfParts["RHand"].SetActive(true);
         // All meshes except the hands are cleared first, so parts not named in the order end up
         // empty.
-        foreach (GameObject tmpPart in dicOfParts.Values)
+        foreach (GameObject part in dicOfParts.Values)
         {
 
-            if (!tmpPart.name.Contains("Hand"))
+            if (!part.name.Contains("Hand"))
             {
-                tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMesh = null;
+                part.GetComponent<SkinnedMeshRenderer>().sharedMesh = null;
             }
 
         }
@@ -141,28 +141,28 @@ public class HouseManager : MonoBehaviour {
         {
 
             string nameOfMesh = dpt.nameOfModel;
-            GameObject tmpPart = dicOfParts[dpt.typeOfDress];
+            GameObject part = dicOfParts[dpt.typeOfDress];
             // A model name with no loaded mesh leaves that part empty.
             if (dicOfDressMeshes.ContainsKey(nameOfMesh))
             {
-                tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMesh = dicOfDressMeshes[nameOfMesh];
+                part.GetComponent<SkinnedMeshRenderer>().sharedMesh = dicOfDressMeshes[nameOfMesh];
                 if (dpt.typeOfDress == "DressBottom")
                 {
                     // A bottom with one submesh keeps only the cloth material. One with more
                     // submeshes keeps originalSkin in the second slot.
-                    if (tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMesh.subMeshCount == 1)
+                    if (part.GetComponent<SkinnedMeshRenderer>().sharedMesh.subMeshCount == 1)
                     {
-                        Material[] tempMatArray = tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
-                        tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0] };
+                        Material[] tempMatArray = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0] };
                     }
                     else
                     {
-                        Material[] tempMatArray = tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
-                        tmpPart.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0], originalSkin };
+                        Material[] tempMatArray = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0], originalSkin };
                     }
                 }
 
-                SetDiffuseTextureToDressPart(tmpPart, dpt.nameOfDiffuseTex, dpt.nameOfModel);
+                SetDiffuseTextureToDressPart(part, dpt.nameOfDiffuseTex, dpt.nameOfModel);
 
                 // A sleeve covers the hand, so the matching hand is hidden. Both hands are
                 // re-enabled at the top for each new order.
@@ -184,32 +184,32 @@ public class HouseManager : MonoBehaviour {
     /// </summary>
     public void SetClothOrderToPartsBacked(Dictionary<string, GameObject> dicOfParts, ClothesOrder order)
     {
-        foreach (GameObject tmpPart in dicOfParts.Values)
+        foreach (GameObject part in dicOfParts.Values)
         {
-            tmpPart.GetComponent<MeshFilter>().sharedMesh = null;
+            part.GetComponent<MeshFilter>().sharedMesh = null;
         }
         foreach (DressPartDesign dpt in order.desingOfParts)
         {
             string nameOfMesh = dpt.nameOfModel;
-            GameObject tmpPart = dicOfParts[dpt.typeOfDress];
+            GameObject part = dicOfParts[dpt.typeOfDress];
             if (dicOfDressBackedMeshes.ContainsKey(nameOfMesh))
             {
-                tmpPart.GetComponent<MeshFilter>().sharedMesh = dicOfDressBackedMeshes[nameOfMesh];
+                part.GetComponent<MeshFilter>().sharedMesh = dicOfDressBackedMeshes[nameOfMesh];
                 // The normal map is looked up by model name, so every model that reaches here must
                 // have an entry in dressPartsNormalMaps.
-                SetDiffuseTextureToDressPart(tmpPart, dpt.nameOfDiffuseTex, dpt.nameOfModel);
+                SetDiffuseTextureToDressPart(part, dpt.nameOfDiffuseTex, dpt.nameOfModel);
             }
             else
             {
-                tmpPart.GetComponent<MeshFilter>().sharedMesh = null;
+                part.GetComponent<MeshFilter>().sharedMesh = null;
             }
         }
     }
 
-    public void SetDiffuseTextureToDressPart(GameObject tmpPart, string nameOfDiffuseTex, string nameOfModel)
+    public void SetDiffuseTextureToDressPart(GameObject part, string nameOfDiffuseTex, string nameOfModel)
     {
-        SkinnedMeshRenderer skinnedMeshRenderer = tmpPart.GetComponent<SkinnedMeshRenderer>();
-        MeshRenderer meshRenderer = tmpPart.GetComponent<MeshRenderer>();
+        SkinnedMeshRenderer skinnedMeshRenderer = part.GetComponent<SkinnedMeshRenderer>();
+        MeshRenderer meshRenderer = part.GetComponent<MeshRenderer>();
         string pathToTex = "Orders/Dresses/" + nameOfDiffuseTex;
         // Materials are cached by texture path, so every part using the same diffuse texture
         // shares one material instance.
@@ -257,12 +257,12 @@ public class HouseManager : MonoBehaviour {
         else
         {
             Texture2D diffuseTex = Resources.Load(pathToTex, typeof(Texture2D)) as Texture2D;
-            Material tempMat = new Material(GlobalVariables.dicOfShaders["ClothesShader"]);
+            Material newMat = new Material(GlobalVariables.dicOfShaders["ClothesShader"]);
             string pathToNormalTex = "DressNormalMaps/" + GlobalVariables.dressPartsNormalMaps[nameOfModel];
             Texture2D normalTex = Resources.Load(pathToNormalTex, typeof(Texture2D)) as Texture2D;
-            tempMat.SetTexture("_MainTex", diffuseTex);
-            tempMat.SetTexture("_NormalMap", normalTex);
-            dicOfCreatedMaterials.Add(pathToTex, tempMat);
+            newMat.SetTexture("_MainTex", diffuseTex);
+            newMat.SetTexture("_NormalMap", normalTex);
+            dicOfCreatedMaterials.Add(pathToTex, newMat);
             if (skinnedMeshRenderer != null)
             {
                 Material[] originalMatArr = skinnedMeshRenderer.sharedMaterials;
@@ -270,13 +270,13 @@ public class HouseManager : MonoBehaviour {
                 {
                     if (originalMatArr[1].name.Contains("Skin") || originalMatArr[1].name.Contains("MannequinMat"))
                     {
-                        skinnedMeshRenderer.material = tempMat;
+                        skinnedMeshRenderer.material = newMat;
                         ReverseMaterials(skinnedMeshRenderer);
                     }
                     else
                     {
                         Material[] currentMats = skinnedMeshRenderer.materials;
-                        currentMats[1] = tempMat;
+                        currentMats[1] = newMat;
                         skinnedMeshRenderer.materials = currentMats;
                     }
                 }
@@ -286,13 +286,13 @@ public class HouseManager : MonoBehaviour {
                     {
                         ReverseMaterials(skinnedMeshRenderer);
                     }
-                    skinnedMeshRenderer.material = tempMat;
+                    skinnedMeshRenderer.material = newMat;
                 }
 
             }
             else
             {
-                meshRenderer.material = tempMat;
+                meshRenderer.material = newMat;
             }
         }
     }
@@ -322,11 +322,11 @@ public class HouseManager : MonoBehaviour {
         // real floor is selected.
         if (GlobalVariables.house.currentFloor < GlobalVariables.house.listOfFloors.Count)
         { 
-            foreach (Wall tmpWall in GlobalVariables.house.mainRoom.listOuterWalls)
+            foreach (Wall wall in GlobalVariables.house.mainRoom.listOuterWalls)
             {
-                tmpWall.ShowHideEndPole(disable);
-                tmpWall.ShowHideStartPole(disable);
-                tmpWall.ShowHideWall(disable);
+                wall.ShowHideEndPole(disable);
+                wall.ShowHideStartPole(disable);
+                wall.ShowHideWall(disable);
             }
         }
     }
@@ -388,11 +388,11 @@ public class HouseManager : MonoBehaviour {
     }
 
     public void ShowAllOuterWalls(bool show) {
-        foreach (Wall tmpWall in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfOuterWalls)
+        foreach (Wall wall in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfOuterWalls)
         {
-            tmpWall.ShowHideEndPole(show);
-            tmpWall.ShowHideStartPole(show);
-            tmpWall.ShowHideWall(show);
+            wall.ShowHideEndPole(show);
+            wall.ShowHideStartPole(show);
+            wall.ShowHideWall(show);
         }
     }
     public void ShowHideOuterWalls() {
@@ -400,16 +400,16 @@ public class HouseManager : MonoBehaviour {
         // Skipped in the roof view, where currentFloor would index past the end of listOfFloors.
         if (GlobalVariables.house.currentFloor < GlobalVariables.house.listOfFloors.Count)
         {
-            foreach (Wall tmpWall in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfOuterWalls)
+            foreach (Wall wall in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfOuterWalls)
             {
-                Vector3 tmpDir = tmpWall.ReturnDirenction();
-                Vector3 tmpCameraDirection = cameraTransform.forward;
+                Vector3 wallDirection = wall.ReturnDirenction();
+                Vector3 cameraDirection = cameraTransform.forward;
                 // Both vectors are flattened, so camera pitch does not affect the angle. For
                 // example, wall direction (1,0,0) and camera forward (1,-1,1) flatten to an angle
                 // of 45, so the wall is shown.
-                tmpCameraDirection.y = 0;
-                tmpDir.y = 0;
-                float angle = Vector3.Angle(tmpDir, tmpCameraDirection);
+                cameraDirection.y = 0;
+                wallDirection.y = 0;
+                float angle = Vector3.Angle(wallDirection, cameraDirection);
                 bool show = false;
                 // Walls less than 90 degrees from the flat camera forward show, the one it looks
                 // straight at included; those at exactly 90 degrees are hidden.
@@ -417,7 +417,7 @@ public class HouseManager : MonoBehaviour {
                 {
                     show = true;
                 }
-                tmpWall.ShowHideWall(show);
+                wall.ShowHideWall(show);
             }
         }
     }
@@ -492,7 +492,7 @@ public class HouseManager : MonoBehaviour {
         // to listOfWallElements.
         GlobalVariables.house.currentSelectedElement = currentFloorStructure.listOfWallElements[currentFloorStructure.listOfWallElements.Count - 1];
 
-        ElementObject tmp = GlobalVariables.house.currentSelectedElement;
+        ElementObject wallElement = GlobalVariables.house.currentSelectedElement;
         SC.menuManager.OpenElementScroll(false);
         SC.menuManager.ShowEditElementBtns(true);
         Vector3 pos = MoveHouseElementToCenterOfScreen();
@@ -503,35 +503,35 @@ public class HouseManager : MonoBehaviour {
 
         }
 
-        tmp.SetCurrentPosition(pos);
+        wallElement.SetCurrentPosition(pos);
 
-        tmp.onStickyWallCells = new List<WallCell>();
+        wallElement.onStickyWallCells = new List<WallCell>();
         SC.houseManager.editElement = true;
         SC.houseManager.editMaterial = false;
         SC.editElementManager.editElementPosition = GlobalVariables.house.currentSelectedElement.CalculateCenterOfModel();
-        GlobalVariables.house.FocusCurrentSelectedElementOnGrid(tmp.refToModel);
+        GlobalVariables.house.FocusCurrentSelectedElementOnGrid(wallElement.refToModel);
 
 
         SC.editElementManager.UpdateWallElementRotation();
-        tmp.refToModel.transform.localEulerAngles = new Vector3(0, tmp.GetCurrentRotation(), 0);
+        wallElement.refToModel.transform.localEulerAngles = new Vector3(0, wallElement.GetCurrentRotation(), 0);
         // The cell list is rebuilt only after the rotation is applied, because the rotation
         // decides which wall cells are covered.
-        tmp.onStickyWallCells = new List<WallCell>(tmp.FindWallCellsWhereIsWallElement(true, true, false, false));
+        wallElement.onStickyWallCells = new List<WallCell>(wallElement.FindWallCellsWhereIsWallElement(true, true, false, false));
         
-        tmp.UseMaterialsFromWall();
+        wallElement.UseMaterialsFromWall();
             
 
         // Each covered wall cell keeps a back reference to this element.
-        foreach (WallCell wc in tmp.onStickyWallCells) {
-            wc.refToWallElement = tmp;
+        foreach (WallCell wc in wallElement.onStickyWallCells) {
+            wc.refToWallElement = wallElement;
         }
-        tmp.ShowHideWallCells(false);
-        bool selectRotationButton = tmp.FindWallCellForWallElement(tmp.onStickyWallCells);
+        wallElement.ShowHideWallCells(false);
+        bool selectRotationButton = wallElement.FindWallCellForWallElement(wallElement.onStickyWallCells);
         SC.menuManager.ShowEditElementRotateBtn(!selectRotationButton);
         if (el.category == "FashionWindows") {
-            SC.storageManager.AddShowWindows(tmp);
+            SC.storageManager.AddShowWindows(wallElement);
         }
-        SC.materialManager.GlowElementToRed(!tmp.IsOnCorrectPosition(), tmp);
+        SC.materialManager.GlowElementToRed(!wallElement.IsOnCorrectPosition(), wallElement);
         SC.cameraManager.SetPositionToFocus(GlobalVariables.house.currentSelectedElement.CalculateCenterOfModel());
         SC.editElementManager.DisableDeleteBtn(GlobalVariables.house.currentSelectedElement, true);
     }
@@ -632,8 +632,8 @@ public class HouseManager : MonoBehaviour {
             {
                 if (currentFloor.dicOfElements.ContainsKey(GlobalVariables.house.currentSelectedElement.id))
                 {
-                    ElementObject tempEl = currentFloor.dicOfElements[GlobalVariables.house.currentSelectedElement.id];
-                    tempEl.SetValues(GlobalVariables.house.currentSelectedElement);
+                    ElementObject storedElement = currentFloor.dicOfElements[GlobalVariables.house.currentSelectedElement.id];
+                    storedElement.SetValues(GlobalVariables.house.currentSelectedElement);
 
                     foreach (ElementObject element in currentFloor.listOfElements)
                     {
@@ -649,8 +649,8 @@ public class HouseManager : MonoBehaviour {
             {
                 if (currentFloor.dicOfWallElements.ContainsKey(GlobalVariables.house.currentSelectedElement.id))
                 {
-                    ElementObject tempEl = currentFloor.dicOfWallElements[GlobalVariables.house.currentSelectedElement.id];
-                    tempEl.SetValues(GlobalVariables.house.currentSelectedElement);
+                    ElementObject storedElement = currentFloor.dicOfWallElements[GlobalVariables.house.currentSelectedElement.id];
+                    storedElement.SetValues(GlobalVariables.house.currentSelectedElement);
                     foreach (ElementObject element in currentFloor.listOfWallElements)
                     {
                         if (GlobalVariables.house.currentSelectedElement.id == element.id)
