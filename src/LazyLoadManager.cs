@@ -117,7 +117,7 @@ public class LazyLoadManager : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 
 		foreach(Transform t in transform.GetComponent<ScrollRect>().transform.GetChild(0).GetChild(0).transform) {
 			if(t.gameObject.activeSelf) {
-				LazyLoadManager temp = t.GetComponent<LazyLoadManager>();
+				LazyLoadManager item = t.GetComponent<LazyLoadManager>();
 
 				startX = t.GetComponent<RectTransform>().rect.width + spacing;
 
@@ -130,14 +130,14 @@ public class LazyLoadManager : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 				    elementEndPosition > contentXEndPosition + startX) ||
 				   (elementStartPosition < contentXStartPosition + startX &&
 				    elementEndPosition < contentXStartPosition + startX)) {
-					temp.hideDisabledElements = true;
-					temp.showDisabledElements = false;
+					item.hideDisabledElements = true;
+					item.showDisabledElements = false;
 				}
 				else {
-					temp.hideDisabledElements = false;
-					temp.showDisabledElements = true;
+					item.hideDisabledElements = false;
+					item.showDisabledElements = true;
 				}
-				temp.DisableImagaes();
+				item.DisableImagaes();
 			}
 		}
 	}

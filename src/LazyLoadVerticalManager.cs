@@ -120,7 +120,7 @@ public class LazyLoadVerticalManager : MonoBehaviour, IPointerUpHandler, IPointe
 
 			var t = actTransform[i];
 
-			LazyLoadVerticalManager temp = t.GetComponent<LazyLoadVerticalManager>();
+			LazyLoadVerticalManager item = t.GetComponent<LazyLoadVerticalManager>();
 
 			startX = t.GetComponent<RectTransform>().rect.height + spacing;
 
@@ -134,28 +134,28 @@ public class LazyLoadVerticalManager : MonoBehaviour, IPointerUpHandler, IPointe
 				visibility = false;
 				notVisibility = true;
 
-				temp.hideDisabledElements = true;
-				temp.showDisabledElements = false;
+				item.hideDisabledElements = true;
+				item.showDisabledElements = false;
 			}
 			else {
 				visibility = true;
 				notVisibility = false;
 
-				temp.hideDisabledElements = false;
-				temp.showDisabledElements = true;
+				item.hideDisabledElements = false;
+				item.showDisabledElements = true;
 			}
-			temp.DisableImagaes();
+			item.DisableImagaes();
 
 			//apply the same visibility to the rest of the row
 			for(int j = 1; j < numOfColumns; j++) {
 				// The last row may be partial, so indices past the list end are skipped.
 				if(i + j < actTransform.Count) {
-					Transform tempT = actTransform[i+j];
-					LazyLoadVerticalManager temp1 = tempT.GetComponent<LazyLoadVerticalManager>();
+					Transform rowTransform = actTransform[i+j];
+					LazyLoadVerticalManager rowItem = rowTransform.GetComponent<LazyLoadVerticalManager>();
 
-					temp1.hideDisabledElements = notVisibility;
-					temp1.showDisabledElements = visibility;
-					temp1.DisableImagaes();
+					rowItem.hideDisabledElements = notVisibility;
+					rowItem.showDisabledElements = visibility;
+					rowItem.DisableImagaes();
 				}
 			}
 		}
