@@ -141,14 +141,14 @@ public class FashionWindowManager : MonoBehaviour
 				
 				dicOfDressParts[nameOfManequin]["DressBottom"].GetComponent<SkinnedMeshRenderer>().sharedMaterials = newMats;
 			}
-			int stateMashHash = refToDressMannequin[nameOfManequin].GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash;
+			int stateHash = refToDressMannequin[nameOfManequin].GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash;
             
             
 			// Starting the current animator state at a random point keeps mannequins out of step.
 			float randomNormalizedTime = UnityEngine.Random.Range(0.0f,1.0f);
             
             Debug.Log("NORMALIZED TIME " + randomNormalizedTime);
-			refToDressMannequin[nameOfManequin].GetComponent<Animator>().Play(stateMashHash, 0, randomNormalizedTime);
+			refToDressMannequin[nameOfManequin].GetComponent<Animator>().Play(stateHash, 0, randomNormalizedTime);
 		
 		}
 	}
@@ -257,11 +257,11 @@ public class FashionWindowManager : MonoBehaviour
 
 					GameObject dress = dicOfDressParts[nameOfManequine][baseType];
 					SkinnedMeshRenderer smr = dress.GetComponent<SkinnedMeshRenderer>();
-					Texture2D dirt =  Resources.Load("Orders/Dresses/" + fileName, typeof(Texture2D)) as Texture2D;
+					Texture2D texture =  Resources.Load("Orders/Dresses/" + fileName, typeof(Texture2D)) as Texture2D;
 					// Reading material gives this renderer its own material instance, so the
 					// texture change does not reach other renderers.
 					Material newMat = smr.material;
-					newMat.SetTexture("_Diffuse", dirt);
+					newMat.SetTexture("_Diffuse", texture);
 
 					smr.sharedMaterial = newMat;
 					dress.SetActive(true);
