@@ -1043,16 +1043,16 @@ public class HumanManager : MonoBehaviour
             chosenObj = FindElementObj(root.parent);
         }
 
-        ElementObject chosenObj2 = null;
+        ElementObject elementOnFloor = null;
 
         foreach (ElementObject el in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfElements)
         {
             if (el.id == chosenObj.id)
             {
-                chosenObj2 = el;
+                elementOnFloor = el;
             }
         }
-        return chosenObj2;
+        return elementOnFloor;
     }
     public void HideWallsThatCoverHuman()
     {

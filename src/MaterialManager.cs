@@ -308,10 +308,10 @@ public class MaterialManager : MonoBehaviour
 	
 	public List<Material> GetListOfMaterialsFromGameObject(GameObject refToGameObject)
 	{
-		List<Material> list2 = new List<Material>( GetListOfMaterialsFromGameObjectRec(refToGameObject));
+		List<Material> allMaterials = new List<Material>( GetListOfMaterialsFromGameObjectRec(refToGameObject));
 		// Distinct removes repeats, since the recursion can collect the same material more than
 		// once.
-		List<Material> list = new List<Material>(list2.Distinct());
+		List<Material> list = new List<Material>(allMaterials.Distinct());
 		
 		return list;
 	}
