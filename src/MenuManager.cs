@@ -180,13 +180,13 @@ public class MenuManager : MonoBehaviour
         {
             stopAlert = true;
             // Takes the newest queued entry first, so alerts are shown last-in, first-out.
-            int lastIndex = listOfMessagesForAlert[listOfMessagesForAlert.Count - 1];
+            int lastMessageId = listOfMessagesForAlert[listOfMessagesForAlert.Count - 1];
             string lastComment = listOfCommentsForAlert[listOfCommentsForAlert.Count - 1];
             listOfMessagesForAlert.RemoveAt(listOfMessagesForAlert.Count - 1);
             listOfCommentsForAlert.RemoveAt(listOfCommentsForAlert.Count - 1);
             // The id indexes LanguageManager messages; an id out of range throws here, after the
             // entry has already been removed.
-            textOfAlert.text = LanguageManager.Instance.messages[lastIndex] + " " + lastComment;
+            textOfAlert.text = LanguageManager.Instance.messages[lastMessageId] + " " + lastComment;
             alertAnim.SetBool("Open", true);
             // Only the animator is closed after two seconds; stopAlert is not reset here.
             StartCoroutine(CloseAlertAfterSec(2f));
@@ -511,7 +511,7 @@ public class MenuManager : MonoBehaviour
         {
             // Reopening overwrites previousScroll, so it is saved and restored to keep
             // back-navigation pointing at the earlier scroll.
-            GameObject tmpGameObject = previousScroll;
+            GameObject savedPreviousScroll = previousScroll;
             switch (lastOpenedScroll)
             {
                 case "CategoryScroll":
@@ -530,7 +530,7 @@ public class MenuManager : MonoBehaviour
                     OpenOrderedClothesScroll(true);
                     break;
             }
-            previousScroll = tmpGameObject;
+            previousScroll = savedPreviousScroll;
         }
     }
 
