@@ -194,10 +194,10 @@ public class PopUpManager : MonoBehaviour
     /// Closes only the passed animator and leaves the flags unchanged, so a later ClosePopUp still
     /// sees orderArrived and closes the order pop-up.
     /// </summary>
-    IEnumerator CloseMessagePopUpAfterSec(Animator tmpAnimator)
+    IEnumerator CloseMessagePopUpAfterSec(Animator animator)
     {
         yield return new WaitForSeconds(durationOfPopUp);
-        tmpAnimator.SetBool("Open", false);
+        animator.SetBool("Open", false);
     }
 
     public void ShowPopWithQuestion(int idOfQuestion, string withArguments, bool showCancel, bool showOk)
@@ -421,7 +421,7 @@ public class PopUpManager : MonoBehaviour
                 }
             case 12:
                 {
-                    HouseMaterial tmpCurrentMat = GlobalVariables.dicOfFloorMaterials[GlobalVariables.house.currentSelectedFloorCell.currentMatID];
+                    HouseMaterial cellMaterial = GlobalVariables.dicOfFloorMaterials[GlobalVariables.house.currentSelectedFloorCell.currentMatID];
                     // The shader's "_Angle" holds radians. It is converted to whole degrees, so
                     // 1.5708 rad gives 90. The value is truncated, not rounded.
                     int rotation = (int)(GlobalVariables.house.currentSelectedFloorCell.refToModel.GetComponent<MeshRenderer>().sharedMaterials[1].GetFloat("_Angle") * Mathf.Rad2Deg);
@@ -430,9 +430,9 @@ public class PopUpManager : MonoBehaviour
                     foreach (var cell in GlobalVariables.house.mainRoom.listOfFloorCellsForRoom)
                     {
                         cell.SetCellRotation(rotation);
-                        GlobalVariables.house.mainRoom.SetMaterialOnFloorCell(cell.id, tmpCurrentMat.XML_ID);
+                        GlobalVariables.house.mainRoom.SetMaterialOnFloorCell(cell.id, cellMaterial.XML_ID);
                     }
-                    GlobalVariables.house.mainRoom.startFloorMat = tmpCurrentMat.XML_ID;
+                    GlobalVariables.house.mainRoom.startFloorMat = cellMaterial.XML_ID;
                     GlobalVariables.house.mainRoom.startFloorMatRotation = rotation;
                     GlobalVariables.house.FocusCurrentCellOnGrid(-1, -1);
                     SC.menuManager.ShowEditElementBtns(false);
@@ -617,21 +617,21 @@ public class PopUpManager : MonoBehaviour
         }
     }
 
-    void UpdateSkippedOrder(ClothesOrder tmpOrder)
+    void UpdateSkippedOrder(ClothesOrder skippedOrder)
     {
-        tmpOrder.arrived = true;
+        skippedOrder.arrived = true;
         // orderedTime is set back by the full order duration, so the elapsed time already equals
         // numOfSecToFinishOrder. For a 600 s order it becomes now minus 600 s.
-        tmpOrder.orderedTime = DateTime.Now.AddSeconds(tmpOrder.numOfSecToFinishOrder * -1);
-        SC.menuManager.ShowAlertWithMessageAndComment(0, tmpOrder.nameOfOrder);
-        Debug.Log("DELIVERED " + tmpOrder.id);
+        skippedOrder.orderedTime = DateTime.Now.AddSeconds(skippedOrder.numOfSecToFinishOrder * -1);
+        SC.menuManager.ShowAlertWithMessageAndComment(0, skippedOrder.nameOfOrder);
+        Debug.Log("DELIVERED " + skippedOrder.id);
         // The arrived state is passed to storage before the scroll item is refreshed, so the item
         // shows the delivered order.
-        SC.storageManager.UpdateArrived(tmpOrder);
-        SC.storageManager.UpdateArrivedOrder(tmpOrder);
-        if (tmpOrder.refToScrollItem != null)
+        SC.storageManager.UpdateArrived(skippedOrder);
+        SC.storageManager.UpdateArrivedOrder(skippedOrder);
+        if (skippedOrder.refToScrollItem != null)
         {
-            tmpOrder.refToScrollItem.GetComponent<ScrollItem>().SetCurrentOrderedClothes(tmpOrder);
+            skippedOrder.refToScrollItem.GetComponent<ScrollItem>().SetCurrentOrderedClothes(skippedOrder);
         }
         else
         {
@@ -657,28 +657,28 @@ public class PopUpManager : MonoBehaviour
         }
     }
 
-    void UpdateSkippedLearningOrder(ClothesOrder tmpOrder)
+    void UpdateSkippedLearningOrder(ClothesOrder skippedOrder)
     {
-        tmpOrder.learned = true;
+        skippedOrder.learned = true;
         // startLearning is moved back by the old learning time before timeForLearning is set to 0.
         // Reversing the two lines would move it by 0.
-        tmpOrder.startLearning = DateTime.Now.AddSeconds(tmpOrder.timeForLearning * -1);
-        tmpOrder.timeForLearning = 0;
-        SC.storageManager.UpdateParsedOrders(tmpOrder);
-        SC.menuManager.ShowAlertWithMessageAndComment(1, tmpOrder.nameOfOrder);
-        SC.questManager.FinishLearnSubQuest(tmpOrder.category, tmpOrder.XML_ID);
+        skippedOrder.startLearning = DateTime.Now.AddSeconds(skippedOrder.timeForLearning * -1);
+        skippedOrder.timeForLearning = 0;
+        SC.storageManager.UpdateParsedOrders(skippedOrder);
+        SC.menuManager.ShowAlertWithMessageAndComment(1, skippedOrder.nameOfOrder);
+        SC.questManager.FinishLearnSubQuest(skippedOrder.category, skippedOrder.XML_ID);
         SC.scrollManger.RefreshSubQuestsPanel(SC.scrollManger.currentSelectedQuest);
         SC.scrollManger.RefreshQuestScroll();
-        if (tmpOrder.refToScrollItem != null)
+        if (skippedOrder.refToScrollItem != null)
         {
-            tmpOrder.refToScrollItem.GetComponent<ScrollItem>().SetCurrentOrder(tmpOrder);
+            skippedOrder.refToScrollItem.GetComponent<ScrollItem>().SetCurrentOrder(skippedOrder);
         }
         else
         {
             SC.scrollManger.RefreshOrdersScrollChangeClothes();
         }
         // The learn sub-quest is finished a second time here, after the scroll refresh.
-        SC.questManager.FinishLearnSubQuest(tmpOrder.category, tmpOrder.XML_ID);
+        SC.questManager.FinishLearnSubQuest(skippedOrder.category, skippedOrder.XML_ID);
     }
 
     /// <summary>
