@@ -224,10 +224,6 @@ public static partial class Parser
 	}
 
 	/// <summary>
-	/// Shop orders are listed by category and by store (the same objects in both); standard clothes,
-	/// the ones customers come in, have negative ids as the Dress Designer saves them.
-	/// </summary>
-	/// <summary>
 	/// The stores and the clothes orders (the shop and the Dress Designer read both).
 	/// </summary>
 	static void ParseStoresAndOrders()
@@ -239,6 +235,10 @@ public static partial class Parser
 		ParseClothOrders(Load(clothOrdersFile));
 	}
 
+	/// <summary>
+	/// Shop orders are listed by category and by store (the same objects in both); standard clothes,
+	/// the ones customers come in, have negative ids as the Dress Designer saves them.
+	/// </summary>
 	static void ParseClothOrders(XElement xml)
 	{
 		GlobalVariables.dicOfClothOredersByStores = GlobalVariables.listOfStores.ToDictionary(s => s.nameOfStore, s => new List<ClothesOrder>());
