@@ -152,13 +152,13 @@ public class HouseManager : MonoBehaviour {
                     // submeshes keeps originalSkin in the second slot.
                     if (part.GetComponent<SkinnedMeshRenderer>().sharedMesh.subMeshCount == 1)
                     {
-                        Material[] tempMatArray = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
-                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0] };
+                        Material[] materials = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0] };
                     }
                     else
                     {
-                        Material[] tempMatArray = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
-                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tempMatArray[0], originalSkin };
+                        Material[] materials = part.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+                        part.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0], originalSkin };
                     }
                 }
 
@@ -308,13 +308,13 @@ public class HouseManager : MonoBehaviour {
         matArr[1] = tmpMat;
         smr.sharedMaterials = matArr;
     }
-    void ReverseMaterials(MeshRenderer smr)
+    void ReverseMaterials(MeshRenderer meshRenderer)
     {
-        Material[] matArr = smr.sharedMaterials;
+        Material[] matArr = meshRenderer.sharedMaterials;
         Material tmpMat = matArr[0];
         matArr[0] = matArr[1];
         matArr[1] = tmpMat;
-        smr.sharedMaterials = matArr;
+        meshRenderer.sharedMaterials = matArr;
     }
 
     public void DisableOuterWalls(bool disable) {
@@ -539,28 +539,28 @@ public class HouseManager : MonoBehaviour {
     public Vector3 MoveHouseElementToCenterOfScreen() {
         Vector3 rayPosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
         RaycastHit hit;
-        Vector3 tempPos = Vector3.zero;
+        Vector3 centerPos = Vector3.zero;
         if (Physics.Raycast(SC.cameraManager.mainCamera.ScreenPointToRay(rayPosition), out hit, Mathf.Infinity, GlobalVariables.layerFloor))
         {
             // This reads currentSelectedElement, so the caller must set it before calling.
-            tempPos = FindNearestPositionOnFloorCell(hit.point, GlobalVariables.house.currentSelectedElement.stickyElement);
-            Debug.Log(hit.transform.name + "   " + tempPos);
+            centerPos = FindNearestPositionOnFloorCell(hit.point, GlobalVariables.house.currentSelectedElement.stickyElement);
+            Debug.Log(hit.transform.name + "   " + centerPos);
         }
         // If the ray misses the floor layer, Vector3.zero is returned.
-        return tempPos;
+        return centerPos;
 
     }
 
     public Vector3 FindNearestPositionOnFloorCell(Vector3 pos, bool sticky) {
-        Vector3 tempPos = new Vector3();
+        Vector3 nearestPos = new Vector3();
         if (sticky) {
-            tempPos = GetPosAndRotateSticky(pos);
+            nearestPos = GetPosAndRotateSticky(pos);
         } else {
             // Snaps each axis to the nearest multiple of 10, e.g. 23.7 becomes 20 and 35 becomes
             // 40. Mathf.RoundToInt sends .5 to the even integer, so 25 becomes 20.
-            tempPos = new Vector3(Mathf.RoundToInt(pos.x / 10f) * 10f, Mathf.RoundToInt(pos.y / 10f) * 10f, Mathf.RoundToInt(pos.z / 10f) * 10f);
+            nearestPos = new Vector3(Mathf.RoundToInt(pos.x / 10f) * 10f, Mathf.RoundToInt(pos.y / 10f) * 10f, Mathf.RoundToInt(pos.z / 10f) * 10f);
         }
-        return tempPos;
+        return nearestPos;
     }
 
     public Vector3 GetPosAndRotateSticky(Vector3 pos) {
