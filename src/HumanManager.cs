@@ -242,15 +242,15 @@ public class HumanManager : MonoBehaviour
         // slot count.
         if (dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMesh.subMeshCount == 1)
         {
-            Material[] tmpMat = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            Material[] materials = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
 
-            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tmpMat[0] };
+            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0] };
         }
         else
         {
-            Material[] tmpMat = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            Material[] materials = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
 
-            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tmpMat[0], originalSkin };
+            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0], originalSkin };
         }
 
         // This must follow every change to the main avatar's meshes and materials. The clone
