@@ -242,15 +242,15 @@ public class HumanManager : MonoBehaviour
         // slot count.
         if (dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMesh.subMeshCount == 1)
         {
-            Material[] tmpMat = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            Material[] materials = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
 
-            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tmpMat[0] };
+            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0] };
         }
         else
         {
-            Material[] tmpMat = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            Material[] materials = dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
 
-            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { tmpMat[0], originalSkin };
+            dressBottomHolder.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new Material[] { materials[0], originalSkin };
         }
 
         // This must follow every change to the main avatar's meshes and materials. The clone
@@ -1043,16 +1043,16 @@ public class HumanManager : MonoBehaviour
             chosenObj = FindElementObj(root.parent);
         }
 
-        ElementObject chosenObj2 = null;
+        ElementObject elementOnFloor = null;
 
         foreach (ElementObject el in GlobalVariables.house.listOfFloors[GlobalVariables.house.currentFloor].listOfElements)
         {
             if (el.id == chosenObj.id)
             {
-                chosenObj2 = el;
+                elementOnFloor = el;
             }
         }
-        return chosenObj2;
+        return elementOnFloor;
     }
     public void HideWallsThatCoverHuman()
     {
