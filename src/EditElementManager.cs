@@ -1033,7 +1033,7 @@ public class EditElementManager : MonoBehaviour
 				eo.onCorrectStickyWallCells = new List<WallCell>(eo.onStickyWallCells);
 			}
 			// The model's rotation and position on the spot become the stored valid state.
-			eo.SetCorrectRotation ((int)Mathf.RoundToInt (eo.refToModel.transform.localEulerAngles.y));
+			eo.SetCorrectRotation (Mathf.RoundToInt (eo.refToModel.transform.localEulerAngles.y));
 			eo.SetCorrectPosition (eo.refToModel.transform.position);
 			
 			// Money is charged for any element that is not yet both purchased and finished, so one
