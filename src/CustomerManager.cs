@@ -349,8 +349,7 @@ public class CustomerManager : MonoBehaviour
         // garment swap.
         skinMaterial = new Material(GlobalVariables.dicOfShaders["Skin"]);
         skinMaterial.SetColor("_Skin", skinColor);
-        var color = skinColor;
-        skinMaterial.SetColor("_Color", color);
+        skinMaterial.SetColor("_Color", skinColor);
 
         originalSkin = skinMaterial;
         shoesMats[0] = skinMaterial;
