@@ -556,16 +556,16 @@ public class EditElementManager : MonoBehaviour
 				}
 			}
 
-			Vector3 fwd = elementToUpdate.refToModel.transform.position;
-			fwd.y += 10;
+			Vector3 rayStart = elementToUpdate.refToModel.transform.position;
+			rayStart.y += 10;
 
 			bool holderExists = false;
 			RaycastHit hit1;
 			// Casts down from 10 units above the element to see whether a holder is still below
 			// it.
-			if (Physics.Raycast (fwd, -Vector3.up, out hit1, Mathf.Infinity, GlobalVariables.layerHolder))
+			if (Physics.Raycast (rayStart, -Vector3.up, out hit1, Mathf.Infinity, GlobalVariables.layerHolder))
 			{
-				Debug.DrawRay(fwd, -Vector3.up * 20f, Color.red, 20f);
+				Debug.DrawRay(rayStart, -Vector3.up * 20f, Color.red, 20f);
 				
 				holderExists = true;
 			}
@@ -574,13 +574,13 @@ public class EditElementManager : MonoBehaviour
 			// detached and the holder's slot is cleared.
 			if (!holderExists && indexOfElementThatHoldsCurrentElement != -1)
 			{
-				ElementObject eo2 = currentFloor.listOfElements [indexOfElementThatHoldsCurrentElement];
-				elementToUpdate.refToModel.transform.SetParent (eo2.refToModel.transform.parent);
-				eo2.refToUpperElement = null;
+				ElementObject holderElement = currentFloor.listOfElements [indexOfElementThatHoldsCurrentElement];
+				elementToUpdate.refToModel.transform.SetParent (holderElement.refToModel.transform.parent);
+				holderElement.refToUpperElement = null;
 				// The holder is removed and re-added under the same id so the dictionary entry
 				// points at this same object.
-				currentFloor.dicOfElements.Remove (eo2.id);
-				currentFloor.dicOfElements.Add (eo2.id, eo2);
+				currentFloor.dicOfElements.Remove (holderElement.id);
+				currentFloor.dicOfElements.Add (holderElement.id, holderElement);
 			}
 		}
 		
@@ -611,14 +611,14 @@ public class EditElementManager : MonoBehaviour
 	public void MoveStickyHouseElement (Vector3 changePositionTo)
     {
 		ElementObject eo = GlobalVariables.house.currentSelectedElement;
-		Vector3 hiperEdgePos = eo.refToModel.transform.position;
+		Vector3 prevPosition = eo.refToModel.transform.position;
 		eo.SetCurrentPosition (changePositionTo);
 		// If the position had to be reset, the element goes back to where it stood before this
 		// move.
 		bool positionChanged = eo.ResetPositionPosition ();
 		if (positionChanged)
         {
-			eo.SetCurrentPosition (hiperEdgePos);
+			eo.SetCurrentPosition (prevPosition);
 		}
         else
         {
@@ -970,11 +970,11 @@ public class EditElementManager : MonoBehaviour
 
 	private bool SetFloorCellMaterial ()
     {
-		bool material = true;
+		bool canPlaceObject = true;
 		HouseMaterial houseMaterial = SC.scrollManger.GetCurrentSelectedHouseMaterial ();
 
 		GlobalVariables.house.currentSelectedFloorCell = null;
-		return material;
+		return canPlaceObject;
 	}
 
 	//OK BUTTON PRESSED - TAKE CURRENT SELECTED ELEMENT AND REDUCE MONEY BY ITS PRICE
@@ -982,7 +982,7 @@ public class EditElementManager : MonoBehaviour
 	private bool SetHouseElement ()
     {
 		ElementObject eo = GlobalVariables.house.currentSelectedElement;
-		bool material = true;
+		bool canPlaceObject = true;
 
         // Ok on an invalid placement never buys anything: an element with no valid placement yet
         // (stored position zero) is removed, and any other goes back to its last valid position,
@@ -1074,18 +1074,18 @@ public class EditElementManager : MonoBehaviour
 				}
                 else
                 {
-					material = false;
+					canPlaceObject = false;
 					SC.menuManager.ShowMenuOnTop (SC.menuManager.transferMoneyMenu);
 				}
 			}
 		}
 
         // The floor marker is hidden only once the element is placed or rolled back successfully.
-        if (material)
+        if (canPlaceObject)
         {
 			eo.refToFloorSprite.SetActive (false);
 		}
-		return material;
+		return canPlaceObject;
 	}
 
 	public void UpdateCreation(ElementObject currentElement)
@@ -1342,8 +1342,8 @@ public class EditElementManager : MonoBehaviour
 			Floor currentFloor = GlobalVariables.house.listOfFloors [GlobalVariables.house.currentFloor];
 			// Cell picking casts from the screen center and falls back to the nearest floor cell
 			// when nothing is under it.
-			Vector3 circle = new Vector3 (Screen.width / 2, Screen.height / 2, 0f);
-			if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (circle), out hit, Mathf.Infinity, GlobalVariables.layerFloorCell))
+			Vector3 screenCenter = new Vector3 (Screen.width / 2, Screen.height / 2, 0f);
+			if (Physics.Raycast (SC.cameraManager.mainCamera.ScreenPointToRay (screenCenter), out hit, Mathf.Infinity, GlobalVariables.layerFloorCell))
             {
 				FloorCell tmpCell = GlobalVariables.house.mainRoom.ReturnFloorCell (hit.transform.gameObject);
 				// A selected tile moves its material to the new cell; otherwise the material
