@@ -520,8 +520,8 @@ public class CameraManager : MonoBehaviour
         {
             foreach (var item in SC.cameraManager.dicOfFinishedCorutines.Keys)
             {
-                var procent = SC.cameraManager.dicOfFinishedCorutines[item];
-                if (!procent)
+                var finished = SC.cameraManager.dicOfFinishedCorutines[item];
+                if (!finished)
                 {
                     SC.humanManager.learping = true;
                 }
@@ -575,9 +575,9 @@ public class CameraManager : MonoBehaviour
                 }
                 listOfDisabledObjects.Clear();
 
-                // Despite the name, this is the plain distance to the character's look-at point,
-                // used as the ray length so only objects in front of the character are hidden.
-                var sqrDist = Vector3.Distance(mainCamera.transform.position, SC.humanManager.lookAt.transform.position);
+                // The distance to the character's look-at point is the ray length, so only objects
+                // in front of the character are hidden.
+                var distance = Vector3.Distance(mainCamera.transform.position, SC.humanManager.lookAt.transform.position);
                 foreach (Vector3 point in listOfScrPosForDisable)
                 {
                     foreach (var layer in listOfLayersForDisable)
@@ -585,7 +585,7 @@ public class CameraManager : MonoBehaviour
                         // Each hit disables its collider, so the next raycast along the same ray
                         // reaches the next object behind it; the loop ends only when nothing on
                         // this layer is left between the camera and the character.
-                        while (Physics.Raycast(mainCamera.ScreenPointToRay(point), out hit, sqrDist, layer))
+                        while (Physics.Raycast(mainCamera.ScreenPointToRay(point), out hit, distance, layer))
                         {
                             GameObject gameObject = hit.transform.gameObject;
                             Collider col = hit.collider;
