@@ -463,17 +463,17 @@ public class CustomerManager : MonoBehaviour
     {
         foreach (Transform t in root.transform)
         {
-            SkinnedMeshRenderer d = t.GetComponent<SkinnedMeshRenderer>();
-            if (d != null)
+            SkinnedMeshRenderer skinnedMeshRenderer = t.GetComponent<SkinnedMeshRenderer>();
+            if (skinnedMeshRenderer != null)
             {
-                Material[] materials = d.sharedMaterials;
+                Material[] materials = skinnedMeshRenderer.sharedMaterials;
 
                 for (int i = 0; i < materials.Length; i++)
                 {
                     materials[i] = mat;
                 }
 
-                d.materials = materials;
+                skinnedMeshRenderer.materials = materials;
             }
             InstantiateMaterialsRec(t, mat);
         }
@@ -489,12 +489,12 @@ public class CustomerManager : MonoBehaviour
     {
         foreach (Transform t in root.transform)
         {
-            SkinnedMeshRenderer d = t.GetComponent<SkinnedMeshRenderer>();
-            if (d != null)
+            SkinnedMeshRenderer skinnedMeshRenderer = t.GetComponent<SkinnedMeshRenderer>();
+            if (skinnedMeshRenderer != null)
             {
-                for (int i = 0; i < d.sharedMaterials.Length; i++)
+                for (int i = 0; i < skinnedMeshRenderer.sharedMaterials.Length; i++)
                 {
-                    d.sharedMaterials[i].SetColor("_Color", col);
+                    skinnedMeshRenderer.sharedMaterials[i].SetColor("_Color", col);
                 }
             }
             SetColorToCustomer(t, col);
