@@ -18,16 +18,16 @@ public class CarsManager : MonoBehaviour
     {
         dicOfTextures = new Dictionary<string, List<Texture2D>>();
 
-        foreach (Texture2D text in listOfTextures)
+        foreach (Texture2D texture in listOfTextures)
         {
             // The text before the first '_' must equal a car prefab's name, or the lookup on line
             // 90 fails.
-            string[] arName = text.name.Split('_');
+            string[] arName = texture.name.Split('_');
 
             if (dicOfTextures.ContainsKey(arName[0]))
-                dicOfTextures[arName[0]].Add(text);
+                dicOfTextures[arName[0]].Add(texture);
             else
-                dicOfTextures.Add(arName[0], new List<Texture2D>() { text });
+                dicOfTextures.Add(arName[0], new List<Texture2D>() { texture });
         }
 
         for (int i = 0; i < numberOfCars; i++)
@@ -50,24 +50,24 @@ public class CarsManager : MonoBehaviour
 
         string carName = originalCar.name;
 
-        GameObject tmpCar = Instantiate(originalCar);
+        GameObject car = Instantiate(originalCar);
 
-        Material m = tmpCar.transform.GetChild(0).GetComponent<MeshRenderer>().material;
+        Material m = car.transform.GetChild(0).GetComponent<MeshRenderer>().material;
 
         m.SetTexture("_MainTex", dicOfTextures[carName][UnityEngine.Random.Range(0, dicOfTextures[carName].Count)]);
 
-        CarManager tmpCarManager = tmpCar.gameObject.AddComponent<CarManager>();
+        CarManager carManager = car.gameObject.AddComponent<CarManager>();
 
         // With no free route this index is 0 on an empty list and throws, so numberOfCars must not
         // exceed the route count.
         int idOfPath = UnityEngine.Random.Range(0, listOfPaths.Count);
 
-        tmpCarManager.SetPath(listOfPaths[idOfPath]);
+        carManager.SetPath(listOfPaths[idOfPath]);
 
         // Taking the route out keeps it to this car until ReturnPath adds it back.
         listOfPaths.RemoveAt(idOfPath);
 
-        tmpCar.transform.SetParent(holderForCars.transform);
+        car.transform.SetParent(holderForCars.transform);
     }
 
     public void ReturnPath(GameObject path)
