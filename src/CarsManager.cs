@@ -20,8 +20,8 @@ public class CarsManager : MonoBehaviour
 
         foreach (Texture2D texture in listOfTextures)
         {
-            // The text before the first '_' must equal a car prefab's name, or the lookup on line
-            // 90 fails.
+            // The text before the first '_' must equal a car prefab's name, or the lookup in
+            // GenerateCarAfterSec fails.
             string[] arName = texture.name.Split('_');
 
             if (dicOfTextures.ContainsKey(arName[0]))
