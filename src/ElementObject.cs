@@ -195,19 +195,19 @@ public class ElementObject
 	//
 	public void UpdateCashRegister()
 	{
-		int cashRegister = -1;
+		int indexOfElement = -1;
 
 		for (int i = 0; i < GlobalVariables.house.listOfFloors[0].listOfElements.Count; i++)
 		{
 			if (GlobalVariables.house.listOfFloors[0].listOfElements[i].id == this.id)
 			{
-				cashRegister = i;
+				indexOfElement = i;
 			}
 		}
 
-		if (cashRegister != -1)
+		if (indexOfElement != -1)
 		{
-			GlobalVariables.house.listOfFloors[0].listOfElements[cashRegister].SetValues(this);
+			GlobalVariables.house.listOfFloors[0].listOfElements[indexOfElement].SetValues(this);
 		}
 	}
 	//
@@ -224,10 +224,10 @@ public class ElementObject
 		RaycastHit hit;
 		if (Physics.Raycast(start, dir, out hit,float.PositiveInfinity, GlobalVariables.layerWall))
 		{
-			Vector3 isPosition = hit.transform.position;
+			Vector3 wallPosition = hit.transform.position;
 
 			GlobalVariables.house.currentSelectedElement = this;
-			SC.editElementManager.MoveElement(isPosition);
+			SC.editElementManager.MoveElement(wallPosition);
 			GlobalVariables.house.currentSelectedElement = null;
 		}
 	}
