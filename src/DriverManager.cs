@@ -270,15 +270,15 @@ public class DriverManager : MonoBehaviour
         }
 
         bool added = false;
-        int h = 0;
+        int indexOfOrder = 0;
         int counter = 0;
         // An order whose id is already queued is not added again, which keeps the shelf and
         // element pairs aligned with the orders.
-        foreach (ClothesOrder my in listOfOrderToSet)
+        foreach (ClothesOrder queuedOrder in listOfOrderToSet)
         {
-            if (my.id == order.id)
+            if (queuedOrder.id == order.id)
             {
-                h = counter;
+                indexOfOrder = counter;
                 added = true;
             }
             counter++;
