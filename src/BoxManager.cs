@@ -6,26 +6,26 @@ public class BoxManager : MonoBehaviour {
 	private ClothesOrder currentOrder;
 	private bool wait;
 
-	public void SetOrder(ClothesOrder or)
+	public void SetOrder(ClothesOrder order)
 	{
 		// A null order hides the box and turns off its collider so it cannot be tapped.
-		if (or != null) {
+		if (order != null) {
 
 			gameObject.SetActive(true);
-			GameObject sphere = transform.Find ("Mesh").gameObject;
+			GameObject mesh = transform.Find ("Mesh").gameObject;
 			// The store id indexes the box material list, so it must be in range.
-			sphere.GetComponent<MeshRenderer>().sharedMaterial = SC.storageManager.listOfBoxMaterials[or.idOfStore];
-			sphere.GetComponent<BoxCollider>().enabled = true ;
+			mesh.GetComponent<MeshRenderer>().sharedMaterial = SC.storageManager.listOfBoxMaterials[order.idOfStore];
+			mesh.GetComponent<BoxCollider>().enabled = true ;
 			
 		} else {
 
-			GameObject sphere = transform.Find ("Mesh").gameObject;
-			sphere.GetComponent<BoxCollider>().enabled = false ;
+			GameObject mesh = transform.Find ("Mesh").gameObject;
+			mesh.GetComponent<BoxCollider>().enabled = false ;
 			gameObject.SetActive(false);
 
 		}
 		
-		currentOrder = or;
+		currentOrder = order;
 		
 	}
 

@@ -217,12 +217,12 @@ public class CustomersManager : MonoBehaviour {
 
 	}
 
-	public bool IsCustomerHaveClothes(ClothesOrder or, CustomerManager exceptCustomer){
+	public bool IsCustomerHaveClothes(ClothesOrder order, CustomerManager exceptCustomer){
 		bool result = false;
 
 		foreach(GameObject customer in createdCustomers){
 			CustomerManager cm = customer.GetComponent<CustomerManager>();
-			if(cm != null && cm != exceptCustomer && cm.buyFromOrder != null && cm.buyFromOrder.id == or.id){
+			if(cm != null && cm != exceptCustomer && cm.buyFromOrder != null && cm.buyFromOrder.id == order.id){
 				result = true;
 				break;
 			}
