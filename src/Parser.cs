@@ -77,7 +77,7 @@ public static partial class Parser
 		ClothesOrder order = new ClothesOrder();
 		order.XML_ID = (int)x.Attribute("id");
 		order.category = (string)x.Attribute("category");
-		// Racks take "Dresses" or "Shoes" (MenuManager.cs:463); an order without a type is of its category.
+		// Racks take "Dresses" or "Shoes" (MenuManager.ShowArrowsOnRacks); an order without a type is of its category.
 		order.typeOfOrder = (string)x.Attribute("type") ?? order.category;
 		order.nameOfOrder = (string)x.Attribute("name");
 		order.idOfStore = (int)x.Attribute("store");

@@ -529,7 +529,7 @@ namespace Host
 			tm.startCurve = tm.endCurve = Curve(0.05f);
 			dm.truck = tm;
 			// The driver's clips fire the events its jobs wait on: leaving the truck, taking the box,
-			// heading for a cash register (DriverManager.cs:236,297,303).
+			// heading for a cash register.
 			GameObject driver = Go(street, "Driver", typeof(NavMeshAgent), typeof(HumanMoveManager), typeof(DriverManager)).Inactive().Layer("human")
 				.Clip("ExitTruck", null, 1f, "MoveToStartPosition").Clip("RemoveOrder", null, 0.5f, "GetBoxFromTruck").Clip("RemoveOrder", null, 1f, "SetBoxToFreeStoragePlace");
 			Go(driver, "Body").Skinned("Body");
